@@ -1,0 +1,469 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Net;
+using System.Threading;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+
+using System.Windows.Forms;
+
+using System.Linq;
+
+using AlnoZa.Utils;
+using AlnoZa.VideoUtils;
+using AlnoZa.AppFx;
+using AlnoZa.AppFxApi;
+using AlnoZa.DialogForms;
+
+
+namespace FreeAllDownload
+{
+    public partial class Main : BrareniaMain
+    {
+        #region private
+        
+        /// <summary>
+        /// 1000 * 60 * 60 * 24 = 86,400,000 ms. This is computed as Int64, though the product would
+        /// still fit in an int.
+        /// </summary>
+        private const Int64 OneDayInMilliseconds = 1000*60*60*24;
+        private const int SingleConnectionCount = 1;
+        /// <summary>
+        /// 10,800,000 ms is 3 * 60 * 60 * 1000, which is three hours.
+        /// </summary>
+        private const int ThreeHoursInMilliseconds = 10800000;
+        private const int ShortDelayMilliseconds = 1200;
+
+        public static int DEFAULT_NR_OF_CONNECTIONS;
+        public static int DEFAULT_NR_OF_CONNECTIONS_WITH_ACCELERATION;
+        public static int MAX_NR_OF_CONNECTIONS_WITH_ACCELERATION;
+        public static int DEFAULT_MAX_VIDEO_COUNT_FOR_PLAYLIST;
+        public static int NR_OF_CONNECTIONS_IF_AVG_RUNNING;
+        public static int DEFAULT_MAX_TITLE_SIZE;
+        public static int DEFAULT_NR_OF_CONNECTIONS_THROUGH_PROXY;
+
+        public static string SUBSCRIPTION_PRICE;
+
+        public static string DEFAULT_DATE_FORMAT;
+        public static string DownloadListFileName;
+
+        static readonly string UPDATE_URL_STUB;
+        static string InstalledVersionText;
+        static BrowserType ActiveBrowserType;
+
+
+        MediaConverter VideoConverter;
+
+        VideoDownloadHelper downloadHelper;
+        VideoDownloadHelper SecondaryDownloadHelper;
+        PlaylistParser playlistParser;
+
+        IMediaTagsWriter TagsWriter;
+
+        IAppExtender m_pExtender;
+
+        PlaylistForm playlistForm;
+        AlnoZa.Controls.AVGDialogForm BaseDialog;
+
+        OptionsForm OptionsWindow;
+        TagsFormAdvanced AdvancedTagsWindow;
+        GettingTagsForm gettingTagsForm;
+        PleaseWaitForm waitForm;
+        ConfigurePopularListForm PopularListConfigWindow;
+
+        DisplaySettings CurrentProgressState;
+
+        Thread workerThread;
+
+        WebProxy ProxySettings;
+
+        int ActiveConnections;
+        int RetryCount;
+        int PendingDownloads;
+        int ItemCounter;
+        int FailureCount;
+
+        string CurrentUrl;
+        string CurrentTitle;
+
+        DownloadState CurrentDownloadState;
+
+        bool IsBusy;
+        bool IsCancelled;
+
+        object syncLock;
+        object SelectedItem;
+        object ActiveItem;
+
+        ManualResetEvent PauseSignal;
+        ManualResetEvent StopSignal;
+
+        IntPtr WindowHandle;
+
+        bool IsUpdating;
+        bool minimizeToTray;
+
+        AlnoZa.Presets.PresetCollection presets2;
+        AlnoZa.Presets.PresetCollection presets;
+
+        PlaylistPersistence.PlaylistStore downloadQueue;
+
+        HistoryForm HistoryWindow;
+
+        IList<DliItem> PendingItems;
+        IList<DliItem> FinishedItems;
+
+        MediaSorting.StreamComparer ActiveTheme;
+        Random Randomizer;
+
+        ToolStripMenuItem ToolsMenuItem;
+        ToolStripMenuItem HelpMenuItem;
+
+        M3U PlaylistFileWriter;
+
+        int SavedWidth;
+        int SavedHeight;
+
+        public static string s_sExtraDebugFileName;
+        public static string s_sTestLogFileName;
+        public static int MaximizedModeMaxWidth;
+        public static int MaximizedModeLeft;
+        public static int DefaultHeight;
+
+        List<DliItem> DownloadList;
+        List<DliItem> ProcessedList;
+
+        object PendingSelection;
+        object PendingFilter;
+
+        static Dictionary<ulong, int> ItemRetryCounts;
+
+        bool IsPlaylistMode;
+        bool IsAutoStart;
+
+        System.Windows.Forms.Timer StatusTimer;
+        AlnoZa.Controls.WebBanner webBanner;
+        AlnoZa.Controls.StartupControl startupControl;
+
+        DownloadInstallHelper InstallHelper;
+
+        #region Command Line use
+
+        public string m_sUrlFromTheCommandLine;
+        string commandLineText;
+
+        bool commandLineConsumed;
+        int LastSelectedIndex;
+        string LastErrorMessage;
+        DateTime LastUpdateTime;
+        object PendingTag;
+
+        #endregion
+
+        static int ActiveCounter;
+        static PerformanceCounter CpuCounter;
+
+        int RetryLimit;
+        string OutputFolder;
+        object pendingState;
+
+        #endregion
+
+        #region URLs
+
+        static string ProgramDataFolder;
+        static string HomePageUrl;
+        static string InstallerPath;
+        static string AuxiliaryPath;
+        static string SearchUrl;
+        static bool AutoUpdateEnabled;
+
+        #endregion //URLs
+
+        #region controls
+
+        IContainer Components;
+        DataGridViewTextBoxColumn UrlColumn;
+        DataGridViewTextBoxColumn TitleColumn;
+        DataGridViewTextBoxColumn SizeColumn;
+        DataGridViewTextBoxColumn StatusColumn;
+        DataGridViewTextBoxColumn ProgressColumn;
+        DataGridViewTextBoxColumn SpeedColumn;
+        DataGridViewTextBoxColumn ExtraColumn;
+        ContextMenuStrip ItemContextMenu;
+        ToolStripMenuItem CopyLinkMenuItem;
+        ToolStripMenuItem OpenFolderMenuItem;
+        ToolStripMenuItem DeleteMenuItem;
+        ToolStripSeparator ItemMenuSeparator;
+        ToolStripMenuItem ShowInfoMenuItem;
+        ToolStripMenuItem RetryMenuItem;
+        ToolStripMenuItem ClearListMenuItem;
+        ComboBox presetComboBox;
+        ToolStripMenuItem PlayMenuItem;
+        ToolStripSeparator PlayMenuSeparator;
+        ToolStripMenuItem RenameMenuItem;
+        Button ActionButton;
+        ToolStripSeparator SelectAllMenuSeparator;
+        ToolStripMenuItem SelectAllMenuItem;
+        ToolStripMenuItem ExportMenuItem;
+        ToolStripSeparator ViewMenuSeparator;
+        ToolStripSeparator FileMenuSeparator;
+        SaveFileDialog saveDialog;
+        OpenFileDialog openDialog;
+        ToolStripSeparator LanguageMenuSeparator;
+        ToolStripMenuItem SettingsMenuItem;
+        ToolStripMenuItem ExitMenuItem;
+        ToolStripMenuItem AboutMenuItem;
+        ToolStripMenuItem LanguageMenuItem;
+        ToolTip HintToolTip;
+        Button cancelButton;
+        ToolStripMenuItem ProxyMenuItem;
+        ToolStripMenuItem UpdateMenuItem;
+        ToolStripMenuItem CheckUpdatesMenuItem;
+        ToolStripMenuItem OptionsMenuItem;
+        ToolStripMenuItem ViewMenuItem;
+        ToolStripMenuItem FilterMenuItem;
+        ToolStripMenuItem ThemeMenuItem;
+        ToolStripMenuItem LightThemeMenuItem;
+        ToolStripMenuItem DarkThemeMenuItem;
+        ToolStripMenuItem ConnectionsMenuItem;
+        ToolStripMenuItem ProxyEnableMenuItem;
+        ToolStripMenuItem ProxyDisableMenuItem;
+        ToolStripSeparator ProxyMenuSeparator;
+        ToolStripMenuItem HistoryMenuItem;
+        ToolStripSeparator HistoryMenuSeparator;
+        ToolStripMenuItem ClearHistoryMenuItem;
+        ToolStripMenuItem FileMenuItem;
+        ToolStripMenuItem TagsMenuItem;
+        ToolStripMenuItem EditTagsMenuItem;
+        ToolStripMenuItem ConvertMenuItem;
+        ToolStripMenuItem ConvertOptionsMenuItem;
+        ToolStripMenuItem ConvertPresetMenuItem;
+        ToolStripMenuItem PlaylistMenuItem;
+        ToolStripMenuItem NewPlaylistMenuItem;
+        ToolStripMenuItem LoadPlaylistMenuItem;
+        ToolStripMenuItem SavePlaylistMenuItem;
+        ToolStripSeparator PlaylistMenuSeparator;
+        ToolStripSeparator TagsMenuSeparator;
+        ToolStripSeparator ConvertMenuSeparator;
+        ToolStripMenuItem HelpContentsMenuItem;
+        ToolStripMenuItem CheckLanguageMenuItem;
+        ToolStripMenuItem SupportMenuItem;
+        AlnoZa.Controls.Dl2View itemView;
+        ToolStripMenuItem WindowMenuItem;
+        MenuStrip MainMenuStrip;
+        ToolStripSeparator WindowMenuSeparator;
+        ToolStripMenuItem MinimizeMenuItem;
+        ToolStripSeparator CloseMenuSeparator;
+        ToolStripSeparator EditMenuSeparator;
+        ToolStripSeparator HelpMenuSeparator;
+        ToolStripMenuItem EditMenuItem;
+        ToolStripSeparator ToolsMenuSeparator;
+        ToolStripMenuItem UndoMenuItem;
+        ToolStripSeparator UndoMenuSeparator;
+        ToolStripMenuItem RedoMenuItem;
+        ToolStripSeparator RedoMenuSeparator;
+        ToolStripMenuItem CopyMenuItem;
+        LinkLabel ProductLinkLabel;
+        ContextMenuStrip TrayContextMenu;
+        Label StatusLabel;
+        Label footerLabel;
+        ToolStripMenuItem PasteMenuItem;
+        Button BrowseButton;
+        Panel overlayPanel;
+        LinkLabel supportLink;
+        Label TitleLabel;
+        ToolStripMenuItem CutMenuItem;
+        ToolStripMenuItem SelectMenuItem;
+        ToolStripSeparator SelectMenuSeparator;
+        ToolStripMenuItem popularMenuItem;
+        ToolStripMenuItem DeselectMenuItem;
+        ToolStripMenuItem FindMenuItem;
+        ToolStripMenuItem ReplaceMenuItem;
+        ToolStripMenuItem GoToMenuItem;
+        ToolStripMenuItem ZoomMenuItem;
+        ToolStripMenuItem ZoomResetMenuItem;
+        System.Windows.Forms.Timer urlTimer;
+        ToolStripSeparator ZoomMenuSeparator;
+        ToolStripSeparator ViewMenuSeparatorTwo;
+        ToolStripMenuItem FullScreenMenuItem;
+        AlnoZa.Controls.IconButton PlayIconButton;
+        AlnoZa.Controls.IconButton PauseIconButton;
+        AlnoZa.Controls.IconButton StopIconButton;
+        ToolStripMenuItem ZoomInMenuItem;
+        ToolStripMenuItem ZoomOutMenuItem;
+        ToolStripMenuItem ScaleMenuItem;
+        ToolStripMenuItem ScaleFitMenuItem;
+        ToolStripSeparator ScaleMenuSeparator;
+        ToolStripMenuItem LayoutMenuItem;
+        ToolStripMenuItem GridLayoutMenuItem;
+        ToolStripMenuItem ListLayoutMenuItem;
+        ToolStripMenuItem DetailsLayoutMenuItem;
+        ToolStripSeparator LayoutMenuSeparator;
+        ToolStripMenuItem SortByNameMenuItem;
+        ToolStripMenuItem SortBySizeMenuItem;
+        ToolStripMenuItem SortByDateMenuItem;
+        ToolStripMenuItem SortOrderMenuItem;
+        ToolStripMenuItem AscendingMenuItem;
+        ToolStripMenuItem DescendingMenuItem;
+        ToolStripMenuItem FilterAllMenuItem;
+        ToolStripMenuItem FilterVideoMenuItem;
+        ToolStripMenuItem FilterAudioMenuItem;
+        ToolStripMenuItem FilterDoneMenuItem;
+        ToolStripMenuItem FilterPendingMenuItem;
+        AlnoZa.Controls.IconButton RefreshIconButton;
+        System.Windows.Forms.Timer RefreshTimer;
+        ToolStripMenuItem RefreshMenuItem;
+        System.Windows.Forms.Timer CleanupTimer;
+        ToolStripMenuItem CleanupMenuItem;
+        ToolStripMenuItem CleanupOptionsMenuItem;
+        ToolStripSeparator CleanupMenuSeparator;
+        ToolStripMenuItem DeleteAllMenuItem;
+        ToolStripMenuItem DeleteFinishedMenuItem;
+        ToolStripMenuItem DeleteFailedMenuItem;
+        ToolStripMenuItem CacheMenuItem;
+        ToolStripMenuItem ClearCacheMenuItem;
+        ToolStripSeparator CacheMenuSeparator;
+        LinkLabel DonateLinkLabel;
+        ToolStripSeparator DonateMenuSeparator;
+        ToolStripMenuItem DonateMenuItem;
+        System.Windows.Forms.Timer MessageTimer;
+        ToolStripMenuItem MessageMenuItem;
+        NotifyIcon trayIcon;
+        ContextMenuStrip TrayMenu;
+        ToolStripMenuItem TrayShowMenuItem;
+        ToolStripMenuItem TrayExitMenuItem;
+        Panel BannerPanel;
+        Label BannerTitleLabel;
+        PictureBox BannerPictureBox;
+        Label BannerSubtitleLabel;
+        AlnoZa.Controls.AdvancedProgressBar progressBar;
+        ContextMenuStrip ProgressContextMenu;
+        ToolStripMenuItem ProgressCancelMenuItem;
+        ToolStripMenuItem subtitlesMenuItem;
+        ToolStripMenuItem fullDetectionMenuItem;
+        System.Windows.Forms.Timer ProgressTimer;
+        ToolStripSeparator ProgressMenuSeparator;
+        ToolStripMenuItem OpenWebsiteMenuItem;
+        ToolStripMenuItem OpenWebsiteSecondMenuItem;
+        ToolStripMenuItem CheckForUpdateMenuItem;
+        ToolStripMenuItem WebsiteLinkLabel;
+        LinkLabel FeedbackLinkLabel;
+        ToolStripMenuItem FeedbackMenuItem;
+        ToolStripMenuItem ReportBugMenuItem;
+
+        #endregion
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void CheckInstalledVersion()
+        {
+            // Path of the installer noted under the FreeStudio key in the "dvdvsId" value. When
+            // the value is absent this is null.
+            string regMsStudioPath = Regedit.ReadString(false, Programs.GetRegKey(Programs.ID.FreeStudio), "dvdvsId", null);
+
+            // A missing value (null) or a file that no longer exists ends the check here. Without
+            // a file there is nothing to launch or delete.
+            if (!File.Exists(regMsStudioPath))
+                return;
+
+            Regedit r = new Regedit(Regedit.HKEY.HKEY_CURRENT_USER, Programs.BRARENIA_REG_ROOT, false);
+
+            r.Open(false);
+            // The presence of the "Post_Update" subkey decides which branch runs. Without it, the
+            // installed-program list is consulted and the installer may be launched
+            // unconditionally.
+            bool brareniaSubKeyFound = r.GetSubkeyNames().Contains("Post_Update");
+
+            bool singleProgramInstalled = false;
+
+            // The installed-program list is read only when "Post_Update" is absent. Otherwise
+            // singleProgramInstalled stays false.
+            if (!brareniaSubKeyFound)
+            {
+                IList<Programs.ID> progs = SysUtils.GetInstalledProgramms();
+
+                // A null list counts as "not single". Only a count of exactly one makes this true.
+                singleProgramInstalled = (progs != null) && (progs.Count == 1);
+            }
+
+            string curVersionMSEV = FileVersionInfo.GetVersionInfo(regMsStudioPath).FileVersion;
+
+            Log.Debug("[CheckInstalledVersion] curVersionMSEV: " + curVersionMSEV);
+
+            Version installerVersion = null;
+
+            // An empty or null file version leaves installerVersion null, which blocks the
+            // version-based launch below. A non-empty string that Version cannot parse throws
+            // here, outside any try block.
+            if (!String.IsNullOrEmpty(curVersionMSEV))
+                installerVersion = new Version(curVersionMSEV);
+
+            // With exactly one program installed, the comparison base is this executable's own
+            // file version. Otherwise it is the "Version" value under BRARENIA_REG_ROOT, which may be
+            // null.
+            string regMSVersion = singleProgramInstalled
+                ? FileVersionInfo.GetVersionInfo(System.Windows.Forms.Application.ExecutablePath).FileVersion
+                : Regedit.ReadString(true, Programs.BRARENIA_REG_ROOT, "Version", null);
+
+            bool launchStudio;
+
+            // No "Post_Update" subkey and not a single-program install means the installer is
+            // launched without comparing versions.
+            if (!brareniaSubKeyFound && !singleProgramInstalled)
+                launchStudio = true;
+            else
+                launchStudio = installerVersion != null && regMSVersion != null && installerVersion > new Version(regMSVersion);
+
+            if (launchStudio)
+            {
+                try
+                {
+                    Process launchMS = new Process();
+                    launchMS.StartInfo.FileName = regMsStudioPath;
+                    launchMS.Start();
+
+                    // The process exits only after Start succeeded. If Start throws, execution
+                    // falls to the catch block and the window keeps running.
+                    Environment.Exit(0);
+                }
+                catch (Exception ex)
+                {
+                    Log.Debug("[CheckInstalledVersion] " + ex.Message);
+                }
+
+                // This return is reached only when the launch failed. Returning here keeps the
+                // installer file and its registry note, so the same check runs again at the next
+                // start.
+                return;
+            }
+
+            // Reached only when no launch was wanted. The installer is removed so later starts end
+            // at the File.Exists test.
+            try
+            {
+                // A failed delete, such as a locked or read-only file, is ignored. The registry
+                // note is still removed below.
+                File.Delete(regMsStudioPath);
+            }
+            catch { }
+
+            // The note is removed independently of whether the file was deleted. Any exception
+            // here is swallowed.
+            try
+            {
+                Regedit rr = new Regedit(Regedit.HKEY.HKEY_CURRENT_USER, Programs.GetRegKey(Programs.ID.FreeStudio), false);
+                // If the key cannot be opened, the value is left in place and nothing else
+                // happens.
+                if (rr.Open(true))
+                {
+                    // Removing "dvdvsId" makes the next start read null and return at the
+                    // File.Exists test.
+                    rr.DeleteValue("dvdvsId", false);
+                }
+            }
+            catch { }
+        }
+    }
+}
