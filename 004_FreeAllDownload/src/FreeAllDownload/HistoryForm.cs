@@ -11,7 +11,7 @@ using AlnoZa.AppFxApi;
 using AlnoZa.Controls;
 using AlnoZa.Utils;
 using MediaDownloader;
-using Sorting;
+using DliItemSorting;
 
 namespace FreeAllDownload
 {

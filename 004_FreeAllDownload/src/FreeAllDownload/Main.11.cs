@@ -1,36 +1,18 @@
 using AlnoZa.AppFx;
 using AlnoZa.Utils;
 using AlnoZa.Controls;
-using AlnoZa.Utils.VirtualFolders;using System;
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
-using AlnoZa.Caching;
 using AlnoZa.DialogForms;
-using AlnoZa.DynSkinsForms;
-using AlnoZa.Logging;
 using AlnoZa.Presets;
-using AlnoZa.Properties;
-using AlnoZa.RockIdSdk;
-using AlnoZa.SubscriptionManager;
 using AlnoZa.TroubleShooter;
-using Flv2Mp4;
-using FreeAllDownload.Common;
-using FreeAllDownload.News;
-using FreeAllDownload.Presets;
 using FreeAllDownload.Properties;
 using Newtonsoft.Json.Linq;
-using FreeAllDownload.Yggblacklist;
 using System.Xml.XPath;
-using FreeAllDownload.Common.Bilibili;
-using FreeAllDownload.BitChute;
-using BiliWebApi = FreeAllDownload.BiliBili2.BiliWebApi;
-using FreeAllDownload.RadikoDownloader;
 using System.Linq;
-using RtmpDownloaderApi;
-using AlnoZa.TidyAudioSdk;
-using AntiPiracy;
 
 namespace FreeAllDownload
 {

@@ -11,7 +11,7 @@ using AlnoZa.AppFxApi;
 using AlnoZa.Controls;
 using AlnoZa.Presets;
 using AlnoZa.Utils;
-using AlnoZa.Utils.AdsHelper;
+using static AlnoZa.Utils.AdsHelper;
 using MediaDownloader;
 
 namespace FreeAllDownload

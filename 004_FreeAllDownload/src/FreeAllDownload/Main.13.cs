@@ -10,7 +10,6 @@ using AlnoZa.Utils;
 using AlnoZa.Controls;
 using AlnoZa.VideoUtils;
 using AlnoZa.Presets;
-using TagAdapter;
 
 namespace FreeAllDownload
 {

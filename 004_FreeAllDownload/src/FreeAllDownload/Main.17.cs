@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using AlnoZa.AppFxApi;
-using AlnoZa.RtmpHelper;
 using AlnoZa.Utils;
 using System.Text;
 using AlnoZa.AppFx;

@@ -9,25 +9,6 @@ namespace FreeAllDownload
 {
     public partial class Main : BrareniaMain
     {
-        private string CurrentUrl;
-        private string CurrentTitle;
-        private bool minimizeToTray;
-        private PlaylistPersistence.PlaylistStore downloadQueue;
-        private MediaSorting.StreamComparer ActiveTheme;
-        public static string s_sExtraDebugFileName;
-
-        public static string s_sTestLogFileName;
-
-        private WebBanner webBanner;
-
-        private StartupControl startupControl;
-        private Dl2View itemView;
-        private ToolStripMenuItem UndoMenuItem;
-        private Panel overlayPanel;
-        private Timer MessageTimer;
-
-        private NotifyIcon trayIcon;
-
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void Init(bool configurationRequired, bool needToCreateDirs = true)
         {

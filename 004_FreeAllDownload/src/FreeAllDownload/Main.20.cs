@@ -5,7 +5,6 @@ using System.IO;
 using System.Windows.Forms;
 using AlnoZa.AppFx;
 using AlnoZa.AppFxApi;
-using AlnoZa.AppFxApi.Plugins;
 using AlnoZa.Controls;
 using AlnoZa.DialogForms;
 using AlnoZa.Presets;

@@ -1,5 +1,4 @@
 using AlnoZa.AppFx;
-using AlnoZa.StorableObjects;
 using AlnoZa.Utils;
 using System;
 using System.Collections.Generic;

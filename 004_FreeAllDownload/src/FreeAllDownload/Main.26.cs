@@ -5,17 +5,13 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 
-using AlnoZa.UpdaterAPI;
 using AlnoZa.VideoUtils;
 using AlnoZa.Presets;
 using AlnoZa.Utils;
-using AlnoZa.TaggedFile;
 using AlnoZa.DialogForms;
 using AlnoZa.AppFx;
-using AlnoZa.AppInfo;
 using AlnoZa.SubscriptionMgr2;
 using AlnoZa.Controls;
-using AlnoZa.VideoDownloader;
 
 namespace FreeAllDownload
 {

@@ -15,7 +15,6 @@ using AlnoZa.DialogForms;
 using AlnoZa.Controls;
 using AlnoZa.RockIdHelper;
 using MediaDownloader;
-using VideoDownloadHelper = AlnoZa.Utils.VideoDownloadHelper;
 using MessageBox = AlnoZa.DialogForms.LinkedMessageBox;
 #if ADS_HELPER
 using AlnoZa.AdsHelper;

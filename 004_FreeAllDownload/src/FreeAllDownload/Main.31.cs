@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using AlnoZa.Presets;
 using System.Threading;
 using AlnoZa.SubscriptionMgr2;
-using FreeAllDownload.Utils;
 using PopularListItem = AlnoZa.Utils.MediaFormatHelper.PopularListItem;
 using PopularListCategory = AlnoZa.Utils.MediaFormatHelper.PopularListCategory;
 

@@ -19,7 +19,6 @@ using AlnoZa.YouTubeResources;
 using System.ComponentModel;
 using AlnoZa.Controls;
 
-using TagAdapter;
 
 
 namespace FreeAllDownload
@@ -27,7 +26,7 @@ namespace FreeAllDownload
     public partial class Main : AlnoZa.AppFx.BrareniaMain
     {
         //********************************************************************************
-        private void DownloadList()
+        private void DownloadNextListedUrl()
         {
             string filename;
             // Takes only one queued name per call, so each call adds at most one entry.

@@ -12,7 +12,7 @@ using System.Windows.Forms.Layout;
 using AlnoZa.AppFx;
 using AlnoZa.Presets;
 using AlnoZa.Utils;
-using MediaSorting;
+using FreeNicoVideoDownload;
 using Microsoft.Win32;
 using File = System.IO.File;
 using Path = System.IO.Path;
@@ -294,13 +294,13 @@ namespace FreeAllDownload
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void ApplyPrimaryState(object f, bool i)
         {
-            ((StreamComparer)f).UseFormat = i;
+            ((StreamDefComparer)f).CompareByFormat = i;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void ApplySecondaryState(object f, bool i)
         {
-            ((StreamComparer)f).UseSize = i;
+            ((StreamDefComparer)f).CompareBySize = i;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -4,7 +4,6 @@ namespace FreeAllDownload
     using AlnoZa.AppFxApi;
     using AlnoZa.Controls;
     using AlnoZa.DialogForms;
-    using AlnoZa.TagAdapter;
     using AlnoZa.Utils;
     using System;
     using System.Threading;

@@ -10,7 +10,6 @@ using System.Windows.Forms;
 using System.Text;
 using AlnoZa.AppFx;
 using AlnoZa.AppFxApi;
-using AlnoZa.AppFxApi.Private;
 using AlnoZa.Controls;
 using AlnoZa.DialogForms;
 using AlnoZa.Presets;

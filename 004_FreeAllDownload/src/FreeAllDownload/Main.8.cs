@@ -4,18 +4,14 @@ using System.Drawing;
 using System.Windows.Forms;
 using AlnoZa.AppFx;
 using AlnoZa.AppFxApi;
-using AlnoZa.AppFxApi.Actions;
 using AlnoZa.Controls;
-using AlnoZa.Controls.CtlHtmlCommand;
 using AlnoZa.DialogForms;
-using AlnoZa.DialogForms.MyDialogs;
 using AlnoZa.Presets;
 using AlnoZa.AdsHelper;
 using AlnoZa.Utils;
 using AlnoZa.VideoUtils;
 using AlnoZa.RockIdHelper;
 using AlnoZa.YouTubeResources;
-using RtmpDownloader;
 using Newtonsoft.Json.Linq;
 
 namespace FreeAllDownload

@@ -6,11 +6,8 @@ using AlnoZa.DialogForms;
 using AlnoZa.SubscriptionMgr2;
 using System.ComponentModel;
 using AlnoZa.AppFxApi;
-using AlnoZa.AppFxApi.Controls;
 using AlnoZa.AppFx;
-using AlnoZa.AppFxApi.Presets;
 using AlnoZa.Controls;
-using AlnoZa.AppFxApi.Entities;
 using AlnoZa.Utils;
 
 namespace FreeAllDownload

@@ -6,9 +6,7 @@ using System.Windows.Forms;
 using AlnoZa.AppFxApi;
 using AlnoZa.Controls;
 using AlnoZa.DialogForms;
-using AlnoZa.PlugIns;
 using AlnoZa.Resources;
-using AlnoZa.Theme;
 using AlnoZa.Utils;
 using AlnoZa.VideoFileToIPOD_EXTERN;
 

@@ -5,7 +5,7 @@ using AlnoZa.AppFx;
 using AlnoZa.AppFxApi;
 using AlnoZa.Utils;
 using AlnoZa.Presets;
-using Sorting;
+using DliItemSorting;
 
 namespace FreeAllDownload
 {

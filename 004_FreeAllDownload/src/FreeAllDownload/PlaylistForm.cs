@@ -8,7 +8,7 @@ using AlnoZa.AppFxApi;
 using AlnoZa.Controls;
 using AlnoZa.Presets;
 using AlnoZa.Utils;
-using Sorting;
+using DliItemSorting;
 
 namespace FreeAllDownload
 {

@@ -5,7 +5,7 @@ namespace FreeAllDownload
     using System.Diagnostics.CodeAnalysis;
     using Newtonsoft.Json.Linq;
     using AlnoZa.Utils;
-    using AlnoZa.Utils.VssHelpers;
+    using static AlnoZa.Utils.VssHelpers;
     
 
     /// <summary>

@@ -115,7 +115,7 @@ namespace FreeAllDownload
         IList<DliItem> PendingItems;
         IList<DliItem> FinishedItems;
 
-        MediaSorting.StreamComparer ActiveTheme;
+        FreeNicoVideoDownload.StreamDefComparer ActiveTheme;
         Random Randomizer;
 
         ToolStripMenuItem ToolsMenuItem;

@@ -1,5 +1,5 @@
-using AlnoZa.dlhpr_extern;
-using AlnoZa.Utils.VssHelpers;
+using static AlnoZa.dlhpr_extern;
+using static AlnoZa.Utils.VssHelpers;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;

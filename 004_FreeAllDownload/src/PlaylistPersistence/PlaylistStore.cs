@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Xml;
 
 using AlnoZa.Utils;
-using AlnoZa.Controls.Dl2View;
+using static AlnoZa.Controls.Dl2View;
 
 namespace PlaylistPersistence
 {
