@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
 
@@ -10,6 +11,12 @@ namespace AlnoZa.Utils
     public static class LocaleUtils
     {
         private const string LangMark = "{lang}";
+
+        /// <summary>The cultures the site has its own pages for; the others are shown the English pages.</summary>
+        public static readonly IList<string> CulturesSupportedOnSite = new List<string>
+        {
+            "en-US", "de-DE", "fr-FR", "es-ES", "it-IT", "pt-BR", "ru-RU", "ja-JP",
+        }.AsReadOnly();
 
         /// <summary>"de-DE" gives "de"; an empty name gives "en".</summary>
         public static string getShortCulture(string cultureName)
