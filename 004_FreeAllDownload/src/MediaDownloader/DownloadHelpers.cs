@@ -829,7 +829,7 @@ namespace MediaDownloader
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static System.Boolean ConfirmYesNo(System.Object owner, System.Object text)
         {
-            System.Windows.Forms.DialogResult result = MessageBoxEx.Show((System.Windows.Forms.IWin32Window) owner, (System.String) text, (System.String) GetInformationTitle(),
+            System.Windows.Forms.DialogResult result = AlnoZa.DialogForms.MessageBoxEx.Show((System.Windows.Forms.IWin32Window) owner, (System.String) text, (System.String) GetInformationTitle(),
                 System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxDefaultButton.Button1);
             if (result != System.Windows.Forms.DialogResult.Yes) { return false; }
             return true;
