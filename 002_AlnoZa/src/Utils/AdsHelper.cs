@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Xml;
+using AlnoZa.AppFxApi;
 using AlnoZa.Utils;
 using System.Threading;
 using System.Drawing;
@@ -10,9 +11,6 @@ namespace AlnoZa.Utils
 {
     public class AdsHelper
     {
-        public delegate void VoidDelegate();
-        public delegate void VoidStringDelegate(string str);
-
         public enum LinkType { Big, Small };
 
         public enum BrareniaInternalLinkType { WantAdsHere, Donate, Subscribe, Facebook, Twitter, GooglePlus};
