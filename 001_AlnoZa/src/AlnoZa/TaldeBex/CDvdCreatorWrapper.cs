@@ -129,9 +129,9 @@ namespace AlnoZa.TaldeBex
 			try
 			{
 				// The path is passed as UTF-8 bytes rather than through the default ANSI string
-				// marshaling, so characters outside the current code page are kept. A null path
-				// throws ArgumentNullException here and is shown by the handler.
-				byte[] bytesSDir = Encoding.UTF8.GetBytes(sDir);
+				// marshaling, so characters outside the current code page are kept; the closing 0 ends
+				// the C string the library reads.
+				byte[] bytesSDir = Encoding.UTF8.GetBytes(sDir + "\0");
 
 				retVal = setOutputDirectory(bytesSDir);
 				
@@ -155,7 +155,7 @@ namespace AlnoZa.TaldeBex
 
 			try
 			{
-				byte[] bytesSDir = Encoding.UTF8.GetBytes(sDir);
+				byte[] bytesSDir = Encoding.UTF8.GetBytes(sDir + "\0");
 
 				retVal = setTmpDirectory(bytesSDir);
 				
@@ -179,7 +179,7 @@ namespace AlnoZa.TaldeBex
 
 			try
 			{
-				byte[] bytesSDir = Encoding.UTF8.GetBytes(sDir);
+				byte[] bytesSDir = Encoding.UTF8.GetBytes(sDir + "\0");
 
 				retVal = setDvdAuthorDirectory(bytesSDir);
 				
@@ -227,7 +227,7 @@ namespace AlnoZa.TaldeBex
 			try
 			{
 				// The file name uses the same UTF-8 byte encoding as the directory setters.
-				byte[] bytesSFile = Encoding.UTF8.GetBytes(sFile);
+				byte[] bytesSFile = Encoding.UTF8.GetBytes(sFile + "\0");
 
 				// pId is passed by reference, so the library can write a value back into it.
 				retVal = movieAdd(bytesSFile, ref pId);

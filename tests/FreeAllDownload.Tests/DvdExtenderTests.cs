@@ -1,0 +1,52 @@
+// Tests of the DVD extender (001) as its example host joins it: a DVD made of two clips, the disc-size bar.
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using AlnoZa.AppFxApi;
+using AlnoZa.Controls;
+using DvdExtenderExample;
+using Xunit;
+
+namespace FreeAllDownload.Tests
+{
+    public class DvdExtenderTests
+    {
+        static readonly string WorkFolder = Path.Combine(Path.GetTempPath(), "DvdExtenderTests");
+
+        [Fact]
+        public void TwoClipsAreAuthoredIntoAVideoTsFolderThatTheBurnerIsStartedWith()
+        {
+            // The burner stand-in appends its arguments here.
+            string burnerLog = Path.Combine(Path.GetTempPath(), "discburner.log");
+            File.Delete(burnerLog);
+            using (ExampleHost host = new ExampleHost(WorkFolder))
+            {
+                host.Show();
+                host.AddClips();
+                host.Download();
+                string folder = (string)host.Extender.Get(Defs.PN.TEMP_FOLDER);
+                Stopwatch clock = Stopwatch.StartNew();
+                while (!File.Exists(burnerLog) && clock.Elapsed.TotalSeconds < 120)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                }
+                Assert.True(File.Exists(Path.Combine(folder, "VIDEO_TS", "VIDEO_TS.IFO")));
+                Assert.True(File.Exists(Path.Combine(folder, "VIDEO_TS", "VTS_01_1.VOB")));
+                Assert.Equal(new[] { folder.Trim('\\'), "/dvd" }, File.ReadAllLines(burnerLog));
+            }
+        }
+
+        [Fact]
+        public void TheSizeBarShowsTheTotalSize()
+        {
+            using (ExampleHost host = new ExampleHost(WorkFolder))
+            {
+                host.Extender.DoAction(Defs.ACT.NotifyTotalSize, host, 4718592f, null);
+                Assert.Equal(4718592f, host.Controls.OfType<DiscSizeBar>().Single().Value);
+            }
+        }
+    }
+}
