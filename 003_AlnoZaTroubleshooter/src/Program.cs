@@ -21,6 +21,7 @@ namespace AlnoZa.Troubleshooter
             // Both calls have to come before any window is created, or the second one throws.
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new Troubleshooter(BrareniaMain.ReadSettings("FreeAllDownload"), Logger.GetLogger("Troubleshooter")));
         }
     }
 }

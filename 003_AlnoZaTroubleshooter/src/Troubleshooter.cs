@@ -11,6 +11,7 @@ using AlnoZa.Resources;
 using AlnoZa.Utils;
 
 using AlnoZa.YouTubeResources;
+using Strings = AlnoZa.Resources.Strings;
 
 namespace AlnoZa.Troubleshooter
 {
@@ -67,20 +68,20 @@ namespace AlnoZa.Troubleshooter
 		{
 			// The proxy mode selects which stored key set feeds the connection checks; for any
 			// other mode the address is empty and the other fields stay unset.
-			NetUtils.ProxyConfiguration nUMode = (NetUtils.ProxyConfiguration)this.provider.getInt(Defs.CommonPN.PROXY_CONFIG.ToString());
-			if (nUMode == NetUtils.ProxyConfiguration.Manual)
+			NetUtils.ProxyConfiguration nUMode = (NetUtils.ProxyConfiguration)this.provider.getInt(Defs.CommonPN.UseProxy.ToString());
+			if (nUMode == NetUtils.ProxyConfiguration.ManualProxy)
 			{
-				this.proxyAddress = this.provider.getString(Defs.PN.HTTP_PROXY_ADDRESS.ToString());
-				this.proxyPort = this.provider.getString(Defs.PN.HTTP_PROXY_PORT.ToString());
-				this.proxyLogin = this.provider.getString(Defs.PN.HTTP_PROXY_LOGIN.ToString());
-				this.proxyPasswd = this.provider.getString(Defs.PN.HTTP_PROXY_PASSWORD.ToString());
+				this.proxyAddress = this.provider.getString(Defs.PN.ProxyAddress.ToString());
+				this.proxyPort = this.provider.getString(Defs.PN.ProxyPort.ToString());
+				this.proxyLogin = this.provider.getString(Defs.PN.ProxyUserName.ToString());
+				this.proxyPasswd = this.provider.getString(Defs.PN.ProxyPassword.ToString());
 			}
-			else if (nUMode == NetUtils.ProxyConfiguration.IESettings)
+			else if (nUMode == NetUtils.ProxyConfiguration.SystemProxy)
 			{
-				this.proxyAddress = this.provider.getString(Defs.PN.PROXY_ADDRESS.ToString());
-				this.proxyPort = this.provider.getString(Defs.PN.PROXY_PORT.ToString());
-				this.proxyLogin = this.provider.getString(Defs.PN.PROXY_LOGIN.ToString());
-				this.proxyPasswd = this.provider.getString(Defs.PN.PROXY_PASSWORD.ToString());
+				this.proxyAddress = this.provider.getString(Defs.PN.SystemProxyAddress.ToString());
+				this.proxyPort = this.provider.getString(Defs.PN.SystemProxyPort.ToString());
+				this.proxyLogin = this.provider.getString(Defs.PN.SystemProxyUserName.ToString());
+				this.proxyPasswd = this.provider.getString(Defs.PN.SystemProxyPassword.ToString());
 			}
 			else
 			{
@@ -127,11 +128,11 @@ namespace AlnoZa.Troubleshooter
 
 		private void CheckVersion()
 		{
-			UpdateCheckResult updateCheckResult = this.provider.get<UpdateCheckResult>(Defs.PN.UPDATE_RESULT.ToString(), UpdateCheckResult.NotAvailable);
-			this.lblVersion.Image = ((updateCheckResult == UpdateCheckResult.NotAvailable) ? Properties.Resources.ok : Properties.Resources.fail);
-			// Available means a newer version, NotAvailable means up to date; any other result is
+			UpdateCheckResult updateCheckResult = this.provider.get<UpdateCheckResult>(Defs.PN.CheckUpdateResult.ToString(), UpdateCheckResult.VersionIsUpToDate);
+			this.lblVersion.Image = ((updateCheckResult == UpdateCheckResult.VersionIsUpToDate) ? Properties.Resources.ok : Properties.Resources.fail);
+			// UpdateIsAvailable means a newer version, VersionIsUpToDate means up to date; any other result is
 			// shown as a connection error. With no stored result the default reads as up to date.
-			this.lblVersion.Text = "      " + ((updateCheckResult == UpdateCheckResult.Available) ? CommonData.NewVersionIsAvailable : ((updateCheckResult == UpdateCheckResult.NotAvailable) ? CommonData.VersionIsUpToDate : AlnoZa.YouTubeResources.Strings.InternetConnectionError));
+			this.lblVersion.Text = "      " + ((updateCheckResult == UpdateCheckResult.UpdateIsAvailable) ? CommonData.NewVersionIsAvailable : ((updateCheckResult == UpdateCheckResult.VersionIsUpToDate) ? CommonData.VersionIsUpToDate : AlnoZa.YouTubeResources.Strings.InternetConnectionError));
 			this.lblVersion.Refresh();
 		}
 
@@ -169,20 +170,20 @@ namespace AlnoZa.Troubleshooter
 				// same keys Init reads, so later runs pick them up.
 				if (!flag)
 				{
-					NetUtils.ProxyConfiguration nUMode = (NetUtils.ProxyConfiguration)this.provider.getInt(Defs.CommonPN.PROXY_CONFIG.ToString());
-					if (nUMode == NetUtils.ProxyConfiguration.Manual)
+					NetUtils.ProxyConfiguration nUMode = (NetUtils.ProxyConfiguration)this.provider.getInt(Defs.CommonPN.UseProxy.ToString());
+					if (nUMode == NetUtils.ProxyConfiguration.ManualProxy)
 					{
-						this.provider.set(Defs.PN.HTTP_PROXY_ADDRESS.ToString(), this.proxyAddress);
-						this.provider.set(Defs.PN.HTTP_PROXY_PORT.ToString(), this.proxyPort);
-						this.provider.set(Defs.PN.HTTP_PROXY_LOGIN.ToString(), this.proxyLogin);
-						this.provider.set(Defs.PN.HTTP_PROXY_PASSWORD.ToString(), this.proxyPasswd);
+						this.provider.set(Defs.PN.ProxyAddress.ToString(), this.proxyAddress);
+						this.provider.set(Defs.PN.ProxyPort.ToString(), this.proxyPort);
+						this.provider.set(Defs.PN.ProxyUserName.ToString(), this.proxyLogin);
+						this.provider.set(Defs.PN.ProxyPassword.ToString(), this.proxyPasswd);
 					}
-					else if (nUMode == NetUtils.ProxyConfiguration.IESettings)
+					else if (nUMode == NetUtils.ProxyConfiguration.SystemProxy)
 					{
-						this.provider.set(Defs.PN.PROXY_ADDRESS.ToString(), this.proxyAddress);
-						this.provider.set(Defs.PN.PROXY_PORT.ToString(), this.proxyPort);
-						this.provider.set(Defs.PN.PROXY_LOGIN.ToString(), this.proxyLogin);
-						this.provider.set(Defs.PN.PROXY_PASSWORD.ToString(), this.proxyPasswd);
+						this.provider.set(Defs.PN.SystemProxyAddress.ToString(), this.proxyAddress);
+						this.provider.set(Defs.PN.SystemProxyPort.ToString(), this.proxyPort);
+						this.provider.set(Defs.PN.SystemProxyUserName.ToString(), this.proxyLogin);
+						this.provider.set(Defs.PN.SystemProxyPassword.ToString(), this.proxyPasswd);
 					}
 					if (this.OnProxyChanged != null)
 					{

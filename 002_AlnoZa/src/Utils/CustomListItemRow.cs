@@ -1,0 +1,7 @@
+namespace AlnoZa.Utils
+{
+    /// <summary>A row of a custom list (the kind of entry a CustomListItem holds).</summary>
+    public class CustomListItemRow
+    {
+    }
+}
