@@ -57,6 +57,20 @@ namespace FreeAllDownload
 
         #endregion //Form's member variables
 
+        #region Form's constructor
+
+        /// <summary>
+        /// Creates the form for the given main window, which it opens beside.
+        /// </summary>
+        public HistoryForm(System.Windows.Forms.Form main)
+        {
+            InitializeComponent();
+            m_Main = main;
+            m_ItemsToRemove = new List<DliItem>();
+        }
+
+        #endregion //Form's constructor
+
         #region Form's properties
 
         /// <summary>
@@ -238,7 +252,7 @@ namespace FreeAllDownload
                 return;
             }
 			DliItemComparer comparer = new DliItemComparer();
-			comparer.SortOrder = System.Windows.Forms.SortOrder.Descending;
+			comparer.SetSortOrder(System.Windows.Forms.SortOrder.Descending);
 			comparer.SetSortType(MediaFormatHelper.SortType.ByDownloadDate);
             (historyItems as List<DliItem>).Sort(comparer);
 

@@ -92,9 +92,9 @@ namespace FreeAllDownload
                     BuildM3uPlaylist();
                 }
 
-                Rk9ISiGuse.DoAction(Defs.ACT.OnAllItemsComplete, this, GetCompletedVideoFiles(), GetSelectedPreset(), null);
+                m_pExtender.DoAction(Defs.ACT.OnAllItemsComplete, this, GetCompletedVideoFiles(), GetSelectedPreset(), null);
 
-                string outputFolder = Rk9ISiGuse.Get(Defs.PN.OutputFolder) as string;
+                string outputFolder = m_pExtender.Get(Defs.PN.OutputFolder) as string;
 
                 if (!string.IsNullOrEmpty(outputFolder) && Directory.Exists(outputFolder))
                 {
@@ -184,9 +184,9 @@ namespace FreeAllDownload
                     if (!bUseCookies)
                     {
                         DialogResult result = MessageBox.Show(this,
-                                GetCookiesPromptText().Replace(StringTable.StringResources2.N1mX7xnWqy(6656),
+                                ((string)GetUseCookiesMessage()).Replace(StringTable.StringResources2.N1mX7xnWqy(6656),
                                         StringTable.StringResources2.N1mX7xnWqy(6664)),
-                                GetCookiesPromptCaption(), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
+                                (string)GetInformationText(), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
 
                         if (result == DialogResult.Yes)
                         {
@@ -218,7 +218,7 @@ namespace FreeAllDownload
 
                         if (ShowUpdatePrompt())
                         {
-                            SetTimerUrl(urlTimer, dliItem.Url);
+                            SetTimerTag(urlTimer, dliItem.Url);
                             urlTimer.Start();
                             RemoveItemById(itemId);
                             ShowWaitForm();
@@ -230,17 +230,17 @@ namespace FreeAllDownload
                     ReportProxyError(103007u, dliItem.Url);
                 }
 
-                string errorMessage = GetErrorMessage(itemInfo.LastError);
+                string errorMessage = MediaDownloader.DownloadHelpers.GetErrorMessage(itemInfo.LastError);
 
                 if (string.IsNullOrEmpty(errorMessage))
                 {
-                    errorMessage = GetDefaultErrorMessage();
+                    errorMessage = (string)GetDownloadingErrorMessage();
                 }
 
                 // A multi-item URL matching the pattern is removed and re-added; the URL is copied
                 // first because the item is removed before AddUrls runs.
                 if (dliItem.IsMultiItem
-                    && UrlMatches(dliItem.Url, StringTable.StringResources2.N1mX7xnWqy(6670))
+                    && StringContains(dliItem.Url, StringTable.StringResources2.N1mX7xnWqy(6670))
                     && itemInfo.UrlType != -5)
                 {
                     if (!bUseCookies)
@@ -263,7 +263,7 @@ namespace FreeAllDownload
             // the item is still stamped and marked failed.
             if (itemInfo != null)
             {
-                ReportItemError(dliItem, itemInfo.LastError, GetDefaultErrorMessage());
+                MediaDownloader.DownloadHelpers.ApplyErrorStatus(dliItem, itemInfo.LastError, GetDownloadingErrorMessage());
             }
 
             dliItem.State = DliItem.ItemState.Failed;

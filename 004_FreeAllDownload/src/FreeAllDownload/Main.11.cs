@@ -228,11 +228,11 @@ if (!MediaDownloader.DownloadHelpers.TryGetItemInfo(item, out dliInfo))
 return false;
 // A multi-item with no checked sub-items cannot start. The message is shown only when the user
 // started it, so automatic starts fail silently.
-if (dliInfo.CheckedSubItems == 0 && item.IsMultiItem)
+if (dliInfo.CheckedSubItems.Count == 0 && item.IsMultiItem)
 {
 if (userStart)
 {
-MessageBoxEx.Show(this, String.Format(Resource.Translation.Resource.STR_VIDEO_HAS_NO_FORMATS,
+MessageBoxEx.Show(this, String.Format(AlnoZa.YouTubeResources.Strings.STR_VIDEO_HAS_NO_FORMATS,
 mediaHandlersManager.AllSupportedHosts), Text,
 MessageBoxButtons.OK, MessageBoxIcon.Information);
 }

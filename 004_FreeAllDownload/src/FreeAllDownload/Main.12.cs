@@ -32,7 +32,7 @@ namespace FreeAllDownload
                 {
                     // Only items that are running or still pending contribute; everything else is
                     // skipped and adds nothing to the total.
-                    if (!IsItemInProgress(item) && !PendingItems.Contains(item))
+                    if (!DownloadHelpers.IsItemInProgress(item) && !PendingItems.Contains(item))
                     {
                         continue;
                     }
@@ -59,7 +59,7 @@ namespace FreeAllDownload
                     float progress;
                     // A pending item that is not in progress counts as fully done at 100, so its
                     // whole weight is added.
-                    if (!IsItemInProgress(item))
+                    if (!DownloadHelpers.IsItemInProgress(item))
                     {
                         progress = 100f;
                     }
@@ -96,7 +96,7 @@ namespace FreeAllDownload
             }
             // An empty or null message falls back to the default error text. The item is marked
             // Failed only after the error is shown.
-            ShowItemError(i, (i.UserData as DliItemInfo).LastError, string.IsNullOrEmpty(message) ? GetDefaultErrorText() : message);
+            DownloadHelpers.ApplyErrorStatus(i, (i.UserData as DliItemInfo).LastError, string.IsNullOrEmpty(message) ? (string)GetDownloadingErrorMessage() : message);
             i.State = DliItem.ItemState.Failed;
         }
 
@@ -335,7 +335,7 @@ namespace FreeAllDownload
                 return;
             }
 
-            webBanner.LinkText = FormatLinkText(GetUpgradeLinkText(), SUBSCRIPTION_PRICE);
+            webBanner.LinkText = string.Format(AlnoZa.YouTubeResources.Strings.SubscriptionLinkText, SUBSCRIPTION_PRICE);
             webBanner.Parent = this;
             webBanner.Visible = true;
             webBanner.showBanner(lnk, delayInMs, 0);
@@ -364,7 +364,7 @@ namespace FreeAllDownload
                 return folder;
             }
 
-            if (TextEquals(GetSelectedPreset().Category.ToLower(), StringTable.StringResources2.GetString(9628)))
+            if (AreStringsEqual(GetSelectedPreset().Category.ToLower(), StringTable.StringResources2.GetString(9628)))
             {
                 return folder;
             }
@@ -377,7 +377,7 @@ namespace FreeAllDownload
             // The Music folder replaces the Videos folder only when an audio-only preset is
             // selected outside the excluded category and the folder equals the Videos folder.
             // Every other case keeps the given folder.
-            if (!PathEquals(FileUtils.GetMyVideoFolderPath(), folder))
+            if (!StringsEqual(FileUtils.GetMyVideoFolderPath(), folder))
             {
                 return folder;
             }

@@ -5,8 +5,10 @@ using System.Threading;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using AlnoZa.AppFx;
+using AlnoZa.DialogForms;
 using AlnoZa.AppFxApi;
 using AlnoZa.Utils;
+using DLang = AlnoZa.YouTubeResources.Strings;
 using AlnoZa.Controls;
 using AlnoZa.VideoUtils;
 using AlnoZa.Presets;
@@ -114,7 +116,7 @@ namespace FreeAllDownload
             NativeDownloader.setProperty(NativeDownloader.s_pszConfig_instagramType,
                 GetProvider().getInt(Defs.PN.LastPresetIndex.ToString()).ToString()); // LastUsedPresetIndex
 
-            Boolean Show3DFormats = GetProvider().Get(PropertyNames.Show3DFormats.ToString(), false);
+            Boolean Show3DFormats = GetProvider().get(PropertyNames.Show3DFormats.ToString(), false);
 
             // The native option takes "0" when 3D formats are shown and "1" when they are hidden.
             NativeDownloader.setProperty(NativeDownloader.s_pszConfig_optionsShow3DFormats, Show3DFormats ? "0" : "1");
@@ -226,7 +228,7 @@ namespace FreeAllDownload
 
                                 el_info.LastError = (uint)result;
                                 el_info.DownloadSpeed = 0;
-                                SetDLILastError(DLI, el_info.LastError, DLang.fRead_the_info_file__Line__34_Text);
+                                MediaDownloader.DownloadHelpers.ApplyErrorStatus(DLI, el_info.LastError, DLang.fRead_the_info_file__Line__34_Text);
                                 DLI.State = DliItem.ItemState.Failed;
 
                                 itemView.Refresh(true);
@@ -335,7 +337,7 @@ namespace FreeAllDownload
                                 el_info.LastErrorMessage = szMessage;
                             }
 
-                            SetDLILastError(DLI, el_info.LastError, DLang.fMissed_Link__Line__43_Text);
+                            MediaDownloader.DownloadHelpers.ApplyErrorStatus(DLI, el_info.LastError, DLang.fMissed_Link__Line__43_Text);
                             DLI.State = DliItem.ItemState.Failed;
                         }
                         else
@@ -419,11 +421,11 @@ namespace FreeAllDownload
                         if (Log != null)
                         {
                             UpdateEmptyState();
-                            Flush();
+                            FlushLog();
                         }
                         else
                         {
-                            NotifyDialog(this);
+                            RefreshControl(this);
                         }
                     }
                 }
@@ -499,7 +501,7 @@ namespace FreeAllDownload
 
                 // A duplicate is asked about only while it is not in the download queue. A match
                 // that is already queued is skipped and the search goes on.
-                if (downloadQueue.items.IndexOf(DLI1) >= 0)
+                if (downloadQueue.Items.IndexOf(DLI1) >= 0)
                     continue;
 
                 ConfirmPasteAddedUrls(url, DLI1.Title);

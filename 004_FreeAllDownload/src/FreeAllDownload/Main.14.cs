@@ -43,7 +43,7 @@ namespace FreeAllDownload
 
             for (int index = 0; index < parts.Length; index++)
             {
-                url = (string)g1Cu8INaxDOf2b0Cc5Q(parts[index]);
+                url = (string)DecodeUrl(parts[index]);
                 if (IsTextEmpty(url))
                 {
                     continue;
@@ -170,7 +170,7 @@ namespace FreeAllDownload
                     || (CommandLineHelper.AutoDownload && (!IsTextEmpty(CommandLineHelper.Urls) || !IsTextEmpty(CommandLineHelper.UrlsFilePath)))
                     || IsBusy)
                 {
-                    lsom587M5D(item);
+                    insert(item);
                     ProcessSelectedItems(item);
                 }
             }
@@ -205,18 +205,18 @@ namespace FreeAllDownload
                 // window stays open for items that are still running.
                 if (!HasActiveItems() && CommandLineHelper.Exit)
                 {
-                    GtmDHtfZAgB73ib6YGr();
+                    ExitApplication();
                 }
             }
 
             // The dummy extender has nothing to update, so the size estimate is not computed for
             // it.
-            if (this.Rk9ISiGuse is AlnoZa.AppFxApi.DummyExtender)
+            if (this.m_pExtender is AlnoZa.AppFxApi.DummyExtender)
             {
                 return;
             }
 
-            this.Rk9ISiGuse.DoAction(AlnoZa.AppFxApi.Defs.ACT.UpdateSize, this, EstimateDownloadSizeMb(), null, null);
+            this.m_pExtender.DoAction(AlnoZa.AppFxApi.Defs.ACT.UpdateSize, this, EstimateDownloadSizeMb(), null, null);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -255,7 +255,7 @@ namespace FreeAllDownload
                 return;
             }
 
-            if (IsControlShown(this.lafoJD4Mse))
+            if (IsControlShown(this.ActionButton))
             {
                 return;
             }
@@ -279,7 +279,7 @@ namespace FreeAllDownload
                         (subItem.UserData as DliItemInfo).DownloadSpeed = speed;
                     }
 
-                    totalProgress = B6vPfJNMdbJNBu7wsPE(item, GetProvider().getBool(PropertyNames.ConversionNeeded.ToString()));
+                    totalProgress = MediaDownloader.DownloadHelpers.GetProgressPercent(item, GetProvider().getBool(PropertyNames.ConversionNeeded.ToString()));
                     item.Progress = totalProgress;
                     // The status shows the overall playlist percentage, formatted in the current
                     // culture.
@@ -297,7 +297,7 @@ namespace FreeAllDownload
                 }
             }
 
-            gSIEOK58iZ(false);
+            UpdateProgress(false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -79,7 +79,7 @@ namespace FreeAllDownload
             itemView.Refresh(true);
 
             UpdateEmptyState();
-            RefreshStatus();
+            UpdateProgress();
         } // AddCompletedItem
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -185,7 +185,7 @@ namespace FreeAllDownload
             else
             {
                 // Progress updates are suppressed entirely while this control is shown.
-                if (IsControlShown(lafoJD4Mse))
+                if (IsControlShown(ActionButton))
                     return;
 
                 // Only values in the range (0, 100] are shown. Zero, negative and overshooting
@@ -205,7 +205,7 @@ namespace FreeAllDownload
 
                         item.Progress = (float)progress;
 
-                        SetConversionActive(false);
+                        UpdateProgress(false);
                     }
                     else
                     {
@@ -215,7 +215,7 @@ namespace FreeAllDownload
 
                         // For a multi-item, the parent row shows the raw percentage and the
                         // sub-item row shows the aggregate value.
-                        float fullProgress = GetProgressForConversion(item, GetProvider().getBool(PropertyNames.ConversionNeeded.ToString()));
+                        float fullProgress = MediaDownloader.DownloadHelpers.GetProgressPercent(item, GetProvider().getBool(PropertyNames.ConversionNeeded.ToString()));
 
                         // A negative aggregate is clamped to 0 for the bar, while the status text
                         // still shows the raw value.

@@ -30,7 +30,7 @@ namespace FreeAllDownload
 			List<string> lines = new List<string>();
 			if (!IsTextEmpty(info))
 			{
-				lines = new List<string>(SplitText(info, ToStringArray(separators), StringSplitOptions.RemoveEmptyEntries));
+				lines = new List<string>((string[])SplitText(info, separators.ToArray(), StringSplitOptions.RemoveEmptyEntries));
 			}
 			string title = null;
 			string user = null;
@@ -56,40 +56,40 @@ namespace FreeAllDownload
 
 			// Metadata lines come first and each starts with '$'; the first line without it ends
 			// the scan, so later lines are never read as title, user or thumbnail.
-			for (int i = 0; i < CountOf(lines); i++)
+			for (int i = 0; i < GetStringCount(lines); i++)
 			{
 				if (CharAt(lines[i], 0) != '$')
 				{
 					break;
 				}
-				if (StartsWithText(lines[i], StringLookup.Get(11626)))
+				if (MediaDownloader.DownloadHelpers.StartsWithText(lines[i], StringLookup.Get(11626)))
 				{
-					int pos = IndexOfText(lines[i], StringLookup.Get(11642));
+					int pos = MediaDownloader.DownloadHelpers.IndexOfText(lines[i], StringLookup.Get(11642));
 					if (pos != -1)
 					{
 						// The value starts one character after the separator, which assumes a
 						// single-character separator.
-						title = (string)SubstringFrom(lines[i], pos + 1);
+						title = (string)VersionInfo.SubstringFrom(lines[i], pos + 1);
 					}
 				}
-				else if (StartsWithText(lines[i], StringLookup.Get(11648)))
+				else if (MediaDownloader.DownloadHelpers.StartsWithText(lines[i], StringLookup.Get(11648)))
 				{
-					int pos = IndexOfText(lines[i], StringLookup.Get(11662));
+					int pos = MediaDownloader.DownloadHelpers.IndexOfText(lines[i], StringLookup.Get(11662));
 					if (pos != -1)
 					{
-						user = (string)SubstringFrom(lines[i], pos + 1);
+						user = (string)VersionInfo.SubstringFrom(lines[i], pos + 1);
 					}
 				}
-				else if (StartsWithText(lines[i], StringLookup.Get(11668)))
+				else if (MediaDownloader.DownloadHelpers.StartsWithText(lines[i], StringLookup.Get(11668)))
 				{
-					int pos = IndexOfText(lines[i], StringLookup.Get(11684));
+					int pos = MediaDownloader.DownloadHelpers.IndexOfText(lines[i], StringLookup.Get(11684));
 					if (pos != -1)
 					{
-						thumbnailUrl = (string)SubstringFrom(lines[i], pos + 1);
+						thumbnailUrl = (string)VersionInfo.SubstringFrom(lines[i], pos + 1);
 					}
 					// Runs even when no separator was found, so the check may see a null thumbnail
 					// URL.
-					if (StartsWithText(thumbnailUrl, StringLookup.Get(11690)))
+					if (MediaDownloader.DownloadHelpers.StartsWithText(thumbnailUrl, StringLookup.Get(11690)))
 					{
 						thumbnailUrl = (string)ConcatText(StringLookup.Get(11698), thumbnailUrl);
 					}
@@ -111,14 +111,14 @@ namespace FreeAllDownload
 			{
 				return;
 			}
-			UpdateItemDetails(item);
+			MediaDownloader.DownloadHelpers.LoadItemThumbnail(item);
 
 			if (GetTextLength(playlistText) > 0)
 			{
-				playlistUrls = new List<string>(SplitText(playlistText, ToStringArray(separators), StringSplitOptions.RemoveEmptyEntries));
+				playlistUrls = new List<string>((string[])SplitText(playlistText, separators.ToArray(), StringSplitOptions.RemoveEmptyEntries));
 			}
 
-			if (CountOf(playlistUrls) > 0)
+			if (GetStringCount(playlistUrls) > 0)
 			{
 				item.Kind = DliItem.ItemKind.Playlist;
 				// Unlike the earlier assignment, this one sets the title even when it is empty or
@@ -126,7 +126,7 @@ namespace FreeAllDownload
 				item.Title = title;
 				item.User = user;
 				(item.UserData as DliItemInfo).InfoDetectedSuccessfully = true;
-				item.SelectedFormat = (string)FormatText(StringLookup.Get(11734), GetPlaylistFormatName(), CountOf(playlistUrls), GetProductName());
+				item.SelectedFormat = (string)FormatThreeValues(StringLookup.Get(11734), GetPlaylistFormatName(), GetStringCount(playlistUrls), ProductFullName);
 				AddPlaylistEntries(item, playlistUrls, item.Thumbnail);
 				item.State = DliItem.ItemState.Ready;
 				RefreshStartupState();
@@ -146,15 +146,15 @@ namespace FreeAllDownload
 				}
 				if (startDownload)
 				{
-					PrepareItemForDownload(item);
+					insert(item);
 					ProcessSelectedItems(item);
 				}
 				// The size update is skipped when the extender is only a placeholder.
-				if (Rk9ISiGuse is DummyExtender)
+				if (m_pExtender is DummyExtender)
 				{
 					return;
 				}
-				Rk9ISiGuse.DoAction(Defs.ACT.UpdateSize, this, EstimateDownloadSizeMb(), null, null);
+				m_pExtender.DoAction(Defs.ACT.UpdateSize, this, EstimateDownloadSizeMb(), null, null);
 				return;
 			}
 
@@ -164,14 +164,14 @@ namespace FreeAllDownload
 			// generic default.
 			if (IsTextEmpty(itemInfo.LastErrorMessage))
 			{
-				string errorMessage = (string)GetErrorMessage(itemInfo.LastError);
+				string errorMessage = MediaDownloader.DownloadHelpers.GetErrorMessage(itemInfo.LastError);
 				if (IsTextEmpty(errorMessage))
 				{
-					errorMessage = (string)GetDefaultErrorMessage();
+					errorMessage = (string)GetDownloadingErrorMessage();
 				}
 				itemInfo.LastErrorMessage = errorMessage;
 			}
-			ReportItemError(item, itemInfo.LastError, GetDefaultErrorMessage());
+			MediaDownloader.DownloadHelpers.ApplyErrorStatus(item, itemInfo.LastError, GetDownloadingErrorMessage());
 
 			if (GetProvider().get<int>(PropertyNames.EnableTestLogs.ToString(), 0) == 1)
 			{
@@ -301,7 +301,7 @@ namespace FreeAllDownload
 			CheckedMessageBox messageBox = new CheckedMessageBox(this);
 			bool dontAskAgain = false;
 			ShowAndActivateWindow();
-			DialogResult answer = messageBox.Show((string)GetMessageBoxCaption(), (string)GetPasteAsPlaylistText(), (string)GetDontAskAgainText(), ref dontAskAgain);
+			DialogResult answer = messageBox.Show((string)GetInformationText(), (string)GetPasteAsPlaylistText(), (string)GetDontAskAgainText2(), ref dontAskAgain);
 			// The answer is stored even if "don't ask again" is unchecked, and the caller gets the
 			// stored value back.
 			GetProvider().set(PropertyNames.PasteVideoAsPlaylist.ToString(), answer == DialogResult.Yes);
@@ -321,14 +321,14 @@ namespace FreeAllDownload
 			string text = "";
 			if (IsTextEmpty(addedUrls))
 			{
-				text = (string)FormatMessage(StringLookup.Get(11968), new object[] { GetProductName(), urls, GetMessageDetails(), GetMessageHint() });
+				text = (string)FormatWithArray(StringLookup.Get(11968), new object[] { ProductFullName, urls, GetMessageDetails(), GetMessageHint() });
 			}
 			else
 			{
-				text = (string)FormatMessage(StringLookup.Get(12006), new object[] { GetProductName(), addedUrls, urls, GetMessageDetails(), GetMessageHint() });
+				text = (string)FormatWithArray(StringLookup.Get(12006), new object[] { ProductFullName, addedUrls, urls, GetMessageDetails(), GetMessageHint() });
 			}
 			ShowAndActivateWindow();
-			DialogResult answer = messageBox.Show((string)GetMessageBoxCaption(), text, (string)GetDontAskAgainText(), ref dontAskAgain);
+			DialogResult answer = messageBox.Show((string)GetInformationText(), text, (string)GetDontAskAgainText2(), ref dontAskAgain);
 			GetProvider().set(PropertyNames.PasteAddedUrls.ToString(), answer == DialogResult.Yes);
 			GetProvider().set(PropertyNames.AskToPasteAddedUrls.ToString(), !dontAskAgain);
 		}

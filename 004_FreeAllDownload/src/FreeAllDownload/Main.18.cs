@@ -25,7 +25,7 @@ namespace FreeAllDownload
 
                 UpdateProxySettings();
             }
-            UOamad6VOs(StringTable.StringResources2.N1mX7xnWqy(12090), item);
+            LogItems(StringTable.StringResources2.N1mX7xnWqy(12090), item);
             LogCurrentPreset();
 
             List<DliItem> list = new List<DliItem>();
@@ -66,8 +66,8 @@ namespace FreeAllDownload
                     ulong num;
                     if (!HasEnoughDiskSpace(null, out num))
                     {
-                        string text1 = (string)iaptTKNVaw7SVPardGx(ReplaceText(I54m89PP9nE2YZhdIlY(), StringTable.StringResources2.N1mX7xnWqy(12110), StringTable.StringResources2.N1mX7xnWqy(12118)), Uk5yZpPWHtRxYRvZ07O(num, false), Path.GetPathRoot(getOutputFolder()));
-                        MessageBox.Show(text1, (string)cGp3oUfvoC6TEj85hJj(), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        string text1 = (string)FormatTwoValues(ReplaceText(Properties.Resources.downloadingManager_SpaceNotEnuogh, StringTable.StringResources2.N1mX7xnWqy(12110), StringTable.StringResources2.N1mX7xnWqy(12118)), DownloadHelpers.FormatFileSize(num, false), Path.GetPathRoot(getOutputFolder()));
+                        MessageBox.Show(text1, (string)GetInformationText(), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         // When space is short, the whole list is cleared, which also removes the
                         // rows that were just added to PendingItems.
                         ClearDownloads(null);
@@ -218,7 +218,7 @@ namespace FreeAllDownload
             {
                 BrareniaMain.Log.Debug(StringTable.StringResources2.N1mX7xnWqy(12230));
             }
-            UOamad6VOs(StringTable.StringResources2.N1mX7xnWqy(12260), e);
+            LogItems(StringTable.StringResources2.N1mX7xnWqy(12260), e);
             if (e != null)
             {
                 DeleteItemFiles(e, true);
@@ -228,10 +228,10 @@ namespace FreeAllDownload
                 CreateDownloadHelper().RemoveAllTasks();
                 CreateConverter().removeAllTasks();
                 // Waits one second after the tasks are removed and before their files are deleted.
-                dJBQBRfLFqpWAP9Q58j(1000);
+                SleepThread(1000);
                 foreach (DliItem current in itemView.Items)
                 {
-                    if (zs6jEwrhvJrwx4aYgDK(current))
+                    if (DownloadHelpers.IsItemInProgress(current))
                     {
                         DliItemInfo dliItemInfo = current.UserData as DliItemInfo;
                         if (!current.IsMultiItem)
@@ -259,7 +259,7 @@ namespace FreeAllDownload
                             {
                                 // Only checked sub items that pass the same test as their parent
                                 // have their files deleted.
-                                if (zs6jEwrhvJrwx4aYgDK(subItem))
+                                if (DownloadHelpers.IsItemInProgress(subItem))
                                 {
                                     DliItemInfo subItemInfo = subItem.UserData as DliItemInfo;
                                     try
@@ -343,7 +343,7 @@ namespace FreeAllDownload
             {
                 BrareniaMain.Log.Debug(StringTable.StringResources2.N1mX7xnWqy(12434));
             }
-            UOamad6VOs(StringTable.StringResources2.N1mX7xnWqy(12468), e);
+            LogItems(StringTable.StringResources2.N1mX7xnWqy(12468), e);
             // A null item resumes every paused row. A given item is only resumed if it is paused;
             // any other state does nothing.
             if (e == null)
@@ -352,13 +352,13 @@ namespace FreeAllDownload
                 {
                     if (current.State == DliItem.ItemState.Paused)
                     {
-                        CLsfoDRfik(current);
+                        ResumeDownload(current);
                     }
                 }
             }
             else if (e.State == DliItem.ItemState.Paused)
             {
-                CLsfoDRfik(e);
+                ResumeDownload(e);
             }
             UpdateMenuStates();
             if (BrareniaMain.Log.IsDebugEnabled)

@@ -45,7 +45,7 @@ namespace FreeAllDownload
 			{
 				Log.Debug(StringTable.StringResources2.GetString(12518));
 			}
-			LogItemAction(StringTable.StringResources2.GetString(12550), item);
+			LogItems(StringTable.StringResources2.GetString(12550), item);
 			// A null item means every downloading item in the view is paused.
 			if (item != null)
 			{
@@ -81,7 +81,7 @@ namespace FreeAllDownload
 			Log.Debug(StringTable.StringResources2.GetString(12612));
 			if (itemsToRemove == null)
 			{
-				LogItemAction(StringTable.StringResources2.GetString(12646), null);
+				LogItems(StringTable.StringResources2.GetString(12646), null);
 				if (!CreateDownloadHelper().IsFinished)
 				{
 					CreateDownloadHelper().RemoveAllTasks();	
@@ -99,7 +99,7 @@ namespace FreeAllDownload
 				itemsToRemove = new List<DliItem>();
 				foreach (DliItem item in itemView.Items)
 				{
-					if (!downloadQueue.items.Contains(item))
+					if (!downloadQueue.Items.Contains(item))
 					{
 						itemsToRemove.Add(item);
 					}
@@ -150,7 +150,7 @@ namespace FreeAllDownload
 				Log.Debug(StringTable.StringResources2.GetString(12662) + resetMixedPriorities);
 			}
 			UpdateEmptyState();
-			UpdateUIToDownloadingStateChanged();
+			UpdateMenuStates();
 			if (itemView.Items.Count == 0)
 			{
 				StatusTimer.Enabled = true;
@@ -166,7 +166,7 @@ namespace FreeAllDownload
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void RemoveItem(DliItem item, bool started = false)
 		{
-			LogItemAction(StringTable.StringResources2.GetString(12596), item);
+			LogItems(StringTable.StringResources2.GetString(12596), item);
 
 			DliItemInfo info;
 			if (DownloadHelpers.TryGetItemInfo(item, out info)
@@ -178,7 +178,7 @@ namespace FreeAllDownload
 			}
 			if (!GetProvider().getBool(PropertyNames.SaveCover.ToString()))
 			{
-				DeleteItemThumbnail(item);
+				DownloadHelpers.DeleteItemArtworkFiles(item);
 			}
 			ClearThumbnailInFormatsFormIfNeed(item);
 
@@ -225,11 +225,11 @@ namespace FreeAllDownload
 			itemView.Items.Remove(item, started);
 			itemView.Refresh(true);
 
-			downloadQueue.items.Remove(item);
-			downloadQueue.pendingItems.Remove(item);
+			downloadQueue.Items.Remove(item);
+			downloadQueue.PendingItems.Remove(item);
 			// The current item becomes the last remaining queued item, or null when the queue is
 			// empty; it is then cleared again if that item is no longer shown in the view.
-			downloadQueue.CurrentItem = downloadQueue.items.Count == 0 ? null : downloadQueue.items[downloadQueue.items.Count - 1];
+			downloadQueue.CurrentItem = downloadQueue.Items.Count == 0 ? null : downloadQueue.Items[downloadQueue.Items.Count - 1];
 			if (!itemView.Items.Contains(downloadQueue.CurrentItem))
 			{
 				downloadQueue.CurrentItem = null;
@@ -440,7 +440,7 @@ private void OnRefreshTimerTick(object sender, EventArgs e)
 		{	
 			Log.Debug(StringTable.StringResources2.GetString(12842));
 			
-			lock (Uc6qUVAoum)
+			lock (pendingState)
 			{
 				DliItem checkedPlaylist = state as DliItem;
 				if (checkedPlaylist != null)
@@ -464,7 +464,7 @@ private void OnRefreshTimerTick(object sender, EventArgs e)
 							break;
 						}
 						
-						SetDownloadOutputFolder(item);
+						QueueItemDownload(item);
 					}
 				}
 			}

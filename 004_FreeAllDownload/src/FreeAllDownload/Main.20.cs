@@ -105,7 +105,7 @@ namespace FreeAllDownload
 		{
 			if (e.IsMultiItem)
 			{
-				float allPercent = getProgressForItem(e, GetProvider().getBool(PropertyNames.ConversionNeeded.ToString()));
+				float allPercent = MediaDownloader.DownloadHelpers.GetProgressPercent(e, GetProvider().getBool(PropertyNames.ConversionNeeded.ToString()));
 				// Negative aggregate progress shows as 0, but the status text still carries the
 				// raw value.
 				e.Progress = (allPercent > 0 ? allPercent : 0);
@@ -119,7 +119,7 @@ namespace FreeAllDownload
 			// is it paused.
 			foreach (DliItem e in itemView.Items)
 			{
-				if (IsItemActive(e) && e.State != DliItem.ItemState.Paused)
+				if (MediaDownloader.DownloadHelpers.IsItemActive(e) && e.State != DliItem.ItemState.Paused)
 					return;
 			}
 			PauseProgress();
@@ -150,7 +150,7 @@ namespace FreeAllDownload
             // other selected item, the answer is false even if an earlier item matched.
             foreach (DliItem di in itemView.SelectedItems)
             {
-                if (downloadQueue.items.Contains(di))
+                if (downloadQueue.Items.Contains(di))
                     continue;
 
                 DliItemInfo itemInfo;

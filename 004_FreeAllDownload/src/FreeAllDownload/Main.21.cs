@@ -29,14 +29,14 @@ namespace FreeAllDownload
 			// are not yet queued.
 			foreach (DliItem item in itemView.SelectedItems)
 			{
-				if (IsItemBusy(item))
+				if (item.IsBusy)
 				{
 					return false;
 				}
 
 				// The result turns true only when at least one selected item is missing from the
 				// queue; an empty selection gives false.
-				if (downloadQueue.items.Contains(item) == false)
+				if (downloadQueue.Items.Contains(item) == false)
 				{
 					result = true;
 				}
@@ -168,7 +168,7 @@ namespace FreeAllDownload
 			menuItem = new ToolStripMenuItem();
 			// Names are numbered from one by the count of existing entries, so each new entry gets
 			// the next number while the menu is being rebuilt.
-			menuItem.Name = String.Format(u6eIFPecuP, SelectAllMenuItem.DropDownItems.Count + 1);
+			menuItem.Name = String.Format(UPDATE_URL_STUB, SelectAllMenuItem.DropDownItems.Count + 1);
 			menuItem.Size = new Size(164, 22);
 			menuItem.Text = text;
 		}
@@ -216,14 +216,14 @@ namespace FreeAllDownload
 				Log.Info(StringTable.StringResources2.N1mX7xnWqy(13396));
 			}
 
-			LoadQueue(downloadQueue);
+			downloadQueue.LoadTempFile();
 
 			// Refresh on count change is held off during the reload so the view is refreshed once
 			// afterwards, not per item.
 			itemView.RefreshUpdateOnItemCountChanged = false;
 			if (reloadItems)
 			{
-				ReloadItems();
+				DownloadNextListedUrl();
 			}
 			itemView.RefreshUpdateOnItemCountChanged = true;
 
@@ -244,28 +244,28 @@ namespace FreeAllDownload
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void ClearAllItems()
 		{
-			foreach (DliItem item in downloadQueue.items)
+			foreach (DliItem item in downloadQueue.Items)
 			{
 				// Every queued item is cancelled, including ones not shown in the view, which are
 				// then skipped for removal.
-				CancelItem(item);
+				SetItemState(item, false);
 
 				if (itemView.Items.IndexOf(item) < 0)
 				{
 					continue;
 				}
 
-				DetachItem(item);
+				ClearThumbnailInFormatsFormIfNeed(item);
 				itemView.Items.Remove(item, false);
 				FinishedItems.Remove(item);
 				PendingItems.Remove(item);
 			}
 
-			ClearQueueItems(downloadQueue);
+			ClearDliList(downloadQueue.Items);
 
-			foreach (DliItem item in downloadQueue.pendingItems)
+			foreach (DliItem item in downloadQueue.PendingItems)
 			{
-				CancelItem(item);
+				SetItemState(item, false);
 			}
 
 			// Records when history was cleared before applying the clear interval.
@@ -274,7 +274,7 @@ namespace FreeAllDownload
 
 			itemView.Refresh();
 
-			ClearPendingQueue(downloadQueue);
+			downloadQueue.Reset();
 			downloadQueue.SaveItems(true);
 
 			UpdateEmptyState();

@@ -1,4 +1,5 @@
 using AlnoZa.AppFx;
+using AlnoZa.DialogForms;
 using AlnoZa.Utils;
 using System;
 using System.Collections.Generic;
@@ -29,7 +30,7 @@ namespace FreeAllDownload
                     // Titles are joined with NEW_LINE, with no separator before the first one. Any
                     // clipboard error is swallowed.
                     if (!string.IsNullOrEmpty(url))
-                        url += NEW_LINE;
+                        url += Environment.NewLine;
                     url += di.Title;
                 }
                 MiscFcns.CopyTextToClipboard(url);
@@ -53,7 +54,7 @@ namespace FreeAllDownload
                 {
                     // The URLs are joined the same way as the titles above.
                     if (!string.IsNullOrEmpty(url))
-                        url += NEW_LINE;
+                        url += Environment.NewLine;
                     url += di.Url;
                 }
                 MiscFcns.CopyTextToClipboard(url);
@@ -201,9 +202,9 @@ namespace FreeAllDownload
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void miOpenLinkFile_Click(object sender, EventArgs e)
         {
-            if (this.L7noka3u86.ShowDialog(this) == DialogResult.OK)
+            if (this.openDialog.ShowDialog(this) == DialogResult.OK)
             {
-                this.StartDownloadFromUrl(this.L7noka3u86.FileName, false, false);
+                this.StartDownloadFromUrl(this.openDialog.FileName, false, false);
             }
         }
 
@@ -216,7 +217,7 @@ namespace FreeAllDownload
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void miClearListExceptDownloading_Click(object sender, EventArgs e)
         {
-            this.tCyfjDpM24();
+            this.removeBatch();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -296,8 +297,8 @@ namespace FreeAllDownload
                 this.CloseSplash();
                 this.ShowAndActivateWindow();
                 CheckedMessageBox mb = new CheckedMessageBox(this);
-                mb.Show(Localization.translate("third_party_notfy.text"), Key.GetResString("sSoftwareErrorT"),
-                    Localization.translate("third_party_notfy.title"), ref dontShow, CheckedMessageBox.BtnsMode.SingleBtn
+                mb.Show(AlnoZa.Resources.Strings.GetString("third_party_notfy.text"), AlnoZa.Resources.Strings.GetString("sSoftwareErrorT"),
+                    AlnoZa.Resources.Strings.GetString("third_party_notfy.title"), ref dontShow, CheckedMessageBox.BtnsMode.SingleBtn
                     );
                 // The checkbox state comes back through ref dontShow and is stored, so that
                 // ticking it stops the warning on later starts.

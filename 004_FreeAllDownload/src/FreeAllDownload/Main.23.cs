@@ -8,8 +8,9 @@ using AlnoZa.Resources;
 using AlnoZa.RockIdHelper;
 using AlnoZa.TroubleShooter;
 using AlnoZa.Utils;
+using DownloadsResources = AlnoZa.YouTubeResources.Strings;
 using FreeAllDownload.Properties;
-using locMgr = AlnoZa.Utils.LocalizationMgr;
+using locMgr = AlnoZa.AppFx.LocalizationManager;
 
 namespace FreeAllDownload
 {
@@ -31,7 +32,7 @@ namespace FreeAllDownload
 			// The title suffix depends on the edition, and the all-sites edition uses HomePageUrl.
 			TitleLabel.Text = GetTitlePrefix() + (dailymotion ? ProgramDataFolder :
 					nico ? InstallerPath :
-					instagram ? Ipqq2pMeqw :
+					instagram ? AuxiliaryPath :
 					coub ? SearchUrl : HomePageUrl);
 
 			if (nico)
@@ -66,7 +67,7 @@ namespace FreeAllDownload
 
 			itemView.NotifyParentEvent(Dl2View.ParentEvent.Activated);
 
-			Rk9ISiGuse.DoAction(Defs.ACT.OnShown, this, null, null, null);
+			m_pExtender.DoAction(Defs.ACT.OnShown, this, null, null, null);
 
 			RunStartupSequence();
 

@@ -63,12 +63,12 @@ namespace FreeAllDownload
 
             // Both slot and connection counts are passed through the same helper with an upper
             // value before the dialog opens.
-            var desConn = GetProvider().get<int>(PropertyNames.SlotsForContentDownload.ToString(), ElTIzigR48);
-            GetProvider().set(PropertyNames.SlotsForContentDownload.ToString(), ghGdIoNJsudIoQIwBAg(desConn, ActiveConnections));
+            var desConn = GetProvider().get<int>(PropertyNames.SlotsForContentDownload.ToString(), ItemCounter);
+            GetProvider().set(PropertyNames.SlotsForContentDownload.ToString(), MinInt(desConn, ActiveConnections));
 
             desConn = GetProvider().getInt(PropertyNames.NumberOfConnections.ToString());
             GetProvider().set(PropertyNames.NumberOfConnections.ToString(),
-                ghGdIoNJsudIoQIwBAg(desConn, MAX_NR_OF_CONNECTIONS_WITH_ACCELERATION));
+                MinInt(desConn, MAX_NR_OF_CONNECTIONS_WITH_ACCELERATION));
 
             GetProvider().set(PN.CheckUpdateResult.ToString(), updateChecker.Result);
 
@@ -90,7 +90,7 @@ namespace FreeAllDownload
                     GetProvider().set(PropertyNames.NumberOfConnections.ToString(), NR_OF_CONNECTIONS_IF_AVG_RUNNING);
                 }
 
-                var slots = ElTIzigR48;
+                var slots = ItemCounter;
                 var connections = GetProvider().get<int>(PropertyNames.NumberOfConnections.ToString(), FailureCount);
                 // A count of zero or less is not sent to the native downloader, which then keeps
                 // whatever thread count it already had.
@@ -117,15 +117,15 @@ namespace FreeAllDownload
                 // rely on them.
                 WriteProviderValues();
 
-                s7vGbmfXZJVgtByiTwi(popularMenuItem, GetProvider().getBool(PropertyNames.ShowPopularMenu.ToString()));
+                SetToolStripItemVisible(popularMenuItem, GetProvider().getBool(PropertyNames.ShowPopularMenu.ToString()));
 
                 SetOutputFolder(null, GetProvider().getString(PN.OutputFolder.ToString()));
 
                 // Auto-paste runs only when the option has just been switched on, not on every OK,
                 // so a URL is never added twice.
-                if (!bAutoPasteDefUrl && GetProvider().getBool(PN.AutoPasteUrl.ToString()) && Voudk0PEvWEkbbT0mpe())
+                if (!bAutoPasteDefUrl && GetProvider().getBool(PN.AutoPasteUrl.ToString()) && ClipboardHasText())
                 {
-                    AddUrls((string)o6bkrBfP9ZFrbQGRs2n(), true, false, true, false, false);
+                    AddUrls((string)GetClipboardText(), true, false, true, false, false);
                 }
 
                 // The quality preset is reapplied only when the chosen index changed, which avoids
@@ -157,7 +157,7 @@ namespace FreeAllDownload
 
                 // Stops here when the exit event is already signalled (wait of 0 ms), so proxy,
                 // tray and converter settings are not applied while the app shuts down.
-                if (kIodxrNL3rQTl1v64vH(appExitRequestedEvent, 0))
+                if (IsSignaled(appExitRequestedEvent, 0))
                     return;
 
                 UpdateProxySettings();
@@ -287,7 +287,7 @@ namespace FreeAllDownload
             // when the form was shown.
             GetProvider().set(PN.LastPresetIndex.ToString(), presetIdx);
             GetProvider().set(PropertyNames.ConversionNeeded.ToString(), IsPlaylistAllowed());
-            Rk9ISiGuse.DoAction(ACT.UpdateSize, this, EstimateDownloadSizeMb(), null, null);
+            m_pExtender.DoAction(ACT.UpdateSize, this, EstimateDownloadSizeMb(), null, null);
         }
 
         private void OnNoOp(object sender, EventArgs e)

@@ -85,7 +85,7 @@ namespace FreeAllDownload
 
 			if (!execute_conversion)
 			{
-				MessageBox.Show(gy1tT9PMGATtZUrYkgR(), cGp3oUfvoC6TEj85hJj(), MessageBoxButtons.OK);
+				MessageBox.Show(AlnoZa.Resources.CommonData.BeAbleSetTagsAfterDownloadComplete, (string)GetInformationText(), MessageBoxButtons.OK);
 				return;
 			}
 
@@ -216,7 +216,7 @@ namespace FreeAllDownload
 										presets2.Presets[e.Index + 1].Category,
 										presets2.Presets[e.Index + 1].Name);
 
-			e.Graphics.DrawString(text, Font, new SolidBrush(r2EX4rPZ6DhG2HT13ku()), e.Bounds);
+			e.Graphics.DrawString(text, Font, new SolidBrush(GetControlTextColor()), e.Bounds);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -229,7 +229,7 @@ namespace FreeAllDownload
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnFeedbackLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
-			nBifLJi0hM();
+			ShowPremiumOffer();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -247,7 +247,7 @@ namespace FreeAllDownload
 
 				foreach (DliItem item in itemView.Items)
 				{
-					if (!zs6jEwrhvJrwx4aYgDK(item) && !PendingItems.Contains(item))
+					if (!MediaDownloader.DownloadHelpers.IsItemInProgress(item) && !PendingItems.Contains(item))
 					{
 						continue;
 					}
@@ -312,7 +312,7 @@ namespace FreeAllDownload
 
 			foreach (DliItem item in targets)
 			{
-				p1WfcuAuml(item, folder);
+				DownloadAsSinglefiles(item, folder);
 			}
 
 			if (Log.IsDebugEnabled)
@@ -329,18 +329,18 @@ namespace FreeAllDownload
 				Log.Debug(StringTable.StringResources2.N1mX7xnWqy(15566));
 			}
 
-			if (Rk9ISiGuse is DummyExtender)
+			if (m_pExtender is DummyExtender)
 			{
 				RestoreActionSelection();
 			}
 			else
 			{
-				Rk9ISiGuse.DoAction(Defs.ACT.OnPresetChanged, this, presets2, null, null);
+				m_pExtender.DoAction(Defs.ACT.OnPresetChanged, this, presets2, null, null);
 			}
 
 			// Buttons are placed right to left from the product link: 17 pixels before the stop
 			// button, 6 between the play and pause buttons.
-			cancelButton.Location = lafoJD4Mse.Location;
+			cancelButton.Location = ActionButton.Location;
 			ProductLinkLabel.Left = ClientSize.Width - ProductLinkLabel.Width - 17;
 			StopIconButton.Left = ProductLinkLabel.Left - StopIconButton.Width - 17;
 			PlayIconButton.Left = StopIconButton.Left - PlayIconButton.Width - 6;

@@ -38,8 +38,8 @@ namespace FreeAllDownload
 			}
 			if (bCancel)
 			{
-				strMsg = Lng.Get(86, "TEXT_WILL_BE_CANCELED_WARNING");
-				DialogResult dialRes = MessageBoxEx.Show(this, strMsg, Lng.Get(53, "ProductName"), 
+				strMsg = AlnoZa.Resources.Strings.GetString("TEXT_WILL_BE_CANCELED_WARNING");
+				DialogResult dialRes = MessageBoxEx.Show(this, strMsg, AlnoZa.Resources.Strings.GetString("ProductName"), 
 					MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
 				if (dialRes != DialogResult.Yes)
 					return false;
@@ -63,7 +63,7 @@ namespace FreeAllDownload
             lblFirstSteps.Name = "lblFirstSteps";
             lblFirstSteps.Size = new System.Drawing.Size(353, 17);
             lblFirstSteps.TabStop = true;
-            lblFirstSteps.Text = String.Format(@"1. {0}", Lng.Get(82, "TEXT_OPEN_VK_CONTEXT_MENU"));
+            lblFirstSteps.Text = String.Format(@"1. {0}", AlnoZa.Resources.Strings.GetString("TEXT_OPEN_VK_CONTEXT_MENU"));
             vControlsList.Add(lblFirstSteps);
             // The width is measured from the text, because the fixed Size is ignored once AutoSize
             // is set and cannot be trusted for translated strings.
@@ -75,7 +75,7 @@ namespace FreeAllDownload
             lblSecondStep.Name = "lblSecondStep";
             lblSecondStep.Size = new System.Drawing.Size(389, 17);
             lblSecondStep.TabStop = true;
-            lblSecondStep.Text = String.Format(@"2. {0}", Lng.Get(83, "TEXT_SELECT_FOR_DOWNLOADING"));
+            lblSecondStep.Text = String.Format(@"2. {0}", AlnoZa.Resources.Strings.GetString("TEXT_SELECT_FOR_DOWNLOADING"));
             vControlsList.Add(lblSecondStep);
             szLbl = GetGraphics().MeasureString(lblSecondStep.Text, lblSecondStep.Font);
             fWidth = Math.Max(fWidth, szLbl.Width);
@@ -85,7 +85,7 @@ namespace FreeAllDownload
             lblThirdStep.Name = "lblThirdStep";
             lblThirdStep.Size = new System.Drawing.Size(388, 13);
             lblThirdStep.TabStop = true;
-			lblThirdStep.Text = String.Format(@"3. {0}", Lng.Get(88, "TEXT_USE_DISPLAY_LINK"));
+			lblThirdStep.Text = String.Format(@"3. {0}", AlnoZa.Resources.Strings.GetString("TEXT_USE_DISPLAY_LINK"));
 			vControlsList.Add(lblThirdStep);
 			szLbl = GetGraphics().MeasureString(lblThirdStep.Text, lblThirdStep.Font);
 			fWidth = Math.Max(fWidth, szLbl.Width);
@@ -95,7 +95,7 @@ namespace FreeAllDownload
             lblProxyOptions.Name = "lblProxyOptions";
             lblProxyOptions.Size = new System.Drawing.Size(420, 17);
             lblProxyOptions.TabStop = true;
-            lblProxyOptions.Text = String.Format(@"4. {0}", Lng.Get(85, "TEXT_CHANGE_PROXY_SETTINGS"));
+            lblProxyOptions.Text = String.Format(@"4. {0}", AlnoZa.Resources.Strings.GetString("TEXT_CHANGE_PROXY_SETTINGS"));
             vControlsList.Add(lblProxyOptions);
             szLbl = GetGraphics().MeasureString(lblProxyOptions.Text, lblProxyOptions.Font);
             fWidth = Math.Max(fWidth, szLbl.Width);
@@ -107,7 +107,7 @@ namespace FreeAllDownload
             lblThanks.Name = "lblThanks";
             lblThanks.Size = new System.Drawing.Size(420, 17);
             lblThanks.TabStop = true;
-            lblThanks.Text = Lng.Get(89, "TEXT_WARNING_THANKS");
+            lblThanks.Text = AlnoZa.Resources.Strings.GetString("TEXT_WARNING_THANKS");
             vControlsList.Add(lblThanks);
             szLbl = GetGraphics().MeasureString(lblThanks.Text, lblThanks.Font);
             fWidth = Math.Max(fWidth, szLbl.Width);
@@ -115,7 +115,7 @@ namespace FreeAllDownload
             // A 50 pixel margin is added to the widest label; for example, a 400.7 pixel line
             // gives a width of 450. The height stays fixed at 235.
             form.Size = new System.Drawing.Size((int)fWidth + 50, 235);
-            form.Text = Lng.Get(53, "ProductName");
+            form.Text = AlnoZa.Resources.Strings.GetString("ProductName");
             form.onBtnOkClicked += new EventHandler(OnOkClicked);
             form.Show(vControlsList, CommonLinkedMsgBox.Buttons.OkLater);
         }
@@ -135,8 +135,8 @@ namespace FreeAllDownload
 		void OnSupportLinkClicked(Object sender, LinkLabelLinkClickedEventArgs e)
 		{
 			string strLink = BrareniaUrls.SupportUrl;
-			if (NetUtils.OpenUrlInBrowser(strLink) == false)
-				Log.Error(VideoUtils.Strings.ERRMSG_BROWSE_URL, strLink, DebugHelper.CurrentMethod);
+			if (NetUtils.OpenUrlInBrowser(strLink) != 0)
+				Log.Error(AlnoZa.VideoUtils.Strings.ERRMSG_BROWSE_URL, strLink, DebugHelper.CurrentMethod);
 		}
 		void OnOptionsLinkClicked(Object sender, LinkLabelLinkClickedEventArgs e)
 		{
@@ -151,8 +151,8 @@ namespace FreeAllDownload
 			// LinkData is cast with "as", so a link without string data passes null to the browser
 			// call, which is then logged as a failure.
 			String strLink = e.Link.LinkData as string;
-			if (NetUtils.OpenUrlInBrowser(strLink) == false)
-				Log.Error(VideoUtils.Strings.ERRMSG_BROWSE_URL, strLink, DebugHelper.CurrentMethod);
+			if (NetUtils.OpenUrlInBrowser(strLink) != 0)
+				Log.Error(AlnoZa.VideoUtils.Strings.ERRMSG_BROWSE_URL, strLink, DebugHelper.CurrentMethod);
 		}
 		private void OnOpenFolderClicked(Object sender, LinkLabelLinkClickedEventArgs e)
 		{

@@ -171,7 +171,7 @@ namespace FreeAllDownload
 
             if (err == 4002) // network connection error
             {
-                string networkMsg = GetNetworkErrorText();
+                string networkMsg = (string)GetInternetConnectionErrorText();
                 detRes = System.Windows.Forms.MessageBox.Show(networkMsg, CommonData.Error, MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk);
                 if (detRes == DialogResult.OK)
                 {
@@ -195,7 +195,7 @@ namespace FreeAllDownload
 
             if (err == 1001)
             {
-                ProcessStoppedItem();
+                ShowOedWarningMsg();
                 return;
             }
 
@@ -260,16 +260,16 @@ namespace FreeAllDownload
             if (!showDetails)
             {
                 if (IsTextEmpty(status)
-                    || AreStringsEqual(status, GetPrimaryHelpStatus())
-                    || AreStringsEqual(status, GetSecondaryHelpStatus())
-                    || AreStringsEqual(status, GetTertiaryHelpStatus()))
+                    || AreStringsEqual(status, GetDownloadingErrorMessage())
+                    || AreStringsEqual(status, GetNoVideoToDownloadMessage())
+                    || AreStringsEqual(status, GetUrlNotSupportedMessage()))
                 {
                     NetUtils.OpenUrlInBrowser(faqUrl);
                     return;
                 }
             }
 
-            string linkText = GetHelpLinkText();
+            string linkText = CommonData.FAQ;
             string msgText = IsTextEmpty(errMessage) ? status : errMessage;
 
             if (showDetails)

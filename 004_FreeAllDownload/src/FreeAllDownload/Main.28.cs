@@ -82,7 +82,7 @@ namespace FreeAllDownload
 					// The caption is a format string filled with the item title; LatestFunny and
 					// Latest use their own captions, any other category uses the shared string
 					// resource.
-					item.Text = string.Format(pli.Category == AlnoZa.Utils.MediaFormatHelper.PopularListCategory.LatestFunny ? GetLatestFunnyCaption() : (pli.Category == AlnoZa.Utils.MediaFormatHelper.PopularListCategory.Latest ? GetLatestCaption() : StringTable.StringResources2.GetString(16842)), pli.Title);
+					item.Text = string.Format(pli.Category == AlnoZa.Utils.MediaFormatHelper.PopularListCategory.LatestFunny ? AlnoZa.YouTubeResources.Strings.LatestFunnyFrom : (pli.Category == AlnoZa.Utils.MediaFormatHelper.PopularListCategory.Latest ? AlnoZa.YouTubeResources.Strings.LatestFrom : StringTable.StringResources2.GetString(16842)), pli.Title);
 				}
 			}
 		}
@@ -172,11 +172,11 @@ namespace FreeAllDownload
 			// nonzero code shows the generic error. All nonzero codes are logged.
 			if (a == 1287)
 			{
-				MessageBox.Show(GetTagsForm(), GetLookupFailedMessage(), GetMessageCaption());
+				MessageBox.Show(GetTagsForm(), GetLookupFailedMessage(), (string)GetInformationText());
 			}
 			else if (a != 1289 && a != 1288)
 			{
-				MessageBox.Show(GetTagsForm(), GetLookupErrorMessage(), GetMessageCaption());
+				MessageBox.Show(GetTagsForm(), GetLookupErrorMessage(), (string)GetInformationText());
 			}
 
 			Log.Error(StringTable.StringResources2.GetString(16970) + currTagsInfo.Title + StringTable.StringResources2.GetString(17016) + a);

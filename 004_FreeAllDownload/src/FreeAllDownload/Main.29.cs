@@ -9,6 +9,7 @@ using AlnoZa.AppFxApi;
 using AlnoZa.Resources;
 using AlnoZa.Presets;
 using MediaDownloader;
+using FreeAllDownload.Properties;
 
 namespace FreeAllDownload
 {
@@ -106,7 +107,7 @@ namespace FreeAllDownload
                 MessageBox.Show(
                     string.Format(
                         Resources.downloadingManager_SpaceNotEnuogh.Replace(StringLookup.GetString(17108), StringLookup.GetString(17116)),
-                        FormatSize(selectedVideosSize, false),
+                        DownloadHelpers.FormatFileSize(selectedVideosSize, false),
                         FileUtils.AddSlashToPath(getOutputFolder())),
                     msgBoxCaption,
                     MessageBoxButtons.OK,
@@ -219,7 +220,7 @@ namespace FreeAllDownload
             }
 
             // Single items have no parts, so only their own state changes.
-            if (item.Kind == DliItem.DliItemKind.Single)
+            if (item.Kind == DliItem.ItemKind.Video)
                 return;
 
             DliItemInfo dli;
@@ -296,7 +297,7 @@ namespace FreeAllDownload
             if (Log.IsDebugEnabled)
                 Log.Debug(StringLookup.GetString(17526));
 
-            if (item.Kind == DliItem.DliItemKind.Single)
+            if (item.Kind == DliItem.ItemKind.Video)
             {
                 if (item.State == DliItem.ItemState.Paused)
                 {

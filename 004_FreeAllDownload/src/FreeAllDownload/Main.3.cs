@@ -58,7 +58,7 @@ namespace FreeAllDownload
 			saveToHelper.addStorableValue((Main.PropertyNames.EnableAcceleratedDownload).ToString(),true);
 			// These default to the current values of the slot and connection fields, so the
 			// defaults depend on what those fields hold when this runs.
-			saveToHelper.addStorableValue((Main.PropertyNames.SlotsForContentDownload).ToString(), ElTIzigR48);
+			saveToHelper.addStorableValue((Main.PropertyNames.SlotsForContentDownload).ToString(), ItemCounter);
 			saveToHelper.addStorableValue((Main.PropertyNames.LimitDownloadTo3threads).ToString(),true);
 			saveToHelper.addStorableValue((Main.PropertyNames.NumberOfConnections).ToString(), FailureCount);
 			saveToHelper.addStorableValue((Main.PropertyNames.NumberOfConnectionsThroughProxy).ToString(), DEFAULT_NR_OF_CONNECTIONS_THROUGH_PROXY);
@@ -164,9 +164,9 @@ namespace FreeAllDownload
 
 			// Without activation the content download slots are fixed at 1, whatever is saved.
 			if (m_bActivated)
-				ElTIzigR48 = ParseInt((string)propman.GetObject(StringLookup.N1mX7xnWqy(1840) + (Main.PropertyNames.SlotsForContentDownload).ToString()));
+				ItemCounter = ParseInt((string)propman.GetObject(StringLookup.N1mX7xnWqy(1840) + (Main.PropertyNames.SlotsForContentDownload).ToString()));
 			else
-				ElTIzigR48 = 1;
+				ItemCounter = 1;
 
 			String aoDetReg = StringLookup.N1mX7xnWqy(1862) + (Main.PropertyNames.AudioOnlyOptimizedDetection).ToString();
 
@@ -188,7 +188,7 @@ namespace FreeAllDownload
 
 			// The stored number is cast straight to the enum, so an unknown or missing value gives
 			// whatever state that raw number maps to, with no range check.
-			CurrentDownloadState = (lc6qdsWEYivADsZmcD.DownloadState)ParseInt((string)propman.GetObject(StringLookup.N1mX7xnWqy(1906)));
+			CurrentDownloadState = (DownloadState)ParseInt((string)propman.GetObject(StringLookup.N1mX7xnWqy(1906)));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

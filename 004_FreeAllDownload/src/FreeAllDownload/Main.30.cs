@@ -70,7 +70,7 @@ namespace FreeAllDownload
             }
 
             StampDownloadDate(e);
-            RefreshListView(e);
+            RefreshItem(e);
             itemView.Refresh(true);
         }
 
@@ -416,7 +416,7 @@ namespace FreeAllDownload
         {
             Preset preset = presets2.Presets[e];
 
-            if (Rk9ISiGuse is DummyExtender)
+            if (m_pExtender is DummyExtender)
             {
                 presetComboBox.SelectedIndex = presetComboBox.Items.Count > e + 1 ? e + 1 : 0;
                 return;
@@ -437,7 +437,7 @@ namespace FreeAllDownload
                 GetProvider().set(Defs.PN.LastPresetIndex.ToString(), presetIndex);
             }
 
-            Rk9ISiGuse.DoAction(Defs.ACT.OnPresetChanged, this, presets2, null, null);
+            m_pExtender.DoAction(Defs.ACT.OnPresetChanged, this, presets2, null, null);
         }
 
         #endregion

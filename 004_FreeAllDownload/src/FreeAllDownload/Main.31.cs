@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using AlnoZa.Utils;
+using BundleResources = AlnoZa.YouTubeResources.Strings;
 using AlnoZa.AppFx;
 using AlnoZa.AppFxApi;
 using AlnoZa.Resources;
@@ -39,7 +40,7 @@ namespace FreeAllDownload
             // Browse and download stay disabled until the startup steps finish. Browse is
             // re-enabled near the end.
             BrowseButton.Enabled = false;
-            mainDownloadButton.Enabled = false;
+            ActionButton.Enabled = false;
             SysUtils.DisableClickSounds();
             UpdateProxySettings();
 
@@ -49,10 +50,10 @@ namespace FreeAllDownload
             getAdsParamsThread.CurrentUICulture = Thread.CurrentThread.CurrentUICulture;
             getAdsParamsThread.Start();
 
-            LoadPlaylistStore(downloadQueue);
+            ExecuteOperation(downloadQueue);
             // The default list is built only when no store file exists. An existing store is kept
             // as loaded, even if its list is empty.
-            if (!FileExists(GetPlaylistStorePath(downloadQueue)))
+            if (!FileExists(GetOperationResult(downloadQueue)))
                 downloadQueue.popularItems = BuildPopularItems();
             PopulatePopularMenu(downloadQueue.popularItems);
             itemView.Refresh();
@@ -77,7 +78,7 @@ namespace FreeAllDownload
                         SelectPreset(CommandLineHelper.PresetCIndex - 1);
                 }
                 else
-                    if (CommandLineHelper.PresetCIndex == 0 && m_Extender is DummyExtender)
+                    if (CommandLineHelper.PresetCIndex == 0 && m_pExtender is DummyExtender)
                         presetComboBox.SelectedIndex = 0;
 
                 if (!string.IsNullOrEmpty(CommandLineHelper.OutputDir))

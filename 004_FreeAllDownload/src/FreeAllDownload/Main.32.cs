@@ -152,7 +152,7 @@ namespace FreeAllDownload {
             // The message is suppressed while the options form is visible.
             if (!IsControlShown(GetOptionsForm()))
             {
-                ShowActivationMessage(activationResult, this);
+                MediaDownloader.DownloadHelpers.ShowActivationResult(activationResult, this);
             }
 
             Log.Info(string.Format(StringTable.StringResources2.N1mX7xnWqy(19738), activationResult.ErrorCode,
@@ -185,7 +185,7 @@ namespace FreeAllDownload {
             }
 
             // This flag is set before the helpers close and the worker thread is joined.
-            MgBqFincoB = true;
+            commandLineConsumed = true;
 
             if (downloadHelper != null)
             {
@@ -211,11 +211,11 @@ namespace FreeAllDownload {
 
             // The queue is saved before it is closed; closing first would leave nothing to
             // persist.
-            SaveDownloadQueue(downloadQueue);
+            downloadQueue.SaveOutput();
 
             SaveSession();
 
-            CloseDownloadQueue(downloadQueue);
+            RefreshOperation(downloadQueue);
 
             // Matching files are deleted from the configured output folder on exit.
             MediaDownloader.DownloadHelpers.DeleteMatchingFilesSecondary(GetProvider().getString(Defs.PN.OutputFolder.ToString()), true);
@@ -414,15 +414,15 @@ namespace FreeAllDownload {
         {
             cancel = false;
 
-            Rk9ISiGuse.DoAction(Defs.ACT.OnMainAction, this, null, null, null);
+            m_pExtender.DoAction(Defs.ACT.OnMainAction, this, null, null, null);
 
             // After the action runs, the dummy extender returns early and cancel stays false.
-            if (Rk9ISiGuse is DummyExtender)
+            if (m_pExtender is DummyExtender)
             {
                 return;
             }
 
-            object value = Rk9ISiGuse.Get(Defs.PN.Cancel);
+            object value = m_pExtender.Get(Defs.PN.Cancel);
 
             // Only a non-null boolean true requests cancellation.
             cancel = (value != null) && ((bool)value);
@@ -438,7 +438,7 @@ namespace FreeAllDownload {
 
             output = Regedit.ReadString(false, Programs.STARTUP_REG_KEY, appAsmName, "");
 
-            autorun = GetProvider().Get(Defs.PN.AutoStart.ToString(), false);
+            autorun = GetProvider().get(Defs.PN.AutoStart.ToString(), false);
 
             // An empty or missing startup entry is treated as autostart off; the entry is added
             // only when the user wants autostart, and removed only when it exists and the user

@@ -1,4 +1,5 @@
 using AlnoZa.AppFx;
+using AlnoZa.DialogForms;
 using AlnoZa.AppFxApi;
 using AlnoZa.Controls;
 using AlnoZa.Utils;
@@ -28,7 +29,7 @@ namespace FreeAllDownload
             {
                 // Queued items are skipped here because the second loop counts them, which keeps
                 // an item from landing in both counts.
-                if (downloadQueue.items.Contains(item))
+                if (downloadQueue.Items.Contains(item))
                 {
                     continue;
                 }
@@ -42,7 +43,7 @@ namespace FreeAllDownload
                     activeDownloads++;
                 }
             }
-            foreach (DliItem queuedItem in downloadQueue.items)
+            foreach (DliItem queuedItem in downloadQueue.Items)
             {
                 if (queuedItem.IsMultiItem)
                 {
@@ -53,7 +54,7 @@ namespace FreeAllDownload
                     finishedDownloads++;
                 }
             }
-            // Only items still in downloadQueue.items go into the finished counts; every other
+            // Only items still in downloadQueue.Items go into the finished counts; every other
             // item shown in itemView goes into the active counts, so each shown item is counted
             // once.
             DownloadStatistics downloadStatistics = new DownloadStatistics(activeDownloads, finishedDownloads, activePlaylists, finishedPlaylists);
@@ -165,7 +166,7 @@ namespace FreeAllDownload
                     if (IsProcessRunning())
                     {
                         string caption = Programs.GetHumanName(Id);
-                        string description = Localization.GetString(ResourceTable.InstallationProccessReason);
+                        string description = AlnoZa.Resources.Strings.GetString("InstallationProccessReason");
                         DialogResult dialogResult = Core.ShowMessage(description, caption, MessageBoxButtons.OKCancel);
                         // The prompt repeats for as long as the user presses OK and SettingsHelper
                         // is still running. Cancel ends the loop with runTool still false, so the

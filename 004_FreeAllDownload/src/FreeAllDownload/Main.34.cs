@@ -32,7 +32,7 @@ namespace FreeAllDownload
             // Takes only one queued name per call, so each call adds at most one entry.
             if (GetStringCount(downloadQueue.GetItemNames()) > 0)
             {
-                filename = (string)TakeNextItemName(downloadQueue);
+                filename = (string)ReadOperationState(downloadQueue);
                 AddUrls(filename, true, false, true, true, false);
             }
         }
@@ -82,7 +82,7 @@ namespace FreeAllDownload
             }
             else
             {
-                ProcessQueue(downloadQueue);
+                ApplyOperation(downloadQueue);
             }
         }
 
@@ -94,10 +94,10 @@ namespace FreeAllDownload
             {
                 // An item that is already in the queue is ignored, so inserting it twice neither
                 // adds a duplicate nor changes the recorded insert point.
-                if (downloadQueue.items.IndexOf(tl) >= 0)
+                if (downloadQueue.Items.IndexOf(tl) >= 0)
                     return;
 
-                downloadQueue.items.Add(tl);
+                downloadQueue.Items.Add(tl);
                 lock (syncLock)
                 {
                     // Finds where tl sits in the view and where the last queued item sits, then
@@ -106,13 +106,13 @@ namespace FreeAllDownload
                     // view's item count. A position of -1 for either skips the move, and tl still
                     // becomes the last queued item.
                     int index = itemView.Items.IndexOf(tl);
-                    int at = GetLastQueued(downloadQueue) != null
-                        ? itemView.Items.IndexOf((DliItem)GetLastQueued(downloadQueue))
+                    int at = downloadQueue.CurrentItem != null
+                        ? itemView.Items.IndexOf((DliItem)downloadQueue.CurrentItem)
                         : itemView.Items.Count;
                     Log.Debug("Insert: at=" + at + ", index=" + index);
                     if (at >= 0 && index >= 0)
                         itemView.Items.Move(tl, at - index - 1);
-                    SetLastQueued(downloadQueue, tl);
+                    downloadQueue.CurrentItem = tl;
                 }
             }
             catch (Exception e)
@@ -126,9 +126,9 @@ namespace FreeAllDownload
         {
             // Takes every queued item out of the view, then clears the insert point so the next
             // insert falls back to the end of the view.
-            foreach (DliItem item in downloadQueue.items)
+            foreach (DliItem item in downloadQueue.Items)
                 itemView.Items.Remove(item, false);
-            SetLastQueued(downloadQueue, null);
+            downloadQueue.CurrentItem = null;
         }
 
         //********************************************************************************
@@ -166,7 +166,7 @@ namespace FreeAllDownload
                     return;
                 }
 
-                presetComboBox.SelectedIndex = FindItemIndex(presetComboBox.Items, preset.Category);
+                presetComboBox.SelectedIndex = GetComboBoxItemIndex(presetComboBox.Items, preset.Category);
                 index = IndexOfPreset(preset);
             }
 
@@ -184,7 +184,7 @@ namespace FreeAllDownload
                     int first = itemView.Items.IndexOf(itemView.SelectedItems[0]);
                     if (first < 1)
                     {
-                        NotifyMoveLimit(itemView);
+                        RefreshControl(itemView);
                         return;
                     }
                 }
@@ -209,7 +209,7 @@ namespace FreeAllDownload
                     int last = itemView.Items.IndexOf(itemView.SelectedItems[itemView.SelectedItems.Count - 1]);
                     if (last > itemView.Items.Count - 2)
                     {
-                        NotifyMoveLimit(itemView);
+                        RefreshControl(itemView);
                         return;
                     }
                 }
@@ -276,7 +276,7 @@ namespace FreeAllDownload
             // the user is told and the saved setting is left unchanged.
             if (string.Compare(output.Trim('\\'), sfd.SelectedPath.Trim('\\'), true) != 0)
             {
-                MessageBox.Show(Res.GetTransText("Original_New_OutputFolders_Differ"), ProductFullName,
+                MessageBox.Show(AlnoZa.Resources.Strings.GetString("Original_New_OutputFolders_Differ"), ProductFullName,
                     MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }
@@ -306,7 +306,7 @@ namespace FreeAllDownload
             // Spaces in the program's human name become hyphens in the guide page name.
             s_url = string.Concat(new string[] { root, "programs-for-free/", BrareniaUrls.GuidesUrlPart, Programs.GetHumanName(Id).Replace(' ', '-'), ".htm" });
             s_url = BrareniaUrls.kHttpPrefix + LocaleUtils.FormatBrareniaStringWithCultureID(s_url, false, 0, false).Replace("//", "/");
-            if (!NetUtils.OpenUrlInBrowser(s_url))
+            if (NetUtils.OpenUrlInBrowser(s_url) != 0)
             {
                 Log.Error("DownloadPage error, url=" + s_url + ", default browser was not found!");
             }

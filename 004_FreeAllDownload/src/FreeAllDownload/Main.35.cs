@@ -51,8 +51,8 @@ namespace FreeAllDownload
         {
             // While m_bActivated is set, this item stays checked and disabled, and the feedback
             // item is hidden.
-            mXLose9d3M.Enabled = !m_bActivated;
-            mXLose9d3M.Checked = m_bActivated;
+            SupportMenuItem.Enabled = !m_bActivated;
+            SupportMenuItem.Checked = m_bActivated;
             FeedbackMenuItem.Visible = !m_bActivated;
             // Enabled only when the list has at least one item.
             LoadPlaylistMenuItem.Enabled = itemView.Items.Count > 0;
@@ -87,10 +87,10 @@ namespace FreeAllDownload
             // Shared menu states are refreshed first; the assignments below then override the
             // enabled state of these specific items.
             UpdateMenuStates();
-            t6ootynfN5.Enabled = HasActiveItems();
-            vFloj2I7fu.Enabled = itemView.SelectedItems.Count > 0;
-            VXlowrIAdv.Enabled = CanDeleteFromQueue(downloadQueue);
-            TagsMenuItem.Enabled = CanEditInQueue(downloadQueue);
+            DeleteAllMenuItem.Enabled = HasActiveItems();
+            CopyMenuItem.Enabled = itemView.SelectedItems.Count > 0;
+            ClearCacheMenuItem.Enabled = IsOperationDone(downloadQueue);
+            TagsMenuItem.Enabled = CanOperationRun(downloadQueue);
         }
 
         private void OnMenuClosing(object sender, ToolStripDropDownClosingEventArgs e)
@@ -104,13 +104,13 @@ namespace FreeAllDownload
         {
             // The queue is refreshed first so that pendingItems reflects its current contents
             // before it is copied.
-            RefreshQueue(downloadQueue);
+            downloadQueue.LoadPlaylist();
             // The history list holds finished items first, then pending ones, in that order.
             List<DliItem> recentlyCompleted = new List<DliItem>();
             foreach (var completedItem in FinishedItems)
                 recentlyCompleted.Add(completedItem);
             
-            foreach (var item in downloadQueue.pendingItems)
+            foreach (var item in downloadQueue.PendingItems)
                 recentlyCompleted.Add(item);
 
             // A handler is attached on every call, so if GetHistoryForm returns the same form each
@@ -144,7 +144,7 @@ namespace FreeAllDownload
             troubleshooter = new AlnoZa.Troubleshooter.Troubleshooter(GetProvider(), Log);
             // The troubleshooter calls back into ApplyProxySettings whenever it changes proxy
             // settings, so those changes take effect without restarting.
-            troubleshooter.SetProxySettingsChanged(new VoidDelegate(ApplyProxySettings));
+            troubleshooter.OnProxyChanged += new VoidDelegate(ApplyProxySettings);
             troubleshooter.ShowDialog(this);
         }
 

@@ -124,13 +124,13 @@ namespace FreeAllDownload
 			text = new StringBuilder();
 
 			// The file is built in two passes: every item name first, then every URL from
-			// downloadQueue.items, so names and URLs are not interleaved per item.
+			// downloadQueue.Items, so names and URLs are not interleaved per item.
 			foreach (string name in downloadQueue.GetItemNames())
 			{
 				text.AppendFormat(StringTable.StringResources2.GetString(25230), name);
 			}
 
-			foreach (DliItem item in downloadQueue.items)
+			foreach (DliItem item in downloadQueue.Items)
 			{
 				text.AppendFormat(StringTable.StringResources2.GetString(25244), item.Url);
 			}
@@ -151,7 +151,7 @@ namespace FreeAllDownload
 			// These flags can only be turned off here, never on: each keeps its current Enabled
 			// value and additionally requires a selection or a non-empty, valid queue.
 			PasteMenuItem.Enabled = PasteMenuItem.Enabled && itemView.SelectedItems.Count > 0;
-			RefreshMenuItem.Enabled = RefreshMenuItem.Enabled && downloadQueue.items.Count > 0 && downloadQueue.IsValid;
+			RefreshMenuItem.Enabled = RefreshMenuItem.Enabled && downloadQueue.Items.Count > 0 && downloadQueue.AllItemsCompleted;
 		}
 
 		private void ApplyPresetFromMenu(object sender, EventArgs e)
@@ -163,7 +163,7 @@ namespace FreeAllDownload
 
 		private ToolStripMenuItem BuildPresetMenu()
 		{
-			ToolsMenuItem = new ToolStripMenuItem(GetQualityMenuText());
+			ToolsMenuItem = new ToolStripMenuItem((string)GetBestQualityLabel());
 			ToolsMenuItem.DropDownItemClicked += new ToolStripItemClickedEventHandler(SaveQualityChoice);
 			ToolsMenuItem.DropDownOpening += new EventHandler(RefreshPresetChecks);
 

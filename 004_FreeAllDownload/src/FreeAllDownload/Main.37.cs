@@ -29,7 +29,7 @@ namespace FreeAllDownload
 			// The cast requires ShowModal to return a List; another IList implementation would
 			// throw here.
 			downloadQueue.popularItems = (List<MediaFormatHelper.PopularListItem>)list;
-			SavePlaylistStore(downloadQueue);
+			CompleteOperation(downloadQueue);
 		}
 		private void ApplyHistoryClearInterval()
 		{

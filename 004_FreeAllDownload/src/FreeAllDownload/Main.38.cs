@@ -29,10 +29,10 @@ namespace FreeAllDownload
             }
             else
             {
-                BannerTitleLabel.Text = GetBannerTitlePrefix() + Programs.GetHumanName(appId);
+                BannerTitleLabel.Text = GetThereIsNewVersionText() + Programs.GetHumanName(appId);
                 FeedbackLinkLabel.Visible = true;
                 FeedbackLinkLabel.Location = new Point(BannerTitleLabel.Left + BannerTitleLabel.Width, BannerTitleLabel.Top - 1);
-                FeedbackLinkLabel.Text = GetFeedbackLinkText();
+                FeedbackLinkLabel.Text = (string)GetDownloadItNowText();
                 BannerPanel.Top = itemView.Top;
                 BannerPanel.Width = itemView.Width - itemView.ScrollerWidth;
                 BannerSubtitleLabel.Width = BannerPanel.Width;
@@ -77,12 +77,12 @@ namespace FreeAllDownload
             }
             else if (result == default(UpdateCheckResult) && Visible)
             {
-                MessageBox.Show(GetNoUpdateMessage(), GetNoUpdateCaption(), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show((string)GetVersionUpToDateText(), (string)GetInformationText(), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
             else if (result == UpdateCheckResult.NoConnection)
             {
-                string strText = (GetUpdateErrorPrefix() + updateChecker.LastErrorCode).Replace(StringLookup.GetString(26180), StringLookup.GetString(26188));
-                MessageBox.Show(this, strText, GetUpdateErrorCaption(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                string strText = ((string)GetUpdateCheckFailedText() + updateChecker.LastErrorCode).Replace(StringLookup.GetString(26180), StringLookup.GetString(26188));
+                MessageBox.Show(this, strText, AlnoZa.Resources.CommonData.Error, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
         }
 
@@ -176,14 +176,14 @@ namespace FreeAllDownload
                 {
                     return;
                 }
-                if (MessageBox.Show(GetInstallFailedMessage(), GetInstallFailedCaption(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+                if (MessageBox.Show(GetInstallFailedMessage(), AlnoZa.Resources.CommonData.Error, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
                 {
                     return;
                 }
 
                 Process browser = new Process();
                 string pageUrl = Programs.GetProgramPageUrlSubstring(appId);
-                string languageCode = GetInternalLanguageCode(locMgr.CurrentCulture);
+                string languageCode = LocaleUtils.getShortCulture(locMgr.CurrentCulture);
                 string url;
                 if (string.IsNullOrEmpty(languageCode))
                 {

@@ -8,6 +8,7 @@ using AlnoZa.Presets;
 using AlnoZa.Resources;
 using AlnoZa.Utils;
 using AlnoZa.YouTubeResources;
+using FreeAllDownload.Properties;
 
 namespace FreeAllDownload
 {
@@ -90,7 +91,7 @@ namespace FreeAllDownload
 
             SetControlVisible( overlayPanel, true );
 
-            aSpauCoBVu();
+            UpdateHeaderLabelText();
 
             LayoutControls2();
         }
@@ -121,7 +122,7 @@ namespace FreeAllDownload
             SetToolStripItemImage( FilterAllMenuItem, ResolveObject( "Resources.menu_yt_is premium" ) );
             SetToolStripItemImage( AscendingMenuItem, Resources.menu_check_branding);
 
-            SetToolStripItemImage( fjuM0cassm, Resources.menu_software_subscriptions );
+            SetToolStripItemImage( FilterPendingMenuItem, Resources.menu_software_subscriptions );
 
             SetToolStripItemImage( FindMenuItem, Resources.menu_made_for_windows);
             SetToolStripItemImage( ReplaceMenuItem, Resources.menu_client_area);
@@ -134,7 +135,7 @@ namespace FreeAllDownload
 
             SetToolStripItemImage( CleanupOptionsMenuItem, Resources.menu_youtube_failure );
 
-            SetToolStripItemImage( LT5Momm0v5, Resources.menu_video2brain);
+            SetToolStripItemImage( CacheMenuItem, Resources.menu_video2brain);
          }
 
         void PopulateProgramsMenu()
@@ -148,7 +149,7 @@ namespace FreeAllDownload
 
             // RemoveEmptyEntries drops the blanks that doubled or trailing delimiters would
             // produce, so "a;;b;" yields two names.
-            IList<string> programs = fe.Split( Defs.PN.ValueDelimiter.ToCharArray(), StringSplitOptions.RemoveEmptyEntries );
+            IList<string> programs = fe.Split( Defs.ValueDelimiter.ToCharArray(), StringSplitOptions.RemoveEmptyEntries );
 
             foreach( var w in programs )
             {

@@ -51,7 +51,7 @@ namespace FreeAllDownload
             SUBSCRIPTION_PRICE = StringTable.StringResources2.N1mX7xnWqy(39308);
             DEFAULT_DATE_FORMAT = StringTable.StringResources2.N1mX7xnWqy(39322);
             DownloadListFileName = StringTable.StringResources2.N1mX7xnWqy(39346);
-            u6eIFPecuP = StringTable.StringResources2.N1mX7xnWqy(39382);
+            UPDATE_URL_STUB = StringTable.StringResources2.N1mX7xnWqy(39382);
             InstalledVersionText = Helpers.GetPk();
             // NoValue marks that no browser has been chosen yet.
             ActiveBrowserType = BrowserType.NoValue;
@@ -62,7 +62,7 @@ namespace FreeAllDownload
             ProgramDataFolder = StringTable.StringResources2.N1mX7xnWqy(39426);
             HomePageUrl = StringTable.StringResources2.N1mX7xnWqy(39452);
             InstallerPath = StringTable.StringResources2.N1mX7xnWqy(39470);
-            Ipqq2pMeqw = StringTable.StringResources2.N1mX7xnWqy(39492);
+            AuxiliaryPath = StringTable.StringResources2.N1mX7xnWqy(39492);
             SearchUrl = StringTable.StringResources2.N1mX7xnWqy(39514);
             // Automatic update is on unless something later turns it off.
             AutoUpdateEnabled = true;
@@ -603,7 +603,7 @@ namespace FreeAllDownload
         internal static object SplitText(object f, object i, System.StringSplitOptions l)
         {
             // With RemoveEmptyEntries, "a,,b" split on ',' gives two parts, not three.
-            return ((string)f).Split((char[])i, l);
+            return ((string)f).Split((string[])i, l);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

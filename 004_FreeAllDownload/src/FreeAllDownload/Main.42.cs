@@ -430,7 +430,7 @@ namespace FreeAllDownload
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void CompleteOperation(object store)
 		{
-			((PlaylistPersistence.PlaylistStore)store).Complete();
+			((PlaylistPersistence.PlaylistStore)store).WritePopularItems();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

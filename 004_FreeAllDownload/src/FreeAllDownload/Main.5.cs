@@ -161,7 +161,7 @@ namespace FreeAllDownload
                         atLeastOneProcessableItem = true;
                     }
 
-                    if (IsItemActive(item))
+                    if (MediaDownloader.DownloadHelpers.IsItemActive(item))
                     {
                         atLeastOneActiveItem = true;
                     }
@@ -185,39 +185,39 @@ namespace FreeAllDownload
                 if (showCancel)
                 {
                     SetControlVisible(cancelButton, true);
-                    // Cancel and lafoJD4Mse are toggled as a pair so exactly one of them is
+                    // Cancel and ActionButton are toggled as a pair so exactly one of them is
                     // visible.
-                    SetControlVisible(lafoJD4Mse, false);
+                    SetControlVisible(ActionButton, false);
                 }
                 else
                 {
-                    SetControlVisible(lafoJD4Mse, true);
+                    SetControlVisible(ActionButton, true);
                     SetControlVisible(cancelButton, false);
                 }
 
-                SetControlEnabled(lafoJD4Mse, atLeastOneProcessableItem);
+                SetControlEnabled(ActionButton, atLeastOneProcessableItem);
 
-                // When lafoJD4Mse is shown no work is running, so the busy flag is cleared before
+                // When ActionButton is shown no work is running, so the busy flag is cleared before
                 // pending items are processed.
-                if (IsControlShown(lafoJD4Mse))
+                if (IsControlShown(ActionButton))
                 {
                     IsBusy = false;
                 }
 
-                if (IsControlShown(lafoJD4Mse))
+                if (IsControlShown(ActionButton))
                 {
-                    ProcessPendingItems(PendingItems);
+                    ClearDliCollection(PendingItems);
                 }
 
                 // The action list stays locked while Cancel is visible so the action cannot change
                 // during a running download.
                 SetPresetComboEnabled(!IsControlShown(cancelButton));
 
-                Rk9ISiGuse.DoAction(Defs.ACT.UpdateSize, this, EstimateDownloadSizeMb(), null, null);
+                m_pExtender.DoAction(Defs.ACT.UpdateSize, this, EstimateDownloadSizeMb(), null, null);
 
                 // Receives the Cancel visibility from before this update so it can react to a
                 // change.
-                HandleCancelStateChanged(cancelWasShown);
+                UpdateProgress(cancelWasShown);
             }
         }
 
@@ -235,9 +235,9 @@ namespace FreeAllDownload
                 Log.Trace(StringTable.StringResources2.GetString(3560));
             }
 
-            // The enable state only matters while lafoJD4Mse is visible; otherwise it is left as
+            // The enable state only matters while ActionButton is visible; otherwise it is left as
             // it is.
-            if (!IsControlShown(lafoJD4Mse))
+            if (!IsControlShown(ActionButton))
             {
                 return;
             }
@@ -248,12 +248,12 @@ namespace FreeAllDownload
                 // control and stops the scan.
                 if (CanProcessItem(item, false) || (item.State == DliItem.ItemState.Opening && !IsTextEmpty(item.Title)))
                 {
-                    SetControlEnabled(lafoJD4Mse, true);
+                    SetControlEnabled(ActionButton, true);
                     return;
                 }
             }
 
-            SetControlEnabled(lafoJD4Mse, false);
+            SetControlEnabled(ActionButton, false);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -288,10 +288,10 @@ namespace FreeAllDownload
                 }
             }
 
-            SetMenuItemEnabled(RetryMenuItem, atLeastOneDownloadingItem);
-            SetMenuItemEnabled(MinimizeMenuItem, atLeastOneDownloadingItem);
-            SetMenuItemEnabled(ProxyMenuItem, atLeastOnePausedItem);
-            SetMenuItemEnabled(FilterMenuItem, atLeastOnePausedItem);
+            SetToolStripItemEnabled(RetryMenuItem, atLeastOneDownloadingItem);
+            SetToolStripItemEnabled(MinimizeMenuItem, atLeastOneDownloadingItem);
+            SetToolStripItemEnabled(ProxyMenuItem, atLeastOnePausedItem);
+            SetToolStripItemEnabled(FilterMenuItem, atLeastOnePausedItem);
 
             // The flags are reset so the second pass reflects only the selected items, not the
             // whole list.
@@ -317,8 +317,8 @@ namespace FreeAllDownload
                 }
             }
 
-            SetMenuItemEnabled(ClearHistoryMenuItem, atLeastOneDownloadingItem);
-            SetMenuItemEnabled(XJJob3mecL, atLeastOnePausedItem);
+            SetToolStripItemEnabled(ClearHistoryMenuItem, atLeastOneDownloadingItem);
+            SetToolStripItemEnabled(PlayMenuItem, atLeastOnePausedItem);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -113,19 +113,19 @@ namespace FreeAllDownload
             // RemoveItems call.
             foreach (DliItem itemToRemove in GetHistoryForm().ItemsToRemove)
             {
-                downloadQueue.items.Remove(itemToRemove);
-                downloadQueue.pendingItems.Remove(itemToRemove);
+                downloadQueue.Items.Remove(itemToRemove);
+                downloadQueue.PendingItems.Remove(itemToRemove);
             }
 
             RemoveItems(GetHistoryForm().ItemsToRemove);
 
             // The false save runs only when nothing is pending; the true save always runs, and the
             // pending list is cleared afterwards.
-            if (downloadQueue.pendingItems.Count == 0)
+            if (downloadQueue.PendingItems.Count == 0)
                 downloadQueue.SaveItems(false);
 
             downloadQueue.SaveItems(true);
-            downloadQueue.pendingItems.Clear();
+            downloadQueue.PendingItems.Clear();
         }
 
         //sometimes drag and drop and doubleclick and simple clicking in browsers sends few updates - do not allow duplicates within 1 second on the UI

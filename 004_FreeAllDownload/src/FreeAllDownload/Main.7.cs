@@ -17,6 +17,7 @@ using AlnoZa.Resources;
 using AlnoZa.TroubleShooter;
 using AlnoZa.Utils;
 using AlnoZa.YouTubeResources;
+using Strings = AlnoZa.YouTubeResources.Strings;
 using Newtonsoft.Json;
 
 namespace FreeAllDownload

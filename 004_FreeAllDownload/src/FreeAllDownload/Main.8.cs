@@ -30,10 +30,10 @@ namespace FreeAllDownload
                 LoadSettings();
 
                 // The extender is optional. A DummyExtender stands in when the property manager
-                // has none, so later calls on Rk9ISiGuse never need a null check.
-                Rk9ISiGuse = propman.GetCodeObject("Extender") as IAppExtender;
-                if (Rk9ISiGuse == null)
-                    Rk9ISiGuse = new DummyExtender();
+                // has none, so later calls on m_pExtender never need a null check.
+                m_pExtender = propman.GetCodeObject("Extender") as IAppExtender;
+                if (m_pExtender == null)
+                    m_pExtender = new DummyExtender();
                 else
                     Log.Debug(StringTable.StringResources2.N1mX7xnWqy(4936));
 
@@ -42,8 +42,8 @@ namespace FreeAllDownload
                 InitProperties();
                 LoadConverterSettings();
 
-                Rk9ISiGuse.Init(Log, this, locMgr, GetProvider(), propman, appRegKey);
-                Rk9ISiGuse.DoAction(AlnoZa.AppFxApi.Defs.ACT.ModifyForm, this, presets2, null, null);
+                m_pExtender.Init(Log, this, locMgr, GetProvider(), propman, appRegKey);
+                m_pExtender.DoAction(AlnoZa.AppFxApi.Defs.ACT.ModifyForm, this, presets2, null, null);
 
                 if (Log.IsDebugEnabled)
                     Log.Debug(StringTable.StringResources2.N1mX7xnWqy(4986));

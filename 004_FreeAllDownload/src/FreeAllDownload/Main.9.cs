@@ -61,7 +61,7 @@ namespace FreeAllDownload {
 
       // DownloadList is rebuilt from scratch so it holds exactly the items that are Completed,
       // Cancelled or Failed now, with no duplicates from earlier rounds.
-      ClearItemList(DownloadList);
+      ClearDliList(DownloadList);
 
       foreach (DliItem temp in itemView.Items) {
 
@@ -162,10 +162,10 @@ namespace FreeAllDownload {
 
       bool dontAskAgain = false;
 
-      p.Show(GetUnsupportedFilesTitle(),
-                 GetUnsupportedFilesMessage().Replace(StringTable.StringResources2.GetString(6046),
+      p.Show((string)GetInformationText(),
+                 ((string)GetUnsupportedFilesMessage()).Replace(StringTable.StringResources2.GetString(6046),
                                                         StringTable.StringResources2.GetString(6054)),
-                    GetDontAskAgainText(), ref dontAskAgain, CheckedMessageBox.BtnsMode.SingleBtn);
+                    (string)GetDontAskAgainText2(), ref dontAskAgain, CheckedMessageBox.BtnsMode.SingleBtn);
 
       // The setting is stored inverted: ticking the box turns further warnings off.
       GetProvider().set(PropertyNames.AskAboutItunesUnsupportedFiles.ToString(), !dontAskAgain);
@@ -242,9 +242,9 @@ namespace FreeAllDownload {
       String pathToCheck = File.Exists(info.OutputFileNameAfterConversion ?? "") ? info.OutputFileNameAfterConversion
                                       : info.OutputFileNameAfterDownloading;
 
-      // Only completed Parent items are judged; anything else neither adds a file nor counts as
+      // Only completed video items are judged; anything else neither adds a file nor counts as
       // unsupported.
-      if (si.Kind == DliItem.ItemKind.Parent && si.State == DliItem.ItemState.Completed) {
+      if (si.Kind == DliItem.ItemKind.Video && si.State == DliItem.ItemState.Completed) {
 
         // Extensions are compared without regard to case, so ".MP3" passes as well.
         if ((String.Compare(Path.GetExtension(pathToCheck), ".mp3", true) == 0)
@@ -298,8 +298,8 @@ namespace FreeAllDownload {
       if (!GetProvider().getBool(AlnoZa.AppFxApi.Defs.PN.ShutDown.ToString()))
         return;
 
-      if (Rk9ISiGuse != null && !(Rk9ISiGuse is AlnoZa.AppFxApi.DummyExtender))
-        if (!(bool)Rk9ISiGuse.Get(AlnoZa.AppFxApi.Defs.PN.ShutDown))
+      if (m_pExtender != null && !(m_pExtender is AlnoZa.AppFxApi.DummyExtender))
+        if (!(bool)m_pExtender.Get(AlnoZa.AppFxApi.Defs.PN.ShutDown))
           return;
 
       ShutDownWarningForm f = new ShutDownWarningForm(this);

@@ -1,6 +1,8 @@
 using AlnoZa;
 using AlnoZa.AppFx;
+using AlnoZa.DialogForms;
 using AlnoZa.Utils;
+using Resource = AlnoZa.YouTubeResources.Strings;
 using AlnoZa.Presets;
 using AlnoZa.Controls;
 using System;
@@ -49,7 +51,7 @@ namespace FreeAllDownload {
                     if (!File.Exists(fileName)) {
                         fileName = (args.Item.UserData as DliItemInfo).OutputFileNameAfterDownloading;
                     }
-                    OpenFile(fileName);
+                    MediaDownloader.DownloadHelpers.StartProcessMaximized(fileName);
                     break;
                 }
                 case ListItemActionType.StartButtonClicked: {
@@ -117,7 +119,7 @@ namespace FreeAllDownload {
                     break;
                 }
                 case ListItemActionType.CancelOpeningClick: {
-                    DialogResult dr = MessageBoxEx.Show(this, Resource.strStopOpening, (string)GetMessageCaption(), MessageBoxButtons.YesNo);
+                    DialogResult dr = MessageBoxEx.Show(this, Resource.strStopOpening, (string)GetInformationText(), MessageBoxButtons.YesNo);
                     if (dr == DialogResult.Yes) {
                         StopPlaylistParsing(args.Item);
                     }
@@ -127,7 +129,7 @@ namespace FreeAllDownload {
                     if (args.Item.IsMultiItem) {
                         // A renamed multi-item gets its output folder recomputed so its files
                         // follow the new title.
-                        SetItemOutputFolder(args.Item, getOutputFolder());
+                        DownloadAsSinglefiles(args.Item, getOutputFolder());
                     }
                     break;
                 }
@@ -210,7 +212,7 @@ namespace FreeAllDownload {
             ulong audioSize = bestAudio != null ? (ulong)bestAudio.Size : 0;
             // The selection is not changed while the item is downloading, so a running transfer
             // keeps the format it started with.
-            if (IsItemInProgress(item)) {
+            if (MediaDownloader.DownloadHelpers.IsItemInProgress(item)) {
                 return;
             }
             // The label and size below are read through GetSelectedFormat, so the id has to be

@@ -183,7 +183,7 @@ namespace FreeAllDownload
             // right; for example, a widest line of 400 gives a client width of 430. The height
             // stays fixed at 347.
             dlg.ClientSize = new Size((int)maxWidth + 30, 347);
-            SetControlText(dlg, GetErrorDialogTitleText());
+            SetControlText(dlg, AlnoZa.Resources.CommonData.Error);
             dlg.Show(controls);
         }
 

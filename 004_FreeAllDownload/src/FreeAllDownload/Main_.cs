@@ -47,7 +47,7 @@ namespace FreeAllDownload
 				// way.
 				item2.State = DliItem.ItemState.Completed;
 				dliItemInfo2.LastError = (uint)w;
-				string text = this.GetErrorText(dliItemInfo2.LastError);
+				string text = MediaDownloader.DownloadHelpers.GetErrorMessage(dliItemInfo2.LastError);
 				if (string.IsNullOrEmpty(text))
 				{
 					text = this.GetConversionErrorMessage();
@@ -55,9 +55,9 @@ namespace FreeAllDownload
 				dliItemInfo2.LastErrorMessage = text;
 				// The displayed error always uses the generic conversion message, while
 				// LastErrorMessage keeps the code-specific text when GetErrorText has one.
-				this.SetItemError(item2, dliItemInfo2.LastError, this.GetConversionErrorMessage());
+				MediaDownloader.DownloadHelpers.ApplyErrorStatus(item2, dliItemInfo2.LastError, this.GetConversionErrorMessage());
 				item2.State = DliItem.ItemState.Failed;
-				this.WriteTestLog(item2, TestResult.ConversionFailed, true);
+				WriteTestLog(item2, TestResult.ConversionFailed, true);
 				int num2 = dliItemInfo.SubItems.IndexOf(item2);
 				// The parent joins the completed list only when the failing entry sits at position
 				// VideoCount - 1 of SubItems, so this relies on VideoCount matching the sub-item
@@ -70,13 +70,13 @@ namespace FreeAllDownload
 			else
 			{
 				dliItemInfo.LastError = (uint)w;
-				string text2 = this.GetErrorText(dliItemInfo.LastError);
+				string text2 = MediaDownloader.DownloadHelpers.GetErrorMessage(dliItemInfo.LastError);
 				if (string.IsNullOrEmpty(text2))
 				{
 					text2 = this.GetConversionErrorMessage();
 				}
 				dliItemInfo.LastErrorMessage = text2;
-				this.SetItemError(item, dliItemInfo.LastError, this.GetConversionErrorMessage());
+				MediaDownloader.DownloadHelpers.ApplyErrorStatus(item, dliItemInfo.LastError, this.GetConversionErrorMessage());
 				item.State = DliItem.ItemState.Failed;
 			}
 
@@ -97,17 +97,17 @@ namespace FreeAllDownload
 						{
 							item
 						});
-						this.WriteTestLog(item, result, true);
+						WriteTestLog(item, result, true);
 					}
 					catch (Exception ex)
 					{
 						BrareniaMain.Log.Debug(StringTable.StringResources2.GetString(11314) + ex.ToString());
-						this.WriteTestLog(item, result, false);
+						WriteTestLog(item, result, false);
 					}
 				}
 				else
 				{
-					this.WriteTestLog(item, result, true);
+					WriteTestLog(item, result, true);
 				}
 			}
 
@@ -156,18 +156,18 @@ namespace FreeAllDownload
 				// a message the sub-item's LastErrorMessage is left unchanged.
 				if (string.IsNullOrEmpty(dliItemInfo.LastErrorMessage))
 				{
-					string text = this.GetErrorText(dliItemInfo2.LastError);
+					string text = MediaDownloader.DownloadHelpers.GetErrorMessage(dliItemInfo2.LastError);
 					if (string.IsNullOrEmpty(text))
 					{
-						text = this.GetDownloadErrorMessage();
+						text = (string)GetDownloadingErrorMessage();
 					}
 					dliItemInfo2.LastErrorMessage = text;
 				}
-				this.SetItemError(dliItem2, dliItemInfo2.LastError, this.GetDownloadErrorMessage());
+				MediaDownloader.DownloadHelpers.ApplyErrorStatus(dliItem2, dliItemInfo2.LastError, (string)GetDownloadingErrorMessage());
 				dliItem2.State = DliItem.ItemState.Failed;
 				// An entry without stream definitions, null or empty, is logged as NoStreamsFound
 				// instead of DownloadFailed.
-				this.WriteTestLog(dliItem2, (dliItemInfo2.StreamDefs == null || dliItemInfo2.StreamDefs.Length == 0) ? TestResult.NoStreamsFound : TestResult.DownloadFailed, true);
+				WriteTestLog(dliItem2, (dliItemInfo2.StreamDefs == null || dliItemInfo2.StreamDefs.Count == 0) ? TestResult.NoStreamsFound : TestResult.DownloadFailed, true);
 				if (File.Exists(dliItemInfo2.OutputFileNameAfterDownloading))
 				{
 					// A partial file that cannot be deleted is only logged, so error handling goes
@@ -196,14 +196,14 @@ namespace FreeAllDownload
 				dliItemInfo.DownloadSpeed = 0.0;
 				if (string.IsNullOrEmpty(dliItemInfo.LastErrorMessage))
 				{
-					string text2 = this.GetErrorText(dliItemInfo.LastError);
+					string text2 = MediaDownloader.DownloadHelpers.GetErrorMessage(dliItemInfo.LastError);
 					if (string.IsNullOrEmpty(text2))
 					{
-						text2 = this.GetDownloadErrorMessage();
+						text2 = (string)GetDownloadingErrorMessage();
 					}
 					dliItemInfo.LastErrorMessage = text2;
 				}
-				this.SetItemError(dliItem, dliItemInfo.LastError, this.GetDownloadErrorMessage());
+				MediaDownloader.DownloadHelpers.ApplyErrorStatus(dliItem, dliItemInfo.LastError, (string)GetDownloadingErrorMessage());
 				dliItem.State = DliItem.ItemState.Failed;
 				if (File.Exists(dliItemInfo.OutputFileNameAfterDownloading))
 				{
@@ -226,7 +226,7 @@ namespace FreeAllDownload
 				{
 					result = TestResult.PlaylistFailed;
 				}
-				else if (dliItemInfo.StreamDefs == null || dliItemInfo.StreamDefs.Length == 0)
+				else if (dliItemInfo.StreamDefs == null || dliItemInfo.StreamDefs.Count == 0)
 				{
 					result = TestResult.NoStreamsFound;
 				}
@@ -243,17 +243,17 @@ namespace FreeAllDownload
 						{
 							dliItem
 						});
-						this.WriteTestLog(dliItem, result, true);
+						WriteTestLog(dliItem, result, true);
 					}
 					catch (Exception ex)
 					{
 						BrareniaMain.Log.Debug(StringTable.StringResources2.GetString(11570) + ex.ToString());
-						this.WriteTestLog(dliItem, result, false);
+						WriteTestLog(dliItem, result, false);
 					}
 				}
 				else
 				{
-					this.WriteTestLog(dliItem, result, true);
+					WriteTestLog(dliItem, result, true);
 				}
 			}
 

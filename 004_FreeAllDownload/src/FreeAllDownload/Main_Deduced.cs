@@ -53,7 +53,7 @@ namespace FreeAllDownload
             string confirmText = ResolveRegionCode();
             // Any answer other than Yes, including Cancel or closing the dialog, ends the prompt
             // with false before the browser opens.
-            if (MessageBox.Show(this, offerText, GetDialogCaption(), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Asterisk) != DialogResult.Yes)
+            if (MessageBox.Show(this, offerText, (string)GetConfirmText(), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Asterisk) != DialogResult.Yes)
             {
                 return false;
             }
@@ -64,7 +64,7 @@ namespace FreeAllDownload
                 Log.Error(StringTable.StringResources2.GetString(8270));
             }
             // Returns true only when the second dialog is confirmed with OK.
-            return MessageBox.Show(this, confirmText, GetDialogCaption(), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.OK;
+            return MessageBox.Show(this, confirmText, (string)GetConfirmText(), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.OK;
         }
 
         private void ApplyRequestThrottle(double value)
@@ -112,7 +112,7 @@ namespace FreeAllDownload
             string folder = (item.UserData as DliItemInfo).OutputFolder;
             if (string.IsNullOrEmpty(folder))
             {
-                folder = GetTempFolderPath();
+                folder = (string)GetTempDirectory();
             }
             string path = string.Concat(FileUtils.GetTempFileName(item.Title, folder, string.Concat(StringTable.StringResources2.GetString(8490), item.Title)), StringTable.StringResources2.GetString(8514));
             try
@@ -138,7 +138,7 @@ namespace FreeAllDownload
             }
             try
             {
-                PrepareConversion(item);
+                AddDownloadHints(item);
                 DliItemInfo info = item.UserData as DliItemInfo;
                 ConversionInfo conversionInfo = info.ConvItem.Info as ConversionInfo;
                 // Fills the output path only when it is empty, preferring the converted file name
@@ -229,11 +229,11 @@ namespace FreeAllDownload
 
         private int GetMaxConcurrentSlots()
         {
-            // Only an activated copy reads the configured slot count, with ElTIzigR48 as the
+            // Only an activated copy reads the configured slot count, with ItemCounter as the
             // fallback; otherwise downloads run one at a time.
             if (m_bActivated)
             {
-                return GetProvider().@get<int>(PropertyNames.SlotsForContentDownload.ToString(), ElTIzigR48);
+                return GetProvider().@get<int>(PropertyNames.SlotsForContentDownload.ToString(), ItemCounter);
             }
             return 1;
         }
@@ -264,7 +264,7 @@ namespace FreeAllDownload
                 NativeDownloader.init(address, port, userName, password);
                 if (!string.IsNullOrEmpty(address))
                 {
-                    string proxyUrl = string.Concat(StringTable.StringResources2.GetString(8848), FormatProxyHost(address), StringTable.StringResources2.GetString(8866), port.ToString());
+                    string proxyUrl = string.Concat(StringTable.StringResources2.GetString(8848), TrimText(address), StringTable.StringResources2.GetString(8866), port.ToString());
                     Uri proxyUri = null;
                     try
                     {

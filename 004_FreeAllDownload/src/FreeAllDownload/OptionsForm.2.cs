@@ -196,7 +196,7 @@ namespace FreeAllDownload
             // A zero system error code means the call itself succeeded, so the extended (server)
             // code decides the outcome; otherwise the system code wins.
             int error = (res.ErrorCode == 0) ? res.ExtendedErrorCode : res.ErrorCode;
-            SubscriptionHelper.ShowRegistrationResult(res, this);
+            MediaDownloader.DownloadHelpers.ShowActivationResult(res, this);
             string message = SubscriptionHelper.GetRegistrationResultString(error);
 
             // Only a clean result with the server reporting ACTIVATED raises the limits; any other

@@ -13,7 +13,7 @@ namespace FreeAllDownload
     public override void SetCulture(string culture)
     {
       base.SetCulture(culture);
-      this.BuildSeparatorMap();
+      OptionsForm.BuildSeparatorMap();
       this.LoadProfileItems();
       this.LoadProxyCombo();
       this.LoadDateFormat();
@@ -111,27 +111,27 @@ namespace FreeAllDownload
           switch ((OptionsForm.NamePart) int.Parse(s))
           {
             case OptionsForm.NamePart.Numbering:
-              this.FirstListItem.Checked = AppSettings.NameNumbering;
+              this.FirstListItem.Checked = this.provider.getBool(Main.PropertyNames.EnumerateOutputFileNames.ToString());
               this.PresetList.Items.Add(this.FirstListItem.Clone() as ListViewItem);
               continue;
             case OptionsForm.NamePart.Title:
-              this.ListItemMiddle.Checked = AppSettings.NameTitle;
+              this.ListItemMiddle.Checked = this.provider.getBool(AlnoZa.AppFxApi.Defs.PN.IncludeOriginalFileName.ToString());
               this.PresetList.Items.Add(this.ListItemMiddle.Clone() as ListViewItem);
               continue;
             case OptionsForm.NamePart.DownloadDate:
-              this.ListItemSecondary.Checked = AppSettings.NameDownloadDate;
+              this.ListItemSecondary.Checked = this.provider.getBool(AlnoZa.AppFxApi.Defs.PN.IncludeDownloadDate.ToString());
               this.PresetList.Items.Add(this.ListItemSecondary.Clone() as ListViewItem);
               continue;
             case OptionsForm.NamePart.UploadDate:
-              this.FourthListItem.Checked = AppSettings.NameUploadDate;
+              this.FourthListItem.Checked = this.provider.getBool(AlnoZa.AppFxApi.Defs.PN.IncludeUploadDate.ToString());
               this.PresetList.Items.Add(this.FourthListItem.Clone() as ListViewItem);
               continue;
             case OptionsForm.NamePart.Author:
-              this.FifthListItem.Checked = AppSettings.NameAuthor;
+              this.FifthListItem.Checked = this.provider.getBool(Main.PropertyNames.IncludeAuthorName.ToString());
               this.PresetList.Items.Add(this.FifthListItem.Clone() as ListViewItem);
               continue;
             case OptionsForm.NamePart.ResolutionStandard:
-              this.ListItemLast.Checked = AppSettings.NameResolutionStandard;
+              this.ListItemLast.Checked = this.provider.getBool(Main.PropertyNames.IncludeResolutionStandard.ToString());
               this.PresetList.Items.Add(this.ListItemLast.Clone() as ListViewItem);
               continue;
             default:

@@ -82,11 +82,11 @@ namespace FreeAllDownload
             string nameOrder = String.Empty;
             foreach(ListViewItem item in PresetList.Items)
             {
-                // Items without a Tag are left out of the order string, which becomes comma-joined
-                // integers such as "0,2,1". The switch below still unboxes the Tag, so an item
+                // Items without a Tag are left out of the order string, which becomes "|"-joined
+                // integers such as "0|2|1". The switch below still unboxes the Tag, so an item
                 // with a null Tag would throw there.
                 if(null != item.Tag)
-                    nameOrder = String.Concat(nameOrder, (0 == nameOrder.Length ? "" : ","), (int)item.Tag);
+                    nameOrder = String.Concat(nameOrder, (0 == nameOrder.Length ? "" : "|"), (int)item.Tag);
 
                 // Each name part also stores its own checked state; parts not listed here only
                 // contribute their position to the order.
@@ -228,8 +228,8 @@ namespace FreeAllDownload
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void RestoreSelectedIndex()
 		{
-			// Places frameRateBox 2 pixels below its label.
-			frameRateBox.Top = frameRateLabel.Bottom + 2;
+			// Places fileNameLabel 2 pixels below its label.
+			fileNameLabel.Top = frameRateLabel.Bottom + 2;
 		}
     }
 }

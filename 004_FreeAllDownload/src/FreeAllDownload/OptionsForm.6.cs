@@ -54,7 +54,7 @@ namespace FreeAllDownload
             string strKey;
             ActivationData activationData;
 
-            strKey = (string)Pjt3p78pFQ.Text;
+            strKey = (string)licenseKeyTextBox.Text;
             if (string.IsNullOrEmpty(strKey))
             {
                 return;
@@ -68,8 +68,8 @@ namespace FreeAllDownload
             }
 
             xViRP3C8BI = true;
-            Pjt3p78pFQ.Enabled = false;
-            c9FG1uk1SR.Enabled = false;
+            licenseKeyTextBox.Enabled = false;
+            actionButton.Enabled = false;
 
             strCustomerID = StringTable.StringResources2.N1mX7xnWqy(46356);
             strProgramVersion = StringTable.StringResources2.N1mX7xnWqy(46364);
@@ -90,16 +90,16 @@ namespace FreeAllDownload
         {
             if (data is ActivationData)
             {
-                R3lR0WmLrt.Debug(StringTable.StringResources2.N1mX7xnWqy(46372));
+                logger.Debug(StringTable.StringResources2.N1mX7xnWqy(46372));
                 ActivationData activationData = data as ActivationData;
 
                 // If no activation handler is attached, this empty result is passed on unchanged.
                 ActivationResult activationResult = new ActivationResult();
                 try
                 {
-                    if (Fn2P5aVlsG != null)
+                    if (performRegistrationHandler != null)
                     {
-                        activationResult = Fn2P5aVlsG(activationData);
+                        activationResult = performRegistrationHandler(activationData);
                     }
                 }
                 catch (SubscriptionMgrException exception)
@@ -107,7 +107,7 @@ namespace FreeAllDownload
                     activationResult = new ActivationResult();
                     activationResult.ErrorCode = exception.SystemError;
                     activationResult.ExtendedErrorCode = exception.CustomError;
-                    R3lR0WmLrt.Debug(StringTable.StringResources2.N1mX7xnWqy(46442) + exception.SystemError + StringTable.StringResources2.N1mX7xnWqy(46524) + exception.CustomError + StringTable.StringResources2.N1mX7xnWqy(46566) + exception.ToString());
+                    logger.Debug(StringTable.StringResources2.N1mX7xnWqy(46442) + exception.SystemError + StringTable.StringResources2.N1mX7xnWqy(46524) + exception.CustomError + StringTable.StringResources2.N1mX7xnWqy(46566) + exception.ToString());
                 }
                 catch (System.Exception exception)
                 {
@@ -116,7 +116,7 @@ namespace FreeAllDownload
                     // extended error code.
                     activationResult.ErrorCode = 100001;
                     activationResult.ExtendedErrorCode = 100001;
-                    R3lR0WmLrt.Debug(StringTable.StringResources2.N1mX7xnWqy(46572) + exception.ToString());
+                    logger.Debug(StringTable.StringResources2.N1mX7xnWqy(46572) + exception.ToString());
                 }
                 // The flag is cleared whether activation succeeded, failed or threw, so the button
                 // can be used again.
@@ -127,20 +127,20 @@ namespace FreeAllDownload
                 {
                     AfterPerformRegistration(activationResult);
                 }
-                R3lR0WmLrt.Debug(StringTable.StringResources2.N1mX7xnWqy(46648));
+                logger.Debug(StringTable.StringResources2.N1mX7xnWqy(46648));
             }
         }//private void PerformRegistrationThreadFunction(object data)
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void btnDefaultOutputFolder_Click(object sender, System.EventArgs e)
         {
-            A2I3heqU3v.Text = ((Main)parent).GetDefaultOutputFolder();
+            outputFolderTextBox.Text = ((Main)parent).GetDefaultOutputFolder();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void cbTruncateFileNames_CheckedChanged(object sender, EventArgs e)
         {
-            Qsn32vn7YG.Enabled = HFe3QQULud.Checked;
-            fH13DrnF0t.Enabled = HFe3QQULud.Checked;
+            SpacingUpDown.Enabled = EnableSubtitleCheck.Checked;
+            sizeLabel.Enabled = EnableSubtitleCheck.Checked;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -152,14 +152,14 @@ namespace FreeAllDownload
         [MethodImpl(MethodImplOptions.NoInlining)]
 		private void pbtnBrowseOutputFolder_Click(object sender, System.EventArgs e)
 		{
-            if (Directory.Exists(A2I3heqU3v.Text))
+            if (Directory.Exists(outputFolderTextBox.Text))
             {
-                nDrRinf9sF.SelectedPath = A2I3heqU3v.Text;
+                folderBrowserDialog.SelectedPath = outputFolderTextBox.Text;
             }
 
-            if ( nDrRinf9sF.ShowDialog() == DialogResult.OK )
+            if ( folderBrowserDialog.ShowDialog() == DialogResult.OK )
             {
-                SetOutputFolder(nDrRinf9sF.SelectedPath);
+                SetOutputFolder(folderBrowserDialog.SelectedPath);
             }
 		}
 
@@ -179,7 +179,7 @@ namespace FreeAllDownload
             // A nonzero return means the browser could not be opened; it is only logged.
             if (NetUtils.OpenUrlInBrowser(strUrl) != 0)
             {
-                R3lR0WmLrt.Error(StringTable.StringResources2.N1mX7xnWqy(46720) + strUrl + StringTable.StringResources2.N1mX7xnWqy(46762));
+                logger.Error(StringTable.StringResources2.N1mX7xnWqy(46720) + strUrl + StringTable.StringResources2.N1mX7xnWqy(46762));
                 return;
             }
         }//		private void pbtnAboutAti_Click(object sender, System.EventArgs e)
@@ -188,19 +188,19 @@ namespace FreeAllDownload
         private void linkLabelRating_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
         {
             LinkType eLinkType = (LinkType)AppUtils.CIntSafe(e.Link.LinkData);
-            if (eLinkType == LinkType.Store)
+            if (eLinkType == LinkType.BuySubscription)
             {
                 if (NetUtils.OpenStoreUrl() != 0)
                 {
-                    R3lR0WmLrt.Error(StringTable.StringResources2.N1mX7xnWqy(46790));
+                    logger.Error(StringTable.StringResources2.N1mX7xnWqy(46790));
                 }
                 return;
             }
             else if (eLinkType == LinkType.InstallToolbar)
             {
-                if (VnkPyW48Q4 != null)
+                if (installToolbarAction != null)
                 {
-                    VnkPyW48Q4();
+                    installToolbarAction();
                 }
             }
         }//private void linkLabelRating_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
@@ -211,15 +211,26 @@ namespace FreeAllDownload
 		private void cbDownloadAndConv_CheckedChanged(object sender, EventArgs e)
 		{
 			// Checking or unchecking this box sets both linked boxes to the same state.
-			SetSocialCheckBoxesState(Ae73rt8weT, EvI3AL8utU.Checked);
-            SetSocialCheckBoxesState(K2g3jK0SGA, EvI3AL8utU.Checked);
+			SetSocialCheckBoxesState(EnableOutlineCheck, betaCheck.Checked);
+            SetSocialCheckBoxesState(EnableShadowCheck, betaCheck.Checked);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void cb_CheckedChanged(object sender, EventArgs e)
         {
             // This box stays checked while at least one of the two linked boxes is checked.
-            SetSocialCheckBoxesState(EvI3AL8utU, Ae73rt8weT.Checked || K2g3jK0SGA.Checked);
+            SetSocialCheckBoxesState(betaCheck, EnableOutlineCheck.Checked || EnableShadowCheck.Checked);
+        }
+
+        /// <summary>
+        /// Sets the box without running its own handler, so the boxes do not set each other back.
+        /// </summary>
+        private void SetSocialCheckBoxesState(CheckBox checkBox, bool state)
+        {
+            EventHandler handler = checkBox == betaCheck ? new EventHandler(cbDownloadAndConv_CheckedChanged) : new EventHandler(cb_CheckedChanged);
+            checkBox.CheckedChanged -= handler;
+            checkBox.Checked = state;
+            checkBox.CheckedChanged += handler;
         }
 
         #endregion
@@ -229,29 +240,29 @@ namespace FreeAllDownload
 		{
 			ListViewItem item;
 			// Nothing moves when the selection includes the top row.
-			if (Fv636kliY5.SelectedIndices.Count > 0 && Fv636kliY5.SelectedIndices[0] < 1)
+			if (PresetList.SelectedIndices.Count > 0 && PresetList.SelectedIndices[0] < 1)
 			{
-				Fv636kliY5.Focus();
+				PresetList.Focus();
 				return;
 			}
 
-			Fv636kliY5.BeginUpdate();
+			PresetList.BeginUpdate();
 			// Indices are visited top-down, so a selected block shifts up as one. For example,
 			// with rows 2 and 3 selected, row 2 swaps with 1, then row 3 swaps with 2.
-			foreach (int curPos in Fv636kliY5.SelectedIndices)
+			foreach (int curPos in PresetList.SelectedIndices)
 			{
 				// Clones are stored because a ListViewItem that already belongs to the list cannot
 				// be assigned to a second slot.
-				item = Fv636kliY5.Items[curPos].Clone() as ListViewItem;
-				Fv636kliY5.Items[curPos] = Fv636kliY5.Items[curPos - 1].Clone() as ListViewItem;
-				Fv636kliY5.Items[curPos - 1] = item;
-				Fv636kliY5.Focus();
-				Fv636kliY5.Items[curPos].Selected = false;
-				Fv636kliY5.Items[curPos - 1].Focused = true;
-				Fv636kliY5.Items[curPos - 1].Selected = true;
-				Fv636kliY5.Items[curPos - 1].EnsureVisible();
+				item = PresetList.Items[curPos].Clone() as ListViewItem;
+				PresetList.Items[curPos] = PresetList.Items[curPos - 1].Clone() as ListViewItem;
+				PresetList.Items[curPos - 1] = item;
+				PresetList.Focus();
+				PresetList.Items[curPos].Selected = false;
+				PresetList.Items[curPos - 1].Focused = true;
+				PresetList.Items[curPos - 1].Selected = true;
+				PresetList.Items[curPos - 1].EnsureVisible();
 			}
-			Fv636kliY5.EndUpdate();
+			PresetList.EndUpdate();
 			OnResetSettingsClick(sender, e);
 		} // pbbtnUp_Click
 
@@ -259,31 +270,31 @@ namespace FreeAllDownload
       	private void pbbtnDown_Click(object sender, System.EventArgs e)
 		{		
 			ListViewItem item;
-			int count = Fv636kliY5.SelectedIndices.Count;
+			int count = PresetList.SelectedIndices.Count;
 			// Nothing moves when the selection includes the bottom row; with no selection the loop
 			// below does nothing.
-			if (count != 0 && Fv636kliY5.SelectedIndices[count - 1] > Fv636kliY5.Items.Count - 2)
+			if (count != 0 && PresetList.SelectedIndices[count - 1] > PresetList.Items.Count - 2)
 			{
-				Fv636kliY5.Focus();
+				PresetList.Focus();
 				return;
 			}
 
-			Fv636kliY5.BeginUpdate();
+			PresetList.BeginUpdate();
 			// Indices are visited bottom-up so a selected block shifts down as one. For example,
 			// with rows 3 and 4 selected, row 4 moves first.
 			for (int i = count - 1; i >= 0; i--)
 			{
-				int curPos = Fv636kliY5.SelectedIndices[i];
-				item = Fv636kliY5.Items[curPos].Clone() as ListViewItem;
-				Fv636kliY5.Items[curPos] = Fv636kliY5.Items[curPos + 1].Clone() as ListViewItem;
-				Fv636kliY5.Items[curPos + 1] = item;
-				Fv636kliY5.Focus();
-				Fv636kliY5.Items[curPos].Selected = false;
-				Fv636kliY5.Items[curPos + 1].Focused = true;
-				Fv636kliY5.Items[curPos + 1].Selected = true;
-				Fv636kliY5.Items[curPos + 1].EnsureVisible();
+				int curPos = PresetList.SelectedIndices[i];
+				item = PresetList.Items[curPos].Clone() as ListViewItem;
+				PresetList.Items[curPos] = PresetList.Items[curPos + 1].Clone() as ListViewItem;
+				PresetList.Items[curPos + 1] = item;
+				PresetList.Focus();
+				PresetList.Items[curPos].Selected = false;
+				PresetList.Items[curPos + 1].Focused = true;
+				PresetList.Items[curPos + 1].Selected = true;
+				PresetList.Items[curPos + 1].EnsureVisible();
 			}
-			Fv636kliY5.EndUpdate();
+			PresetList.EndUpdate();
 			OnResetSettingsClick(sender, e);
 		} // pbbtnDown_Click
         #endregion

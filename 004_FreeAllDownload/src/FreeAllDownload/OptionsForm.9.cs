@@ -231,6 +231,11 @@ namespace FreeAllDownload
             private Point xwLocationBase;
             private Size dsMaximumSizeBase;
 
+            public DpiLayoutAdjuster(Form ownerForm)
+            {
+                OwnerForm = ownerForm;
+            }
+
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override void Init(Form e = null)
             {
@@ -247,7 +252,7 @@ namespace FreeAllDownload
                 ysLocationBase = GetControlLocation(form.FooterLabel);
                 c9LocationBase = GetControlLocation(form.actionButton);
                 xwLocationBase = GetControlLocation(form.scheduleSplitButton);
-                dsMaximumSizeBase = GetControlMaximumSize(form.dS739bWdty);
+                dsMaximumSizeBase = GetControlMaximumSize(form.fileNameLabel);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -280,7 +285,7 @@ namespace FreeAllDownload
                 SetControlLocation(form.scheduleSplitButton, new Point(xwLocationBase.X, xwLocationBase.Y + 2));
                 // Only the maximum height gets 4 more pixels and the width stays as captured. The
                 // control's current size is not changed here.
-                SetControlMaximumSize(form.dS739bWdty, new Size(dsMaximumSizeBase.Width, dsMaximumSizeBase.Height + 4));
+                SetControlMaximumSize(form.fileNameLabel, new Size(dsMaximumSizeBase.Width, dsMaximumSizeBase.Height + 4));
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]

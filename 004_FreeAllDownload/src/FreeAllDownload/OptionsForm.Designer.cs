@@ -215,10 +215,10 @@ namespace FreeAllDownload
 
                     useProxyCheck.Checked = provider.getBool(Defs.PN.AddArtwork.ToString());
                 }
-                else if (tagsTabPage != null && mainTabControl.TabPages.Contains(tagsTabPage))
+                else if (connectionTab != null && mainTabControl.TabPages.Contains(connectionTab))
                 {
-                    mainTabControl.TabPages.Remove(tagsTabPage);
-                    tagsTabPage = null;
+                    mainTabControl.TabPages.Remove(connectionTab);
+                    connectionTab = null;
                 }
 
                 this.LoadOptions();

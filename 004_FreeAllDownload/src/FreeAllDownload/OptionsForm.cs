@@ -68,6 +68,9 @@ namespace FreeAllDownload
         IList<string> defaultTabNames;
         static string[] DefaultFormats;
         bool isInitialized;
+        int subscriptionLinkTop;
+        // Set while a licence key is being activated, so a second click waits for the first.
+        bool xViRP3C8BI;
 
         IContainer components;
         Button okButton;
@@ -134,6 +137,7 @@ namespace FreeAllDownload
         CheckBox EnableCheckBox;
         CheckBox ShowOptionCheckBox;
         Label frameRateLabel;
+        Label fileNameLabel;
         Label videoCodecLabel;
         ComboBox ProfileCombo;
         Label audioLabel;

@@ -20,7 +20,7 @@ namespace FreeAllDownload
 				OutlineSizeUpDown.Location = new System.Drawing.Point(Math.Max(minX, alignedX), OutlineSizeUpDown.Top);
 			}
 			LayoutControls();
-			UpdateFormatOptions(LastIndexCombo, null);
+			OnSourceComboChanged(LastIndexCombo, null);
 			// Without the M3U option its row is absent, so the subtitle controls move up into the
 			// weekend check's row.
 			if (!provider.get<bool>(Defs.PN.EnableM3UOption.ToString()))
@@ -32,10 +32,10 @@ namespace FreeAllDownload
 			if (activated)
 			{
 				System.Drawing.Graphics g = aboutTab.CreateGraphics();
-				subscriptionLink.Height = (int)g.MeasureString(subscriptionLink.Text, subscriptionLink.Font).Height + 2;
+				homepageLink.Height = (int)g.MeasureString(homepageLink.Text, homepageLink.Font).Height + 2;
 			}
 			footerPanel.Top = activated
-				? subscriptionLink.Top + subscriptionLink.Height + 10
+				? homepageLink.Top + homepageLink.Height + 10
 				: licenseKeyTextBox.Top + licenseKeyTextBox.Height + 14;
 		}
 
@@ -65,7 +65,7 @@ namespace FreeAllDownload
 			// instead of drifting.
 			if (subscriptionLinkTop == 0)
 			{
-				subscriptionLinkTop = subscriptionLink.Top;
+				subscriptionLinkTop = homepageLink.Top;
 			}
 
 			activated = provider.getBool(Defs.PN.IsActivated.ToString());
@@ -80,20 +80,20 @@ namespace FreeAllDownload
 			ydelta = 3;
 			if (this.dpiX > 96f)
 			{
-				subscriptionLink.Font = DelayLabel.Font;
+				homepageLink.Font = DelayLabel.Font;
 			}
 
 			if (!activated)
 			{
 				// Long unactivated texts are shifted further up to leave room for wrapping; the
 				// threshold is a character count, not a measured width.
-				ydelta = (subscriptionLink.Text.Length >= 137) ? -9 : -3;
+				ydelta = (homepageLink.Text.Length >= 137) ? -9 : -3;
 			}
 
-			subscriptionLink.Top = subscriptionLinkTop + ydelta;
+			homepageLink.Top = subscriptionLinkTop + ydelta;
 
 			copyrightLabel.Visible = activated;
-			subscriptionLink.Visible = !activated;
+			homepageLink.Visible = !activated;
 			actionButton.Visible = !activated;
 			licenseKeyTextBox.Visible = !activated;
 			versionLabel.Visible = !activated;
@@ -103,13 +103,13 @@ namespace FreeAllDownload
 			if (activated)
 			{
 				g = aboutTab.CreateGraphics();
-				subscriptionLink.Height = (int)g.MeasureString(subscriptionLink.Text, subscriptionLink.Font).Height + 2;
+				homepageLink.Height = (int)g.MeasureString(homepageLink.Text, homepageLink.Font).Height + 2;
 			}
 
 			// Footer sits below the subscription link when activated and below the key box
 			// otherwise, matching which of them is visible.
 			footerPanel.Top = activated
-				? subscriptionLink.Top + subscriptionLink.Height + 10
+				? homepageLink.Top + homepageLink.Height + 10
 				: licenseKeyTextBox.Top + licenseKeyTextBox.Height + 14;
 
 			if (activated)
@@ -152,7 +152,7 @@ namespace FreeAllDownload
 			forbidOptionLink.Links.Clear();
 			forbidOptionLink.Links.Add(0, helpUrl.Length, helpUrl);
 
-			subscriptionLink.Links.Clear();
+			homepageLink.Links.Clear();
 			linkPart = StringTable.StringResources2.GetString(45882);
 			subscriptionText = String.Format(StringResources.buy_subscription_text, Main.SUBSCRIPTION_PRICE).Replace(StringTable.StringResources2.GetString(45888), StringTable.StringResources2.GetString(45896));
 			// Text without a separator gets no link and keeps its previous text, since the links
@@ -162,11 +162,11 @@ namespace FreeAllDownload
 			{
 				textBefore = subscriptionText.Substring(0, separatorIndex).Trim();
 				textAfter = subscriptionText.Substring(separatorIndex + 1);
-				subscriptionLink.Text = textBefore + linkPart + textAfter;
+				homepageLink.Text = textBefore + linkPart + textAfter;
 				// The link region starts right after the joined prefix and link part and spans
 				// only the text after the separator, so offsets must be taken from the trimmed
 				// prefix.
-				subscriptionLink.Links.Add(textBefore.Length + linkPart.Length, textAfter.Length, LinkType.BuySubscription);
+				homepageLink.Links.Add(textBefore.Length + linkPart.Length, textAfter.Length, LinkType.BuySubscription);
 			}
 		}
 
@@ -245,7 +245,7 @@ namespace FreeAllDownload
 				case TabType.Tags:
 					// The tags page may have been removed from the control, so fall back to the
 					// general page.
-					page = mainTabControl.TabPages.Contains(tagsTab) ? tagsTab : pluginsTab;
+					page = mainTabControl.TabPages.Contains(connectionTab) ? connectionTab : pluginsTab;
 					break;
 				case TabType.Advanced:
 					page = downloadsTab;

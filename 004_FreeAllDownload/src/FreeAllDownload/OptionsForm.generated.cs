@@ -6,8 +6,8 @@ namespace FreeAllDownload
         {
             PrimaryIconButton.ImageNorm = (System.Drawing.Image)GckhyJBEbD9BGvcCRw1("OKDis");
             PrimaryIconButton.ImageOver = (System.Drawing.Image)GckhyJBEbD9BGvcCRw1(StringTable.StringResources2.N1mX7xnWqy(44290));
-            spB3E9YAny.ImageNorm = (System.Drawing.Image)GckhyJBEbD9BGvcCRw1(StringTable.StringResources2.N1mX7xnWqy(44312));
-            spB3E9YAny.ImageOver = (System.Drawing.Image)GckhyJBEbD9BGvcCRw1(StringTable.StringResources2.N1mX7xnWqy(44320));
+            SecondaryIconButton.ImageNorm = (System.Drawing.Image)GckhyJBEbD9BGvcCRw1(StringTable.StringResources2.N1mX7xnWqy(44312));
+            SecondaryIconButton.ImageOver = (System.Drawing.Image)GckhyJBEbD9BGvcCRw1(StringTable.StringResources2.N1mX7xnWqy(44320));
             TertiaryIconButton.ImageNorm = (System.Drawing.Image)GckhyJBEbD9BGvcCRw1("CancelDis");
 
             PresetList.Items.Clear();
@@ -53,10 +53,30 @@ namespace FreeAllDownload
             MaxCountUpDown.Maximum = decimal.MaxValue;
         }
 
+        /// <summary>
+        /// A picture of the form's resources, or null when they have none of that name.
+        /// </summary>
+        private static object GckhyJBEbD9BGvcCRw1(string name)
+        {
+            return GetResourceObject(new System.ComponentModel.ComponentResourceManager(typeof(OptionsForm)), name);
+        }
+
+        // The texts of the name parts, the check box hint and the format sources.
+        private static string WJkkoLBKospW90sPvr9() { return "Number"; }
+        private static string LTrFoQBvwjjTGA6WtJG() { return "Title"; }
+        private static string HJ3QqrBIUpHKgphP43w() { return "Author"; }
+        private static string FDUPZ8BhSyqQ9MIqeSI() { return "Resolution"; }
+        private static string qoJEcyBZiB9Lap4526v() { return "Download date"; }
+        private static string f8PN9TBiCAoWOuEFxZg() { return "Upload date"; }
+        private static string z6CH4D2xgC0GfeGh52D() { return "Sends the browser's cookies with each request"; }
+        private static string ztwCcS2AGKMeyME57AK() { return "Best quality"; }
+        private static string oV4kpE2B75jyYSOeEpR() { return "Smallest size"; }
+        private static string Bau2oS22Gbhcrn0Zc0E() { return (string)GetPreferVideoFormatText(); }
+
         private void OnListSelectionChanged(object sender, System.EventArgs e)
         {
             StatusLabel.BackColor = DisabledBorderColor;
-            FooterLabel.BackColor = y0eP2VieiR;
+            FooterLabel.BackColor = HoverBackColor;
             SubtitleLabel.BackColor = BorderColor;
             TitleLabel.BackColor = BorderColor;
         }

@@ -250,7 +250,7 @@ namespace FreeAllDownload
             // Activation starts only when the product is not yet activated and a key was typed in.
             if (!provider.get<bool>(Defs.PN.IsActivated.ToString(), false) && !string.IsNullOrEmpty(licenseKeyTextBox.Text))
             {
-                StartActivation(actionButton, new EventArgs());
+                pbtnExRegAct_Click(actionButton, new EventArgs());
             }
             // VerifyOutputFolder is given the typed folder and the stored folder. When its result
             // equals the typed text, ignoring case and trailing backslashes, the dialog closes

@@ -376,6 +376,17 @@ namespace FreeAllDownload
             isDownloading = false;
         }
 
+        /// <summary>
+        /// A found item is put in the view at once; PopulateItems then lays out all found items.
+        /// </summary>
+        private void DisplayItemInView(DliItem item)
+        {
+            if (!playlistView.Items.Contains(item))
+            {
+                playlistView.Items.Add(item);
+            }
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnActivated(object sender, EventArgs e)
         {

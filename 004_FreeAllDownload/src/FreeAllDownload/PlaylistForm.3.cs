@@ -191,6 +191,11 @@ namespace FreeAllDownload
 			return true;
 		}
 
+		private bool ShowQuestion(string text)
+		{
+			return MessageBox.Show(this, text, Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SetItemChecked(DliItem item, bool selected)
 		{

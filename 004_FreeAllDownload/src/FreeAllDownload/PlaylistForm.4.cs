@@ -33,7 +33,7 @@ namespace FreeAllDownload
             deleteMenuItem.Enabled = (selectedCount > 0);
             helpMenuItem.Enabled = (itemInfo.SubItems.Count > 0);
             menuCopyTitle.Enabled = (itemInfo.SubItems.Count > 0 && !string.IsNullOrEmpty(searchBox.Text));
-            HfT1YCwlus.Enabled = IsSingleItemCompleted();
+            openLocationMenuItem.Enabled = IsSingleItemCompleted();
 
             // The count test holds for any list, so readiness here rests on the current item's
             // state alone.

@@ -29,6 +29,14 @@ namespace FreeAllDownload {
 			return !IsItemLocked(currentItem);
 		}
 
+		/// <summary>
+		/// An item is locked while it is being opened (detected): its videos are not known yet.
+		/// </summary>
+		private bool IsItemLocked(DliItem item)
+		{
+			return item.State == DliItem.ItemState.Opening;
+		}
+
 		private void OnFormLoad(object obj0, EventArgs obj1)
 		{
 			refreshTimer.Enabled = false;
@@ -170,7 +178,7 @@ namespace FreeAllDownload {
 			UpdateVideosInfo();
 			UpdateSelectAllCheckState();
 
-			ApplyPresets(presetList);
+			RefreshSelectedPresets();
 
 			listViewMenuItem.Visible = propsProvider.getBool(Defs.PN.TagsEditingEnabled.ToString());
 			helpMenuSeparator.Visible = propsProvider.getBool(Defs.PN.TagsEditingEnabled.ToString());
@@ -304,6 +312,11 @@ namespace FreeAllDownload {
 			}
 
 			return formatsMenu;
+		}
+
+		private string GetFormatsMenuTitle()
+		{
+			return "Quality for all videos";
 		}
 
 		private void UpdateCheckedFormat(object obj0, EventArgs obj1)

@@ -5,6 +5,7 @@ using AlnoZa.AppFx;
 using AlnoZa.AppFxApi;
 using AlnoZa.Utils;
 using AlnoZa.Presets;
+using AlnoZa.Resources;
 using DliItemSorting;
 
 namespace FreeAllDownload

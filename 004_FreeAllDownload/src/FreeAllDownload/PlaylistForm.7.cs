@@ -16,6 +16,24 @@ namespace FreeAllDownload
     {
         #region constructor/destructor
 
+        static PlaylistForm()
+        {
+            logWriter = Logger.GetLogger(typeof(PlaylistForm).Name);
+        }
+
+        public PlaylistForm(Utils.PropsProvider provider)
+        {
+            InitializeComponent();
+            propsProvider = provider;
+            presetList = new System.Collections.Generic.List<AlnoZa.Presets.Preset>();
+            pendingState = new object();
+            // The list's place in the designer leaves room above it for the select-all box, the
+            // info and the search box; the list moves up to 0 when they are hidden.
+            fallbackPadding = playlistView.Top;
+            searchBox.TextChanged += new EventHandler(OnSearchTextChanged);
+            searchBox.KeyPress += new KeyPressEventHandler(OnSearchKeyPress);
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
@@ -79,7 +97,7 @@ namespace FreeAllDownload
             // gone.
             foreach (Utils.DliItem item in itemInfo.SubItems)
             {
-                item.FieldUpdatedEventHandler -= new EventHandler<Utils.FieldUpdatedEventArgs>(OnFieldUpdated);
+                item.FieldUpdatedEventHandler -= new EventHandler<Utils.FieldUpdatedEventArgs>(PlaylistItem_FieldUpdatedEventHandler);
             }
         }
         private void JumpToCurrentItem(object e, EventArgs m)

@@ -127,7 +127,7 @@ namespace FreeAllDownload
 
             resources.ApplyResources(copyTitleMenuItem, StringTable.StringResources2.N1mX7xnWqy(41398));
             copyTitleMenuItem.Name = StringTable.StringResources2.N1mX7xnWqy(41426);
-            copyTitleMenuItem.Click += new System.EventHandler(OnCopyTitleMenuItemClick);
+            copyTitleMenuItem.Click += new System.EventHandler(RemoveAllItems);
 
             itemMenuSeparator2.Name = StringTable.StringResources2.N1mX7xnWqy(41454);
             resources.ApplyResources(itemMenuSeparator2, StringTable.StringResources2.N1mX7xnWqy(41502));

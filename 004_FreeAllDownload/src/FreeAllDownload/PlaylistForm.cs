@@ -65,6 +65,7 @@ namespace FreeAllDownload
         private ToolStripSeparator itemMenuSeparator1;
         private ToolStripMenuItem copyLinkMenuItem;
         private ToolStripMenuItem copyTitleMenuItem;
+        private ToolStripMenuItem openLocationMenuItem;
         private ToolStripSeparator itemMenuSeparator2;
         private ToolStripMenuItem menuRetry;
         private ToolStripMenuItem menuOpenFile;

@@ -9,6 +9,12 @@ namespace FreeAllDownload
 		Form  parentForm = null;
 		bool  centerToParentForm = false;
 
+		public StatisticsForm(Form parent)
+		{
+			InitializeComponent();
+			parentForm = parent;
+		}
+
 		public bool CenterToParentForm 
 		{
 			get { return centerToParentForm; }

@@ -23,6 +23,12 @@ namespace Startup
         /// </summary>
         private static Mutex singleInstanceMutex;
 
+        [STAThread]
+        static void Main()
+        {
+            RunApplication();
+        }
+
         /// <summary>
         /// Each helper below wraps one framework call and is kept from being inlined.
         /// </summary>
