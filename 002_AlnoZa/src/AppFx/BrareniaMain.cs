@@ -179,6 +179,18 @@ namespace AlnoZa.AppFx
             return true;
         }
 
+        /// <summary>Lays out the main window once the derived window has placed its controls.</summary>
+        protected void InitializeMainView()
+        {
+            PerformLayout();
+        }
+
+        /// <summary>Redraws the window's tool bar after its texts or states changed.</summary>
+        protected void UpdateToolbar()
+        {
+            Invalidate(true);
+        }
+
         protected string GetProfileXmlFileName()
         {
             return "Presets.xml";

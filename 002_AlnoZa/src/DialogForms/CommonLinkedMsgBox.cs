@@ -26,9 +26,10 @@ namespace AlnoZa.DialogForms
             StartPosition = owner != null ? FormStartPosition.CenterParent : FormStartPosition.CenterScreen;
         }
 
-        public DialogResult Show(List<Control> controls, Buttons buttons = Buttons.Ok)
+        public DialogResult Show(IList<Control> controls, Buttons buttons = Buttons.Ok)
         {
-            Controls.AddRange(controls.ToArray());
+            foreach (Control control in controls)
+                Controls.Add(control);
             Button ok = AddButton("OK", DialogResult.OK, buttons == Buttons.OkLater ? 168 : 87);
             AcceptButton = CancelButton = ok;
             if (buttons == Buttons.OkLater)

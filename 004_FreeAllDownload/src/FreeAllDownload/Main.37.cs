@@ -40,7 +40,7 @@ namespace FreeAllDownload
 		}
 		private void OnSettingsChanged(object sender, EventArgs e)
 		{
-			ApplyHistoryClearEvent();
+			ClearAllItems();
 		}
 		private void ScanDownloadItems(object objectToScan)
 		{

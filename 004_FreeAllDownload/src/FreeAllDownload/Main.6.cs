@@ -76,7 +76,7 @@ namespace FreeAllDownload
                 HistoryWindow.Icon = Icon;
                 HistoryWindow.RedownloadActionClick += OnRedownloadRequested;
                 HistoryWindow.ExportHistory += ExportUrlList;
-                HistoryWindow.ClearHistory += OnClearHistory;
+                HistoryWindow.ClearHistory += ClearAllItems;
                 locMgr.Add(HistoryWindow);
             }
             return HistoryWindow;

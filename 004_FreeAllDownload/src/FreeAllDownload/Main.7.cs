@@ -255,7 +255,7 @@ namespace FreeAllDownload
                 // and the value read so far is returned.
                 rm = new System.Resources.ResourceManager(ApplicationNamespace + ".Lang_ids", typeof(CommonData).Assembly);
                 s = (string)rm.GetString(id);
-                if (FormattingFunctions.IsEmptyString(s))
+                if (StringFunctions.IsEmpty(s))
                 {
                     rm = new System.Resources.ResourceManager("FreeAllDownload.Lang_ids", typeof(Strings).Assembly);
                     s = (string)rm.GetString(id); 

@@ -4,7 +4,7 @@ namespace AlnoZa.YouTubeResources.Properties
     /// The pictures of the popular lists (Resources.resx), read by name through a ResourceManager
     /// of this class's assembly.
     /// </summary>
-    internal class Resources
+    public class Resources
     {
     }
 }
