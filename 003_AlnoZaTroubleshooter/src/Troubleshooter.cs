@@ -29,8 +29,8 @@ namespace AlnoZa.Troubleshooter
 		private string proxyLogin;
 		private string proxyPasswd;
 
-		private static string appDynamicConfigXmlFullUrl = "http://tools.vendor.example/app_dyn_config_ytdl.xml";
-		private static string youtubeUrl = "http://www.youtube.com/";
+		private static string appDynamicConfigXmlFullUrl = BrareniaUrls.AppDynamicConfigXml;
+		private static string youtubeUrl = BrareniaUrls.YouTubeUrl;
 
 		private Button btnReportGenerator;
 		private Label lblVersion;
@@ -598,6 +598,7 @@ namespace AlnoZa.Troubleshooter
 			this.Controls.Add(this.lblInternetConnection);
 			this.Controls.Add(this.lblVersion);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+			this.KeyPreview = true;
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
