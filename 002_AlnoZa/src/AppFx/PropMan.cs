@@ -7,7 +7,7 @@ namespace AlnoZa.AppFx
 {
     /// <summary>
     /// The program's fixed properties: the appSettings of its .config file, and its folder
-    /// (Defs.PN.AppPath) and title (BrareniaMain.App_Title_PN) unless the file sets them.
+    /// (Defs.PN.AppPath, ending in a slash) and title (BrareniaMain.App_Title_PN) unless the file sets them.
     /// </summary>
     public class PropMan : IPropMan
     {
@@ -16,7 +16,7 @@ namespace AlnoZa.AppFx
 
         public PropMan(string title)
         {
-            properties[Defs.PN.AppPath.ToString()] = AppDomain.CurrentDomain.BaseDirectory;
+            properties[Defs.PN.AppPath.ToString()] = Utils.FileUtils.AddSlashToPath(AppDomain.CurrentDomain.BaseDirectory);
             properties[BrareniaMain.App_Title_PN] = title;
             foreach (string name in ConfigurationManager.AppSettings.AllKeys)
                 properties[name] = ConfigurationManager.AppSettings[name];

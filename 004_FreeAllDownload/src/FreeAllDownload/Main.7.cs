@@ -345,7 +345,7 @@ namespace FreeAllDownload
 
             // The short preset list is read from the application path, never from the roaming
             // folder. A load failure is logged and makes the result false.
-            var xmlAppFileNameShort = (string)(Path.Combine(propman[Defs.PN.AppPath.ToString()], Path.GetFileName(GetProfileXmlFileName()), "PresetsShort.xml"));
+            var xmlAppFileNameShort = (string)(Path.Combine(propman[Defs.PN.AppPath.ToString()], Path.GetDirectoryName(GetProfileXmlFileName()), "PresetsShort.xml"));
 
             try
             {
