@@ -10,6 +10,7 @@ namespace AlnoZa.Controls
     public class SplitButton : Button
     {
         private const int ArrowWidth = 16;
+        private bool menuShown;
 
         private Rectangle ArrowBounds
         {
@@ -18,12 +19,21 @@ namespace AlnoZa.Controls
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            if (e.Button == MouseButtons.Left && ContextMenuStrip != null && ArrowBounds.Contains(e.Location))
+            menuShown = e.Button == MouseButtons.Left && ContextMenuStrip != null && ArrowBounds.Contains(e.Location);
+            if (menuShown)
             {
                 ContextMenuStrip.Show(this, new Point(0, Height));
                 return;
             }
             base.OnMouseDown(e);
+        }
+
+        // The window still reports the press on the arrow as a click when the mouse is released.
+        protected override void OnClick(System.EventArgs e)
+        {
+            if (!menuShown)
+                base.OnClick(e);
+            menuShown = false;
         }
 
         protected override void OnPaint(PaintEventArgs pevent)

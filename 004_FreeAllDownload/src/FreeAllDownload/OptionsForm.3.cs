@@ -40,7 +40,7 @@ namespace FreeAllDownload
       foreach (ListViewItem listViewItem in this.PresetList.Items)
       {
         if (listViewItem.Tag != null)
-          str = str + (!string.IsNullOrEmpty(str) ? "|" : "") + (int) listViewItem.Tag;
+          str = str + (!string.IsNullOrEmpty(str) ? StringTable.StringResources2.N1mX7xnWqy(58506) : "") + (int) listViewItem.Tag;
       }
       this.LoadNamePattern(str);
       // Each row is relabelled from its template item, which base.SetCulture has presumably
@@ -88,16 +88,16 @@ namespace FreeAllDownload
     }
 
     /// <summary>
-    /// Rebuilds the name-part list from a "|"-separated string of NamePart values, e.g.
-    /// "0|1|4|5|2|3". The list is filled with clones of the template items, so those templates stay
-    /// detached and keep the current texts.
+    /// Rebuilds the name-part list from the NamePart values (e.g. 0, 1, 4, 5, 2, 3) joined by the
+    /// separator RememberControlValues writes. The list is filled with clones of the template
+    /// items, so those templates stay detached and keep the current texts.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void LoadNamePattern(string e)
     {
       this.PresetList.BeginUpdate();
       this.PresetList.Items.Clear();
-      string[] strArray = e.Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+      string[] strArray = e.Split(new string[] { StringTable.StringResources2.N1mX7xnWqy(58506) }, StringSplitOptions.RemoveEmptyEntries);
       // Anything other than exactly six parts falls back to the default order, so a short or
       // padded string never yields a partial list.
       if (strArray.Length != 6)

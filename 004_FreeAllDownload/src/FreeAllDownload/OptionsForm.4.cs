@@ -16,9 +16,11 @@ namespace FreeAllDownload
 	{
 		private void LoadOptions()
 		{
-			this.provider.get<bool>(Defs.PN.IsActivated.ToString(), false);
-			this.OutlineSizeUpDown.Value = Convert.ToDecimal(Main.MAX_NR_OF_CONNECTIONS_WITH_ACCELERATION);
-			this.ShadowSizeUpDown.Value = Convert.ToDecimal(Main.MAX_NR_OF_CONNECTIONS_WITH_ACCELERATION);
+			if (this.provider.get<bool>(Defs.PN.IsActivated.ToString(), false))
+			{
+				this.OutlineSizeUpDown.Maximum = Convert.ToDecimal(Main.MAX_NR_OF_CONNECTIONS_WITH_ACCELERATION);
+				this.ShadowSizeUpDown.Maximum = Convert.ToDecimal(Main.MAX_NR_OF_CONNECTIONS_WITH_ACCELERATION);
+			}
 
 			EGpuTranscoder eGpuTranscoder = (EGpuTranscoder)this.provider.get<int>(Defs.PN.TranscoderAvailableType.ToString(), 0);
 			SystemHelper.ETranscoderAvailability eTranscoderAvailability = (SystemHelper.ETranscoderAvailability)this.provider.get<int>(Defs.PN.TranscoderAvailability.ToString(), -1);

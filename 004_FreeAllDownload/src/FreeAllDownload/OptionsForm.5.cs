@@ -82,11 +82,11 @@ namespace FreeAllDownload
             string nameOrder = String.Empty;
             foreach(ListViewItem item in PresetList.Items)
             {
-                // Items without a Tag are left out of the order string, which becomes "|"-joined
-                // integers such as "0|2|1". The switch below still unboxes the Tag, so an item
-                // with a null Tag would throw there.
+                // Items without a Tag are left out of the order string, integers joined by the
+                // separator that DownloadHelpers.BuildOutputFileName splits on. The switch below
+                // still unboxes the Tag, so an item with a null Tag would throw there.
                 if(null != item.Tag)
-                    nameOrder = String.Concat(nameOrder, (0 == nameOrder.Length ? "" : "|"), (int)item.Tag);
+                    nameOrder = String.Concat(nameOrder, (0 == nameOrder.Length ? "" : StringTable.StringResources2.N1mX7xnWqy(58506)), (int)item.Tag);
 
                 // Each name part also stores its own checked state; parts not listed here only
                 // contribute their position to the order.

@@ -292,8 +292,10 @@ namespace FreeAllDownload
             gpuStatusPicture.Click += pbtnAboutAti_Click;
             Put(footerPanel, forbidOptionLink = new LinkLabel(), "forbidOptionLink", 30, 84, 300);
             forbidOptionLink.LinkClicked += OnSupportLinkClicked;
-            // Without activation the connections stay at the default limit.
-            OutlineSizeUpDown.Minimum = ShadowSizeUpDown.Minimum = 1;
+            // Without activation the connections stay at the default limit. A first run saves 0
+            // connections (the default count), so 0 must show.
+            OutlineSizeUpDown.Minimum = 0;
+            ShadowSizeUpDown.Minimum = 1;
             OutlineSizeUpDown.Maximum = ShadowSizeUpDown.Maximum = Main.DEFAULT_NR_OF_CONNECTIONS;
 
             AcceptButton = okButton;

@@ -257,9 +257,9 @@ namespace MediaDownloader
 
             System.String name = settings.getString(AlnoZa.AppFxApi.Defs.PN.NamePrefix.ToString());
 
-            // NameFormatOrder is split into part ids. Empty pieces are dropped, so an empty
-            // setting yields no parts.
-            System.String[] nameParts = (System.String[]) SplitString(settings.getString(FreeAllDownload.Main.PropertyNames.NameFormatOrder.ToString()), ToCharArray4(StringTable.StringResources2.N1mX7xnWqy(58506)), System.StringSplitOptions.RemoveEmptyEntries);
+            // NameFormatOrder is split into part ids at the separator the options window joins
+            // them with. Empty pieces are dropped, so an empty setting yields no parts.
+            System.String[] nameParts = settings.getString(FreeAllDownload.Main.PropertyNames.NameFormatOrder.ToString()).Split(new System.String[] { StringTable.StringResources2.N1mX7xnWqy(58506) }, System.StringSplitOptions.RemoveEmptyEntries);
 
             // When no parts are set, ids 0 to 3 are used in that order.
             if (nameParts.Length == 0) {
