@@ -233,6 +233,10 @@ public static class NativeDownloader
                 {
                     output.Write(chunk, 0, count);
                     Interlocked.Add(ref transfer.Bytes, count);
+                    // The speed limit (KB/s, 0 for none) is kept by waiting after each chunk.
+                    long maxSpeed = MaxSpeed();
+                    if (maxSpeed > 0)
+                        Thread.Sleep((int)(count * 1000L / (maxSpeed * 1024)));
                 }
                 if (!transfer.Stopped && response.ContentLength >= 0 && transfer.Bytes < response.ContentLength)
                     transfer.Error = 12030;
@@ -303,6 +307,15 @@ public static class NativeDownloader
         if (web != null && web.Response is HttpWebResponse)
             return (int)((HttpWebResponse)web.Response).StatusCode;
         return web != null && web.Status == WebExceptionStatus.Timeout ? 12002 : 12029;
+    }
+
+    private static long MaxSpeed()
+    {
+        string value;
+        long speed;
+        lock (properties)
+            properties.TryGetValue(s_pszConfig_maxDownloadSpeed, out value);
+        return long.TryParse(value, out speed) ? speed : 0;
     }
 
     private static string JobUrl(uint jobId)
