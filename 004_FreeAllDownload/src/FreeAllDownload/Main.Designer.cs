@@ -64,6 +64,7 @@ namespace FreeAllDownload
 
             FileMenuItem = NewMenuItem("File", null);
             GoToMenuItem = NewMenuItem("Paste links", OnOutputFolderClick);
+            GoToMenuItem.ShortcutKeys = Keys.Control | Keys.V;
             ScaleMenuItem = NewMenuItem("Open a file of links...", miOpenLinkFile_Click);
             NewPlaylistMenuItem = NewMenuItem("Export links...", ExportUrlList);
             SavePlaylistMenuItem = NewMenuItem("Restore the saved list", SetBusyState);
