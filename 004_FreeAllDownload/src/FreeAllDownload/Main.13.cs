@@ -348,7 +348,7 @@ namespace FreeAllDownload
 
                             if (!enableDefaultPlayListProcessing)
                             {
-                                Boolean isPlaylistLink = VideoDownloadHelper.IsPlaylistUrl((AlnoZa.dlhpr_extern.UrlType)el_info.UrlType);
+                                Boolean isPlaylistLink = MediaDownloader.DownloadHelpers.IsPlaylistUrlType((AlnoZa.dlhpr_extern.UrlType)el_info.UrlType);
 
                                 // Subtype 1 on a playlist-type link means the link can be read
                                 // either as one video or as its playlist. The user's stored
