@@ -88,7 +88,12 @@ namespace FreeAllDownload.Tests
             using (MainSession session = Start(true))
             {
                 string link = server.Url + "missing.mp4";
-                DliItemInfo info = (DliItemInfo)Add(session, link, link, DliItem.ItemState.Failed).UserData;
+                DliItem item = Add(session, link, link, DliItem.ItemState.Failed);
+                DliItemInfo info = (DliItemInfo)item.UserData;
+                // The program tries the failed link again by itself (AutoRedownloadFailedVideos): it ends failed.
+                VideoDownloadHelper helper = session.Field<VideoDownloadHelper>("downloadHelper");
+                Thread.Sleep(1000);
+                Assert.True(session.WaitFor(m => helper.IsFinished && item.State == DliItem.ItemState.Failed));
                 Assert.Equal(404u, info.LastError);
                 Assert.Contains("404", info.LastErrorMessage);
                 Assert.False(Directory.Exists(Output) && Directory.GetFiles(Output).Length > 0);
