@@ -49,10 +49,14 @@ public static class NativeDownloader
             properties[name] = value;
     }
 
-    /// <summary>Writes the links found in the text, joined with the separator Main splits on.</summary>
+    /// <summary>
+    /// Writes the links found in the text, joined with the separator Main splits on. Links may
+    /// also stand apart by the separator the saved list joins them with (PlaylistStore.JoinNames).
+    /// </summary>
     public static void parseUrlsFromText(string text, StringBuilder buffer, uint size)
     {
         List<string> links = new List<string>();
+        text = text.Replace(StringTable.StringResources2.N1mX7xnWqy(66748), "\n");
         foreach (Match match in Regex.Matches(text, @"https?://[^\s""'<>]+"))
             links.Add(match.Value.TrimEnd('.', ',', ';'));
         buffer.Length = 0;

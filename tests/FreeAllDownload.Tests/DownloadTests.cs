@@ -100,23 +100,25 @@ namespace FreeAllDownload.Tests
             }
         }
 
-        /// <summary>On closing the list is saved; on the next start the waiting link is back and the finished one is in the history.</summary>
+        /// <summary>On closing the list is saved; on the next start the waiting links are back and the finished one is in the history.</summary>
         [Fact]
         public void TheListSavedOnClosingComesBackOnTheNextStart()
         {
             using (var server = new LocalServer())
             {
-                string done = server.Add("done.mp4", Media(1000)), waiting = server.Add("waiting.mp4", Media(2000));
+                string done = server.Add("done.mp4", Media(1000));
+                string[] waiting = { server.Add("first.mp4", Media(2000)), server.Add("second.mp4", Media(3000)) };
                 using (MainSession session = Start(true))
                 {
                     Add(session, done, done, DliItem.ItemState.Completed);
                     session.Do(m => m.GetProvider().set("AutoDownload", false));
-                    Add(session, waiting, waiting, DliItem.ItemState.Ready);
+                    foreach (string link in waiting)
+                        Add(session, link, link, DliItem.ItemState.Ready);
                 }
                 using (MainSession session = new MainSession(configHome))
                 {
                     Dl2View view = session.Field<Dl2View>("itemView");
-                    Assert.True(session.WaitFor(m => view.Items.Any(i => i.Url == waiting && i.State == DliItem.ItemState.Ready)));
+                    Assert.True(session.WaitFor(m => waiting.All(link => view.Items.Any(i => i.Url == link && i.State == DliItem.ItemState.Ready))));
                     Assert.DoesNotContain(view.Items, i => i.Url == done);
                     var store = session.Field<PlaylistPersistence.PlaylistStore>("downloadQueue");
                     session.Do(m => store.LoadPlaylist());
