@@ -23,6 +23,7 @@ namespace AlnoZa.Utils
             FreeNicoVideoDownload,
             FreeInstagramDownload,
             FreeCoubDownload,
+            FreeAllDownload,
         }
 
         /// <summary>Helper programs of the common bin folder (the name is the file name without .exe).</summary>
