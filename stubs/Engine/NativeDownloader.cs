@@ -88,13 +88,20 @@ public static class NativeDownloader
 
     /// <summary>
     /// Writes one entry a link (the link, then its title), joined with the separators Main splits
-    /// on. No header: Main reads only header lines that no placeholder can start.
+    /// on, at most the playlist cap Main set (videoCountLimitForPlaylists). No header: Main reads only
+    /// header lines that no placeholder can start.
     /// </summary>
     public static int parsePlaylist(string url, int urlType, int subType, StringBuilder header, uint headerSize, StringBuilder entries, uint entriesSize)
     {
         List<string> links = ListedLinks(url);
         if (links == null)
             return 1;
+        string limitText;
+        int limit;
+        lock (properties)
+            properties.TryGetValue(s_pszConfig_videoCountLimitForPlaylists, out limitText);
+        if (int.TryParse(limitText, out limit) && limit > 0 && links.Count > limit)
+            links.RemoveRange(limit, links.Count - limit);
         entries.Length = 0;
         foreach (string link in links)
             entries.Append(Utf8Chars(link + StringTable.StringResources2.GetString(12816) + TitleOf(new Uri(link)) + StringLookup.Get(11620)));
