@@ -18,6 +18,8 @@ namespace FreeAllDownload.Tests
                 "<AdsUrl url='http://127.0.0.1/c' width='100' height='100'/>",
                 "<BlackList><urlPattern>bad</urlPattern></BlackList>", "</ads>" });
             AdsHelper.bannerLinks.Clear();
+            // A main window of an earlier test leaves its handler here.
+            AdsHelper.AdsParamsRecieved = null;
             BrareniaUrls.AdsParamsXml = file;
             AdsHelper.getAdsParams();
             File.Delete(file);

@@ -120,6 +120,9 @@ namespace FreeAllDownload.Tests
                 try
                 {
                     Main = new Main();
+                    // Mono's WindowsFormsSynchronizationContext posts to a control of the process's first UI thread (maybe
+                    // an earlier session's, ended): to this window instead, so WebClient's async work goes on.
+                    typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Main);
                     Main.SetSplash(null);
                     Main.Shown += (s, e) => shown.Set();
                     Application.Run(Main);
