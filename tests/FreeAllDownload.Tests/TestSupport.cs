@@ -107,6 +107,8 @@ namespace FreeAllDownload.Tests
         public Main Main { get; private set; }
         public Exception Error { get; private set; }
         readonly Thread ui;
+        static readonly FieldInfo InvokeControl = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic);
+        object previousInvokeControl;
 
         public MainSession(string configHome = null)
         {
@@ -120,11 +122,15 @@ namespace FreeAllDownload.Tests
                 try
                 {
                     Main = new Main();
-                    // Mono's WindowsFormsSynchronizationContext posts to a control of the process's first UI thread (maybe
-                    // an earlier session's, ended): to this window instead, so WebClient's async work goes on.
-                    typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Main);
                     Main.SetSplash(null);
-                    Main.Shown += (s, e) => shown.Set();
+                    Main.Shown += (s, e) =>
+                    {
+                        // Mono's WindowsFormsSynchronizationContext posts to a control of the process's first UI thread (maybe
+                        // an earlier session's, ended): to this window instead while it runs, so async work (WebClient) goes on.
+                        previousInvokeControl = InvokeControl.GetValue(null);
+                        InvokeControl.SetValue(null, Main);
+                        shown.Set();
+                    };
                     Application.Run(Main);
                 }
                 catch (Exception e) { Error = e; shown.Set(); }
@@ -174,6 +180,7 @@ namespace FreeAllDownload.Tests
             if (Main != null && !Main.IsDisposed)
                 Main.BeginInvoke(new Action(Main.Close));
             ui.Join(TimeSpan.FromSeconds(60));
+            InvokeControl.SetValue(null, previousInvokeControl);
         }
     }
 }
