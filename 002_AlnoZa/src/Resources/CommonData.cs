@@ -37,7 +37,7 @@ namespace AlnoZa.Resources
         public const string RegistrationIsComplete = "The registration is complete.";
         public const string SystemError = "System error";
         public const string ThereIsNewVersion = "There is a new version of ";
-        public const string UpdateCheckFailed = "The check for updates failed.";
+        public const string UpdateCheckFailed = "The check for updates failed. Error code: ";
         public const string VersionIsUpToDate = "The version is up to date";
         public const string WrongActivationKey = "The activation key is wrong.";
     }
