@@ -29,8 +29,8 @@ namespace AlnoZa.Troubleshooter
 		private string proxyLogin;
 		private string proxyPasswd;
 
-		private static string appDynamicConfigXmlFullUrl = BrareniaUrls.AppDynamicConfigXml;
-		private static string youtubeUrl = BrareniaUrls.YouTubeUrl;
+		private static string appDynamicConfigXmlFullUrl = "http://tools.vendor.example/app_dyn_config_ytdl.xml";
+		private static string youtubeUrl = "http://www.youtube.com/";
 
 		private Button btnReportGenerator;
 		private Label lblVersion;

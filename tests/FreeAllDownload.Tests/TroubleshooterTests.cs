@@ -12,13 +12,6 @@ namespace FreeAllDownload.Tests
 {
     public class TroubleshooterTests
     {
-        public TroubleshooterTests()
-        {
-            // Not loopback names: requests to loopback addresses never go through a proxy.
-            BrareniaUrls.AppDynamicConfigXml = "http://troubleshooter.test/app_dyn_config_ytdl.xml";
-            BrareniaUrls.YouTubeUrl = "http://troubleshooter.test/";
-        }
-
         /// <summary>A proxy on a free local port that answers every request itself with the status given.</summary>
         private static int StartProxy(string status)
         {

@@ -3,8 +3,7 @@ using System.Configuration;
 namespace AlnoZa.Utils
 {
     /// <summary>
-    /// The addresses of the maker's servers and pages, and of the pages the Troubleshooter checks.
-    /// None of them is built into the program:
+    /// The addresses of the maker's servers and pages. None of them is built into the program:
     /// each comes from the setting of its name (appSettings of the program's .config), and with no
     /// setting from a server on this machine (ServerRoot, http://127.0.0.1:8080/ by default).
     /// A template holds {lang} where LocaleUtils puts the language code.
@@ -19,8 +18,6 @@ namespace AlnoZa.Utils
         public static string CompanyWwwRoot = Setting("CompanyWwwRoot", ServerRoot);
         public static string CompanyWwwRootUrlLangTemplate = Setting("CompanyWwwRootUrlLangTemplate", ServerRoot + "{lang}/");
         public static string AdsParamsXml = Setting("AdsParamsXml", ServerRoot + "ads.xml");
-        public static string AppDynamicConfigXml = Setting("AppDynamicConfigXml", ServerRoot + "app_dyn_config_ytdl.xml");
-        public static string YouTubeUrl = Setting("YouTubeUrl", ServerRoot);
         public static string UpdateDirectoryUrl = Setting("UpdateDirectoryUrl", ServerRoot + "update/");
         public static string StoreUrl = Setting("StoreUrl", ServerRoot + "{lang}/store/");
         public static string SupportUrl = Setting("SupportUrl", ServerRoot + "support/");
