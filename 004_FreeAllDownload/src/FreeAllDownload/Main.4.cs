@@ -67,7 +67,6 @@ namespace FreeAllDownload
                 break;
             }
             }
-            RemoveToolStripItem( GetToolStripItems( MainMenuStrip ), popularMenuItem );
 
             // The preset menu is rebuilt before the programs menu adds its entries under
             // ConvertPresetMenuItem.
