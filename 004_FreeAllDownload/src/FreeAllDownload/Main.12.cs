@@ -155,7 +155,7 @@ namespace FreeAllDownload
                     return;
                 }
                 processStartInfo = new ProcessStartInfo(GetProvider().getString(Defs.PN.OutputFolder.ToString()));
-                Process.Start(processStartInfo);
+                MediaDownloader.DownloadHelpers.StartProcess(processStartInfo);
             }
             catch
             {

@@ -102,13 +102,13 @@ namespace FreeAllDownload
                 if (string.IsNullOrEmpty(path))
                 {
                     // An empty output path stops the loop, so files for later selected items are
-                    // not opened. Process.Start is not wrapped in a try, so a missing file throws
+                    // not opened. The start is not wrapped in a try, so a missing file throws
                     // out of the handler.
                     return;
                 }
                 ProcessStartInfo psi = new ProcessStartInfo(path);
                 psi.WindowStyle = ProcessWindowStyle.Maximized;
-                Process.Start(psi);
+                MediaDownloader.DownloadHelpers.StartProcess(psi);
             }
         }
 
@@ -183,11 +183,9 @@ namespace FreeAllDownload
                 builder = new StringBuilder();
                 for (int i = itemsCount - 1; i >= 0; i--)
                 {
-                    // Each item is written as "[InternetShortcut]" plus "URL=..." with no line
-                    // break after the URL, so from the second item on, each header is run onto the
-                    // end of the previous URL. Items are written in reverse order, last list item
-                    // first.
-                    builder.Append("[InternetShortcut]\r\nURL=" + ((string)this.itemView.Items[i].Url));
+                    // Each item is written as "[InternetShortcut]" plus "URL=...", a line each.
+                    // Items are written in reverse order, last list item first.
+                    builder.Append("[InternetShortcut]\r\nURL=" + ((string)this.itemView.Items[i].Url) + "\r\n");
                 }
                 // The StreamWriter is not disposed if Write throws.
                 StreamWriter sw = new StreamWriter(this.saveDialog.FileName);
