@@ -23,12 +23,10 @@ namespace AlnoZa.VideoUtils
             }
         }
 
-        /// <summary>
-        /// Adds the files to an iTunes playlist of that name. iTunes, a Windows program, is not
-        /// on this machine, so there is no playlist to add them to.
-        /// </summary>
+        /// <summary>Adds the files to the iTunes playlist of that name.</summary>
         public static void CreateITunesPlaylist(IList<string> fileNames, string playlistName)
         {
+            iTunesLib.iTunesApp.CreatePlaylist(playlistName, fileNames);
         }
     }
 }
