@@ -87,6 +87,10 @@ namespace FreeAllDownload
 
 			CheckBrowserCookies();
 
+			// The shared helper tools install or update what the programs need, when the installation
+			// marked it so (ShowStartupPrompt reads the mark).
+			ShowStartupPrompt();
+
 			ShowPrerequisiteForm();
 
 			// The command-line URL is added last, after the startup steps and the prerequisite
