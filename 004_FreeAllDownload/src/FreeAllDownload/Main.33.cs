@@ -97,6 +97,7 @@ namespace FreeAllDownload
             else
             {
                 ResolveDownloadFolder(outFolder);
+                info.OutputFolder = outputFolder;
             }
 
             DliItemInfo info1;
