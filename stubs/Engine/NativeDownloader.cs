@@ -49,10 +49,14 @@ public static class NativeDownloader
             properties[name] = value;
     }
 
-    /// <summary>Writes the links found in the text, joined with the separator Main splits on.</summary>
+    /// <summary>
+    /// Writes the links found in the text, joined with the separator Main splits on. Links may
+    /// also stand apart by the separator the saved list joins them with (PlaylistStore.JoinNames).
+    /// </summary>
     public static void parseUrlsFromText(string text, StringBuilder buffer, uint size)
     {
         List<string> links = new List<string>();
+        text = text.Replace(StringTable.StringResources2.N1mX7xnWqy(66748), "\n");
         foreach (Match match in Regex.Matches(text, @"https?://[^\s""'<>]+"))
             links.Add(match.Value.TrimEnd('.', ',', ';'));
         buffer.Length = 0;
@@ -88,13 +92,20 @@ public static class NativeDownloader
 
     /// <summary>
     /// Writes one entry a link (the link, then its title), joined with the separators Main splits
-    /// on. No header: Main reads only header lines that no placeholder can start.
+    /// on, at most the playlist cap Main set (videoCountLimitForPlaylists). No header: Main reads only
+    /// header lines that no placeholder can start.
     /// </summary>
     public static int parsePlaylist(string url, int urlType, int subType, StringBuilder header, uint headerSize, StringBuilder entries, uint entriesSize)
     {
         List<string> links = ListedLinks(url);
         if (links == null)
             return 1;
+        string limitText;
+        int limit;
+        lock (properties)
+            properties.TryGetValue(s_pszConfig_videoCountLimitForPlaylists, out limitText);
+        if (int.TryParse(limitText, out limit) && limit > 0 && links.Count > limit)
+            links.RemoveRange(limit, links.Count - limit);
         entries.Length = 0;
         foreach (string link in links)
             entries.Append(Utf8Chars(link + StringTable.StringResources2.GetString(12816) + TitleOf(new Uri(link)) + StringLookup.Get(11620)));
@@ -233,6 +244,10 @@ public static class NativeDownloader
                 {
                     output.Write(chunk, 0, count);
                     Interlocked.Add(ref transfer.Bytes, count);
+                    // The speed limit (KB/s, 0 for none) is kept by waiting after each chunk.
+                    long maxSpeed = MaxSpeed();
+                    if (maxSpeed > 0)
+                        Thread.Sleep((int)(count * 1000L / (maxSpeed * 1024)));
                 }
                 if (!transfer.Stopped && response.ContentLength >= 0 && transfer.Bytes < response.ContentLength)
                     transfer.Error = 12030;
@@ -303,6 +318,15 @@ public static class NativeDownloader
         if (web != null && web.Response is HttpWebResponse)
             return (int)((HttpWebResponse)web.Response).StatusCode;
         return web != null && web.Status == WebExceptionStatus.Timeout ? 12002 : 12029;
+    }
+
+    private static long MaxSpeed()
+    {
+        string value;
+        long speed;
+        lock (properties)
+            properties.TryGetValue(s_pszConfig_maxDownloadSpeed, out value);
+        return long.TryParse(value, out speed) ? speed : 0;
     }
 
     private static string JobUrl(uint jobId)
