@@ -24,6 +24,9 @@ namespace FreeAllDownload.Tests
             using (ExampleHost host = new ExampleHost(WorkFolder))
             {
                 host.Show();
+                // The worker's end is posted to the process's first UI thread, maybe an ended session's: to this window.
+                object previousInvokeControl = MainSession.InvokeControl.GetValue(null);
+                MainSession.InvokeControl.SetValue(null, host);
                 host.AddClips();
                 host.Download();
                 string folder = (string)host.Extender.Get(Defs.PN.TEMP_FOLDER);
@@ -33,6 +36,7 @@ namespace FreeAllDownload.Tests
                     Application.DoEvents();
                     Thread.Sleep(50);
                 }
+                MainSession.InvokeControl.SetValue(null, previousInvokeControl);
                 Assert.True(File.Exists(Path.Combine(folder, "VIDEO_TS", "VIDEO_TS.IFO")));
                 Assert.True(File.Exists(Path.Combine(folder, "VIDEO_TS", "VTS_01_1.VOB")));
                 Assert.Equal(new[] { folder.Trim('\\'), "/dvd" }, File.ReadAllLines(burnerLog));

@@ -107,7 +107,7 @@ namespace FreeAllDownload.Tests
         public Main Main { get; private set; }
         public Exception Error { get; private set; }
         readonly Thread ui;
-        static readonly FieldInfo InvokeControl = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic);
+        internal static readonly FieldInfo InvokeControl = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic);
         object previousInvokeControl;
 
         public MainSession(string configHome = null)
@@ -181,6 +181,8 @@ namespace FreeAllDownload.Tests
                 Main.BeginInvoke(new Action(Main.Close));
             ui.Join(TimeSpan.FromSeconds(60));
             InvokeControl.SetValue(null, previousInvokeControl);
+            // A detection cut off by the close leaves the helper's process-wide detection event unset: set, as a new process starts it.
+            ((EventWaitHandle)typeof(VideoDownloadHelper).GetField("detectFinishedEvent", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))?.Set();
         }
     }
 }
