@@ -40,7 +40,7 @@ namespace FreeAllDownload
 		}
 		private void OnSettingsChanged(object sender, EventArgs e)
 		{
-			ClearAllItems();
+			OnClearHistory();
 		}
 		private void ScanDownloadItems(object objectToScan)
 		{

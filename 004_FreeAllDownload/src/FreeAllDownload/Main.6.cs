@@ -76,7 +76,7 @@ namespace FreeAllDownload
                 HistoryWindow.Icon = Icon;
                 HistoryWindow.RedownloadActionClick += OnRedownloadRequested;
                 HistoryWindow.ExportHistory += ExportUrlList;
-                HistoryWindow.ClearHistory += ClearAllItems;
+                HistoryWindow.ClearHistory += OnClearHistory;
                 locMgr.Add(HistoryWindow);
             }
             return HistoryWindow;
@@ -126,6 +126,20 @@ namespace FreeAllDownload
 
             downloadQueue.SaveItems(true);
             downloadQueue.PendingItems.Clear();
+        }
+
+        /// <summary>
+        /// Empties the history: this session's finished items leave the list, the saved history
+        /// is written empty. The downloaded files stay on disk.
+        /// </summary>
+        private void OnClearHistory()
+        {
+            RemoveItems(new System.Collections.Generic.List<DliItem>(FinishedItems));
+            downloadQueue.PendingItems.Clear();
+            downloadQueue.SaveItems(true);
+
+            GetProvider().set(PropertyNames.LastClearHistoryTme.ToString(), GetCurrentTime().Ticks);
+            ApplyHistoryClearInterval();
         }
 
         //sometimes drag and drop and doubleclick and simple clicking in browsers sends few updates - do not allow duplicates within 1 second on the UI
