@@ -210,7 +210,10 @@ namespace FreeAllDownload {
             }
 
             // The queue is saved before it is closed; closing first would leave nothing to
-            // persist.
+            // persist. The history file is read back first, so the saved list carries the history
+            // to the next start (which moves it into the history file again).
+            downloadQueue.PendingItems.Clear();
+            downloadQueue.LoadPlaylist();
             downloadQueue.SaveOutput();
 
             SaveSession();
