@@ -509,9 +509,6 @@ namespace FreeAllDownload
         // to save the size and location of the history form and hide it instead of closing
         private void HistoryForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // The handler unsubscribes itself and the Shown handler subscribes it again, so it is
-            // never attached twice however often the form is shown.
-            FormClosing -= new FormClosingEventHandler(HistoryForm_FormClosing);
             m_PropsProvider.set(Main.PropertyNames.HistoryFormHeight.ToString(), Height);
             m_PropsProvider.set(Main.PropertyNames.HistoryFormLocation.ToString(), string.Format(StringTable.StringResources2.GetString(65642), Left, Top));
             // Closing is cancelled and the form hidden, so the same instance and its items stay in
@@ -592,7 +589,6 @@ namespace FreeAllDownload
                 m_DL2View.SelectItem(m_DL2View.Items[0]);
             }
             m_DL2View.Refresh();
-            FormClosing += new FormClosingEventHandler(HistoryForm_FormClosing);
         }
 
         private void InitializeComponent()
