@@ -124,13 +124,13 @@ namespace FreeAllDownload
 			text = new StringBuilder();
 
 			// The file is built in two passes: every item name first, then every URL from
-			// downloadQueue.Items, so names and URLs are not interleaved per item.
+			// the history window's items, so names and URLs are not interleaved per item.
 			foreach (string name in downloadQueue.GetItemNames())
 			{
 				text.AppendFormat(StringTable.StringResources2.GetString(25230), name);
 			}
 
-			foreach (DliItem item in downloadQueue.Items)
+			foreach (DliItem item in GetHistoryForm().HistoryItems)
 			{
 				text.AppendFormat(StringTable.StringResources2.GetString(25244), item.Url);
 			}
