@@ -167,7 +167,7 @@ namespace AlnoZa.Utils
         }
 
         /// <summary>Opens a file, folder or address with the desktop's program for it (on Linux and BSD: xdg-open).</summary>
-        internal static void ShellOpen(string target)
+        public static void ShellOpen(string target)
         {
             if (Environment.OSVersion.Platform == PlatformID.Unix)
                 Process.Start("xdg-open", "\"" + target + "\"");

@@ -1317,6 +1317,12 @@ namespace MediaDownloader
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static System.Object StartProcess(System.Object startInfo)
         {
+            // Mono opens no document itself on Linux: the desktop's program for it does.
+            if (System.Environment.OSVersion.Platform == System.PlatformID.Unix)
+            {
+                AlnoZa.Utils.FileUtils.ShellOpen(((System.Diagnostics.ProcessStartInfo) startInfo).FileName);
+                return null;
+            }
             return System.Diagnostics.Process.Start((System.Diagnostics.ProcessStartInfo) startInfo);
         }
 
