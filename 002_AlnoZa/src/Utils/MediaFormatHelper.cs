@@ -5,8 +5,8 @@ namespace AlnoZa.Utils
     /// <summary>Media formats and file extensions; the sort orders of a list and the popular lists menu.</summary>
     public static class MediaFormatHelper
     {
-        /// <summary>How a list of videos is sorted. A sort menu shows them in this order.</summary>
-        public enum SortType { None, ById, ByTitle, BySize, ByUploadDate, ByDownloadDate, ByDuration }
+        /// <summary>How a list of videos is sorted. The playlist window's Sort menu shows them in this order (None sorts nothing).</summary>
+        public enum SortType { ById, ByTitle, ByDuration, BySize, ByUploadDate, ByDownloadDate, None }
 
         /// <summary>The kind of a popular list; 0 is a plain list.</summary>
         public enum PopularListCategory { Latest = 1, LatestFunny }

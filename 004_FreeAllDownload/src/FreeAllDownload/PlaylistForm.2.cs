@@ -331,7 +331,7 @@ namespace FreeAllDownload
             // Arguments are the selected count, total count, size and free space, each preceded by
             // a line break.
             infoLabel.Text = String.Format(CultureInfo.CurrentCulture,
-                "VIDEOS__SEL_OF_TOTAL_0_1___TOTAL_SIZE_OF_SELECTED_2___NEXT_ITEM_SIZE_3",
+                "Videos: {0} of {2}, size: {4}{5}{6}",
                 numCheckedItems, Environment.NewLine, index, Environment.NewLine, currentItem.EstimatedSize,
                 Environment.NewLine, GetFreeSpaceText());
 
@@ -356,9 +356,8 @@ namespace FreeAllDownload
 
                 foreach (DliItem item in itemInfo.SubItems)
                 {
-                    // The match keeps titles that sort at or after the search text, compared in
-                    // lower case, rather than titles that contain it.
-                    if (item.Title.ToLower().CompareTo(searchBox.Text.ToLower()) >= 0)
+                    // The match keeps titles that contain the search text, compared in lower case.
+                    if (item.Title.ToLower().IndexOf(searchBox.Text.ToLower()) >= 0)
                     {
                         arrVideoItems.Add(item);
                         DisplayItemInView(item);
