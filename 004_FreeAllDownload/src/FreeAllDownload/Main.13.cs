@@ -64,6 +64,7 @@ namespace FreeAllDownload
             {
                 case Programs.ID.FreeYTVDownloaderClassic:
                 case Programs.ID.FreeDailymotionDownload:
+                case Programs.ID.FreeAllDownload:
                     // In these programs playlists need a preset other than the first one. For the
                     // programs listed below they are always allowed, and for any other program
                     // they never are.

@@ -36,7 +36,8 @@ namespace FreeAllDownload
 
             if (Programs.GetProgramID(Id) == Programs.ID.FreeYTVDownloaderClassic ||
                 Programs.GetProgramID(Id) == Programs.ID.FreeDailymotionDownload ||
-                Programs.GetProgramID(Id) == Programs.ID.FreeCoubDownload)
+                Programs.GetProgramID(Id) == Programs.ID.FreeCoubDownload ||
+                Programs.GetProgramID(Id) == Programs.ID.FreeAllDownload)
             {
                 // For these programs the first entry is a download-only action whose preset is
                 // filled in later by ApplyQualityPreset; every index after it is shifted by one.
