@@ -11,7 +11,9 @@ namespace AlnoZa.VideoUtils
 {
     /// <summary>
     /// Converts files one after another on a worker thread by handing on to ffmpeg, with the
-    /// settings of the selected preset. The codecs follow the target's extension; ids start at 1.
+    /// settings of the selected preset. The codecs follow the target's extension; a target without
+    /// one gets the extension of the preset's container or audio format (outputNameChanged tells
+    /// of the new name). Ids start at 1.
     /// </summary>
     public class MediaConverter
     {
@@ -38,6 +40,13 @@ namespace AlnoZa.VideoUtils
 
         private static string audioArguments = "";
         private static string videoArguments = "";
+
+        /// <summary>The preset's container number (setVideoPreset) as an extension: 1 mp4; 0 makes an audio file.</summary>
+        private static readonly string[] containerExtensions = { "", "mp4" };
+        /// <summary>The preset's audio format number (setAudioPreset) as an audio file's extension: 1 mp3.</summary>
+        private static readonly string[] audioExtensions = { "", "mp3" };
+        private static int audioFormat;
+        private static int container;
 
         private readonly ILogWriter log;
         private readonly List<Task> tasks = new List<Task>();
@@ -73,12 +82,14 @@ namespace AlnoZa.VideoUtils
         /// <summary>Bitrate in kbit/s; 0 leaves a value to ffmpeg. The format follows the target's extension.</summary>
         public static void setAudioPreset(int format, int bitrate, int sampleRate, int channels)
         {
+            audioFormat = format;
             audioArguments = Argument("-b:a {0}k", bitrate) + Argument("-ar {0}", sampleRate) + Argument("-ac {0}", channels);
         }
 
         /// <summary>Bitrate in kbit/s; 0 leaves a value to ffmpeg. The codec and container follow the target's extension.</summary>
         public static void setVideoPreset(int codec, int container, double frameRate, int bitrate, int width, int height, bool keepAspectRatio)
         {
+            MediaConverter.container = container;
             videoArguments = Argument("-r {0}", frameRate) + Argument("-b:v {0}k", bitrate)
                 + (width > 0 && height > 0 ? string.Format("-vf scale={0}:{1}{2} ", width, height, keepAspectRatio ? ":force_original_aspect_ratio=decrease:force_divisible_by=2" : "") : "");
         }
@@ -167,12 +178,15 @@ namespace AlnoZa.VideoUtils
         {
             if (conversionStartEventHandler != null)
                 conversionStartEventHandler(task.Id, task.UserData);
+            string target = task.Target;
+            string extension = container > 0 && container < containerExtensions.Length ? containerExtensions[container]
+                : audioFormat > 0 && audioFormat < audioExtensions.Length ? audioExtensions[audioFormat] : "";
+            if (Path.GetExtension(task.Target) == "" && extension != "")
+                task.Target += "." + extension;
             if (!overrideExistingFiles && File.Exists(task.Target))
-            {
                 task.Target = FileUtils.AppendIndexToFileName(task.Target);
-                if (outputNameChanged != null)
-                    outputNameChanged(task.UserData, task.Target);
-            }
+            if (task.Target != target && outputNameChanged != null)
+                outputNameChanged(task.UserData, task.Target);
             string arguments = "-y -nostdin -hide_banner -i \"" + task.Source + "\" "
                 + (VideoDefs.IsVideoFormat(task.Target) ? videoArguments : "-vn ")
                 + (task.CopyAudio ? "-c:a copy " : audioArguments)
