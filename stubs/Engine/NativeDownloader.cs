@@ -131,13 +131,27 @@ public static class NativeDownloader
             {
                 string type = response.ContentType ?? "";
                 int videoType = type.StartsWith("video/") ? 0 : type.StartsWith("audio/") ? 3 : type.StartsWith("image/jpeg") ? 5 : -1;
-                Match frame = Regex.Match(videoType == 0 ? Run("ffprobe", "-v quiet -select_streams v:0 -show_entries stream=width,height -of csv=p=0:s=x \"" + url + "\"") : "", @"(\d+)x(\d+)");
+                string streams = videoType == 0 ? Run("ffprobe", "-v quiet -show_entries stream=codec_type,width,height -of csv=p=0:s=x \"" + url + "\"") : "";
+                Match frame = Regex.Match(streams, @"video\D*(\d+)x(\d+)");
+                // A video without sound beside an audio file of its name (.m4a) is a video-only stream and an audio stream.
+                string audio = frame.Success && !streams.Contains("audio") ? Path.ChangeExtension(response.ResponseUri.GetLeftPart(UriPartial.Path), ".m4a") : null;
+                long audioSize = -1;
+                try
+                {
+                    if (audio != null)
+                        using (HttpWebResponse audioResponse = Open(audio, "HEAD", null, null))
+                            audioSize = audioResponse.ContentLength;
+                }
+                catch (WebException)
+                {
+                }
                 buffer.Append("{\"title\":").Append(Quote(TitleOf(response.ResponseUri)))
                     .Append(",\"formatDefs\":[{\"code\":").Append(Quote(url))
-                    .Append(",\"video_type\":").Append(videoType)
+                    .Append(",\"video_type\":").Append(audioSize >= 0 ? 4 : videoType)
                     .Append(",\"length_seconds\":").Append(response.ContentLength)
                     .Append(",\"end_position\":").Append(frame.Success ? frame.Groups[1].Value : "0")
                     .Append(",\"start_position\":").Append(frame.Success ? frame.Groups[2].Value : "0")
+                    .Append(audioSize >= 0 ? "},{\"code\":" + Quote(audio) + ",\"video_type\":3,\"length_seconds\":" + audioSize : "")
                     .Append("}]}");
             }
             return 0;

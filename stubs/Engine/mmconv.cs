@@ -7,10 +7,14 @@ namespace AlnoZa.VideoUtils
 {
     public static class mmconv
     {
-        /// <summary>Writes the video of one file with the audio of another into output; 0 on success.</summary>
+        /// <summary>
+        /// Writes the video of one file with the audio of another into output; 0 on success. An output
+        /// without extension gets the container of the video's extension.
+        /// </summary>
         public static int uniteStreams(string video, string audio, string output)
         {
-            return Ffmpeg("-i \"" + video + "\" -i \"" + audio + "\" -map 0:v:0 -map 1:a:0 -c copy \"" + output + "\"");
+            string format = Path.GetExtension(output) == "" ? "-f " + Path.GetExtension(video).TrimStart('.') + " " : "";
+            return Ffmpeg("-i \"" + video + "\" -i \"" + audio + "\" -map 0:v:0 -map 1:a:0 -c copy " + format + "\"" + output + "\"");
         }
 
         /// <summary>
