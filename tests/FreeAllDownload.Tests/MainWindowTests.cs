@@ -41,6 +41,11 @@ namespace FreeAllDownload.Tests
         }
 
         /// <summary>Clicks the menu item as the user does; a dialog it opens is answered by the setUp given, then its default button.</summary>
+        static FieldInfo DialogField(Form form)
+        {
+            return form.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == typeof(CommonDialog));
+        }
+
         static void ClickAndAnswer(MainSession session, string menuItem, Action<CommonDialog> setUp)
         {
             ToolStripItem item = session.Field<ToolStripItem>(menuItem);
@@ -48,10 +53,11 @@ namespace FreeAllDownload.Tests
             // Until the dialog is shown in full it may reset what is set up: it is answered again until it takes the answer.
             Assert.True(session.WaitFor(m =>
             {
-                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != m && f.Visible);
+                // The file dialog's form (the forms of ended sessions are in the list too).
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && DialogField(f) != null);
                 if (form == null)
                     return false;
-                FieldInfo owner = form.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).First(f => f.FieldType == typeof(CommonDialog));
+                FieldInfo owner = DialogField(form);
                 setUp((CommonDialog)owner.GetValue(form));
                 ((Button)form.AcceptButton).PerformClick();
                 return form.DialogResult == DialogResult.OK;

@@ -179,7 +179,13 @@ namespace FreeAllDownload.Tests
         {
             if (Main != null && !Main.IsDisposed)
                 Main.BeginInvoke(new Action(Main.Close));
-            ui.Join(TimeSpan.FromSeconds(60));
+            // A window that did not close (a test failed with a dialog open) ends with its thread's loops: a thread left
+            // running keeps the test run from ending.
+            if (!ui.Join(TimeSpan.FromSeconds(60)))
+            {
+                Main.BeginInvoke(new Action(Application.ExitThread));
+                ui.Join(TimeSpan.FromSeconds(10));
+            }
             InvokeControl.SetValue(null, previousInvokeControl);
             // A detection cut off by the close leaves the helper's process-wide detection event unset: set, as a new process starts it.
             ((EventWaitHandle)typeof(VideoDownloadHelper).GetField("detectFinishedEvent", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))?.Set();

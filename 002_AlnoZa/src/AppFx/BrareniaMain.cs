@@ -478,13 +478,6 @@ namespace AlnoZa.AppFx
             Text = string.Format("{0:0}% ({1}/{2}) {3}", percent, completed, total, getAppTitleWithVersion());
         }
 
-        /// <summary>The default action of the window: a click on its accept button.</summary>
-        protected void PerformDefaultAction()
-        {
-            if (AcceptButton != null)
-                AcceptButton.PerformClick();
-        }
-
         #endregion
 
         #region Updates

@@ -323,7 +323,7 @@ namespace FreeAllDownload
 
         private void RunDefaultAction()
         {
-            PerformDefaultAction();
+            OnClearHistory();
         }
 
         private void ShowPremiumOffer()
