@@ -23,7 +23,8 @@ namespace AlnoZa.AppFx
     public class BrareniaMain : LocalizableForm
     {
         public const string App_Title_PN = "App_Title";
-        public const string App_TagsEditingEnabled_EN = "App_TagsEditingEnabled";
+        /// <summary>The fixed property that turns tag editing on: the key Main.LoadSettings reads it under.</summary>
+        public static readonly string App_TagsEditingEnabled_EN = StringLookup.N1mX7xnWqy(1776) + Defs.PN.TagsEditingEnabled;
 
         private const string SettingsFileName = "Settings.txt";
         private const string PresetsFolder = "Presets";

@@ -36,8 +36,9 @@ namespace AlnoZa.Utils
                     string picture = info.ArtworkFileName;
                     if (string.IsNullOrEmpty(picture) && info.Artworks.UsableArtwork == ArtworkType.FrameAsArtwork)
                         info.Artworks.Add(ArtworkType.FrameAsArtwork, picture = TakeFrame(fileName));
+                    // The kind of picture is told from its content: a saved thumbnail's name does not end in an image extension.
                     if (File.Exists(picture))
-                        tag.Pictures = new TagLib.IPicture[] { new TagLib.Picture(picture) };
+                        tag.Pictures = new TagLib.IPicture[] { new TagLib.Picture(TagLib.ByteVector.FromPath(picture)) };
                 }
                 file.Save();
             }
