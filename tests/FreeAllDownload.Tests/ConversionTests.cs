@@ -71,6 +71,7 @@ namespace FreeAllDownload.Tests
                 Assert.Equal(".mp3", Path.GetExtension(info.OutputFileNameAfterConversion));
                 Assert.Equal("mp3,44100,2,128000", Probe(info.OutputFileNameAfterConversion, "-show_entries stream=codec_name,sample_rate,channels,bit_rate"));
                 Assert.False(File.Exists(info.OutputFileNameAfterDownloading));
+                Assert.Contains(session.Field<System.Collections.Generic.IList<DliItem>>("FinishedItems"), i => i.UserData == info); // in the history
             }
         }
 

@@ -297,9 +297,9 @@ namespace FreeAllDownload
                     // Incremented once per completed single item. Multi-items do not touch it.
                     SavedWidth++;
 
-                    AddCompletedItem(item);
-
                     item.State = DliItem.ItemState.Completed;
+
+                    AddCompletedItem(item);
 
                     StampDownloadDate(item);
 
