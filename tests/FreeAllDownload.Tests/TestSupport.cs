@@ -179,11 +179,11 @@ namespace FreeAllDownload.Tests
         {
             if (Main != null && !Main.IsDisposed)
                 Main.BeginInvoke(new Action(Main.Close));
-            // A window that did not close (a test failed with a dialog open) ends with its thread's loops: a thread left
-            // running keeps the test run from ending.
+            // A window that did not close (a test failed with a dialog open) ends with its thread: a thread left running
+            // keeps the test run from ending.
             if (!ui.Join(TimeSpan.FromSeconds(60)))
             {
-                Main.BeginInvoke(new Action(Application.ExitThread));
+                ui.Abort();
                 ui.Join(TimeSpan.FromSeconds(10));
             }
             InvokeControl.SetValue(null, previousInvokeControl);

@@ -311,11 +311,20 @@ namespace AlnoZa.AppFx
                 bAuthRequired = false;
                 return true;
             }
+            // The proxy is asked on a thread while the wait box shows; its answer closes the box.
+            Thread check = new Thread(() =>
+            {
+                bAuthRequired = ProxyAuthenticationRequired();
+                BeginInvoke(new MethodInvoker(FinishWaitForSomeActions));
+            }) { IsBackground = true };
+            check.Start();
             StartWaitForSomeActions();
-            bAuthRequired = ProxyAuthenticationRequired();
+            check.Join();
             while (bAuthRequired && !silent && AskProxyLogin())
                 bAuthRequired = ProxyAuthenticationRequired();
-            FinishWaitForSomeActions();
+            // A login given here is taken up as the box's end takes a changed proxy.
+            if (m_bProxyIsChanged)
+                FinishWaitForSomeActions();
             return !bAuthRequired;
         }
 
