@@ -19,9 +19,7 @@ namespace FreeAllDownload.Tests
         /// <summary>The program started with these settings and the preset of that name chosen in the preset box.</summary>
         MainSession Start(string preset, params string[] settings)
         {
-            string folder = Directory.CreateDirectory(Path.Combine(configHome, "Brarenia", "FreeAllDownload")).FullName;
-            File.WriteAllLines(Path.Combine(folder, "Settings.txt"), new[] { "OutputFolder = " + Output, "AutoDownload = True" }.Concat(settings));
-            var session = new MainSession(configHome);
+            var session = MainSession.WithSettings(configHome, new[] { "AutoDownload = True" }.Concat(settings).ToArray());
             ComboBox box = session.Field<ComboBox>("presetComboBox");
             session.Do(m => box.SelectedIndex = Enumerable.Range(0, box.Items.Count).First(i => ((ComboBoxItem<Preset>)box.Items[i]).Value?.Name == preset));
             return session;

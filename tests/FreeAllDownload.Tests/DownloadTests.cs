@@ -17,10 +17,7 @@ namespace FreeAllDownload.Tests
         /// <summary>The program started with these settings (the speed limit in KB/s, 0 for none).</summary>
         MainSession Start(bool autoDownload, int maxSpeed = 0)
         {
-            string folder = Directory.CreateDirectory(Path.Combine(configHome, "Brarenia", "FreeAllDownload")).FullName;
-            File.WriteAllLines(Path.Combine(folder, "Settings.txt"), new[] { "OutputFolder = " + Output,
-                "AutoDownload = " + autoDownload, "DownloadMaxSpeed = " + maxSpeed });
-            return new MainSession(configHome);
+            return MainSession.WithSettings(configHome, "AutoDownload = " + autoDownload, "DownloadMaxSpeed = " + maxSpeed);
         }
 
         /// <summary>Adds the text as a paste does and gives the row of the link once it is in the state.</summary>

@@ -20,9 +20,7 @@ namespace FreeAllDownload.Tests
 
         MainSession Start(params string[] settings)
         {
-            string folder = Directory.CreateDirectory(Path.Combine(configHome, "Brarenia", "FreeAllDownload")).FullName;
-            File.WriteAllLines(Path.Combine(folder, "Settings.txt"), new[] { "OutputFolder = " + Output }.Concat(settings));
-            return new MainSession(configHome);
+            return MainSession.WithSettings(configHome, settings);
         }
 
         /// <summary>Pastes the links of the server's files a.mp4 and b.mp4 and waits until both are detected.</summary>

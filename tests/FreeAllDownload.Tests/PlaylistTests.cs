@@ -20,10 +20,8 @@ namespace FreeAllDownload.Tests
         /// <summary>The program started with these settings lines; a playlist of the links added as a paste does, once its videos are detected.</summary>
         DliItem Playlist(LocalServer server, out MainSession session, string[] settings, params string[] links)
         {
-            string folder = Directory.CreateDirectory(Path.Combine(configHome, "Brarenia", "FreeAllDownload")).FullName;
-            File.WriteAllLines(Path.Combine(folder, "Settings.txt"), new[] { "OutputFolder = " + Output, "AutoDownload = False" }.Concat(settings));
             string list = server.Add("list.txt", Encoding.ASCII.GetBytes(string.Join("\n", links)));
-            session = new MainSession(configHome);
+            session = MainSession.WithSettings(configHome, new[] { "AutoDownload = False" }.Concat(settings).ToArray());
             Dl2View view = session.Field<Dl2View>("itemView");
             session.Call("AddUrls", list, true, false, true, false, false);
             DliItem item = null;

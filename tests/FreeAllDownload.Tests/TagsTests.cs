@@ -20,9 +20,7 @@ namespace FreeAllDownload.Tests
 
         MainSession Start(params string[] settings)
         {
-            string folder = Directory.CreateDirectory(Path.Combine(configHome, "Brarenia", "FreeAllDownload")).FullName;
-            File.WriteAllLines(Path.Combine(folder, "Settings.txt"), new[] { "OutputFolder = " + Output, "AutoDownload = True" }.Concat(settings));
-            return new MainSession(configHome);
+            return MainSession.WithSettings(configHome, new[] { "AutoDownload = True" }.Concat(settings).ToArray());
         }
 
         /// <summary>A 3-second test picture with sound served as clip.mp4; gives its row once the program lists it.</summary>

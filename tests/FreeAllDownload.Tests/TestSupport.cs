@@ -1,6 +1,7 @@
 // Test helpers: a local HTTP server serving a folder, and the main window run as the program runs it.
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -139,6 +140,14 @@ namespace FreeAllDownload.Tests
             ui.Start();
             Assert.True(shown.WaitOne(TimeSpan.FromSeconds(60)), "the main window was not shown");
             Assert.Null(Error);
+        }
+
+        /// <summary>The program started in this folder with these settings lines; it downloads into the folder's Videos.</summary>
+        public static MainSession WithSettings(string configHome, params string[] settings)
+        {
+            string folder = Directory.CreateDirectory(Path.Combine(configHome, "Brarenia", "FreeAllDownload")).FullName;
+            File.WriteAllLines(Path.Combine(folder, "Settings.txt"), new[] { "OutputFolder = " + Path.Combine(configHome, "Videos") }.Concat(settings));
+            return new MainSession(configHome);
         }
 
         /// <summary>Runs a method of Main (any access) on the UI thread and gives its result.</summary>
