@@ -196,7 +196,18 @@ namespace FreeAllDownload.Tests
                 ui.Join(TimeSpan.FromSeconds(10));
             }
             InvokeControl.SetValue(null, previousInvokeControl);
-            // A detection cut off by the close leaves the helper's process-wide detection event unset: set, as a new process starts it.
+            // A new process starts with no detection running: one cut off by the close (waiting on the ended window, holding
+            // the helper's process-wide info buffer) is ended, and the process-wide detection event set.
+            if (Main != null)
+            {
+                object helper = typeof(Main).GetField("downloadHelper", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Main);
+                Thread detection = helper == null ? null : (Thread)typeof(VideoDownloadHelper).GetField("workerThread", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(helper);
+                if (detection != null && detection.IsAlive)
+                {
+                    detection.Abort();
+                    detection.Join(TimeSpan.FromSeconds(10));
+                }
+            }
             ((EventWaitHandle)typeof(VideoDownloadHelper).GetField("detectFinishedEvent", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))?.Set();
         }
     }
