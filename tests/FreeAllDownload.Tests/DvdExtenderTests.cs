@@ -1,4 +1,5 @@
-// Tests of the DVD extender (001) as its example host joins it: a DVD made of two clips, the disc-size bar.
+// Tests of the DVD extender (001) as its example host joins it: a DVD made of two clips, a failed run, the disc-size bar.
+using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -6,6 +7,8 @@ using System.Threading;
 using System.Windows.Forms;
 using AlnoZa.AppFxApi;
 using AlnoZa.Controls;
+using AlnoZa.DialogForms;
+using AlnoZa.Resources;
 using DvdExtenderExample;
 using Xunit;
 
@@ -16,7 +19,7 @@ namespace FreeAllDownload.Tests
         static readonly string WorkFolder = Path.Combine(Path.GetTempPath(), "DvdExtenderTests");
 
         [Fact]
-        public void TwoClipsAreAuthoredIntoAVideoTsFolderThatTheBurnerIsStartedWith()
+        public void TwoClipsAreAuthoredIntoAVideoTsFolderThatTheBurnerIsStartedWithAndAFailedRunStartsNoBurner()
         {
             // The burner stand-in appends its arguments here.
             string burnerLog = Path.Combine(Path.GetTempPath(), "discburner.log");
@@ -36,10 +39,27 @@ namespace FreeAllDownload.Tests
                     Application.DoEvents();
                     Thread.Sleep(50);
                 }
-                MainSession.InvokeControl.SetValue(null, previousInvokeControl);
                 Assert.True(File.Exists(Path.Combine(folder, "VIDEO_TS", "VIDEO_TS.IFO")));
                 Assert.True(File.Exists(Path.Combine(folder, "VIDEO_TS", "VTS_01_1.VOB")));
                 Assert.Equal(new[] { folder.Trim('\\'), "/dvd" }, File.ReadAllLines(burnerLog));
+
+                // A clip gone: the creator fails (its box is closed); the error shows and the burner is not started.
+                File.Delete(host.Clips[1]);
+                host.Download();
+                FormProgress progress = null;
+                clock.Restart();
+                while (progress == null && File.ReadAllLines(burnerLog).Length == 2 && clock.Elapsed.TotalSeconds < 120)
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+                        box.BeginInvoke(new Action(box.Close));
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                    progress = Application.OpenForms.OfType<FormProgress>().FirstOrDefault(f => f.Visible && f.DisplayMode == ProgressDisplayMode.Hidden);
+                }
+                MainSession.InvokeControl.SetValue(null, previousInvokeControl);
+                Assert.Equal(2, File.ReadAllLines(burnerLog).Length);
+                ListView lines = progress.Controls.OfType<ListView>().Single();
+                Assert.Equal(CommonData.ConversionError, lines.Items[lines.Items.Count - 1].Text);
             }
         }
 

@@ -178,9 +178,9 @@ namespace DvdAuthoring
             }
             #endregion
 
-            // A cancelled run leaves completed false, so no success message is shown and the
-            // burner is not started.
-            if (cancelled)
+            // A cancelled run, or one whose error OnError has reported (its text is set), leaves
+            // completed false, so no success message is shown and the burner is not started.
+            if (cancelled || resultMsgComplete != null)
                 return;
 
             completed = true;
@@ -302,7 +302,7 @@ namespace DvdAuthoring
         }
 
         /// <summary>
-        /// A status of 6 only records the failure through OnError; it does not stop wr_start, and
+        /// A status of 6 records the failure through OnError, which stands once wr_start returns;
         /// any other status is ignored.
         /// </summary>
         private int OnStatus(int nStatus, int value)
