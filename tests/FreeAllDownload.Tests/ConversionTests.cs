@@ -1,4 +1,4 @@
-// Tests of issue 6: a preset chosen in the main window, the clip downloaded from 127.0.0.1 converted to it through Main's path (ffmpeg).
+// Conversion: a preset chosen in the main window, the clip downloaded from 127.0.0.1 converted to it through Main's path (ffmpeg).
 using System;
 using System.Diagnostics;
 using System.IO;

@@ -1,4 +1,4 @@
-// Tests of issue 4: links added, detected and downloaded through Main's own path, served from 127.0.0.1.
+// Downloads: links added, detected and downloaded through Main's own path, served from 127.0.0.1.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Tests of issue 11: the main window's jobs on the listed links (clipboard, export, rename, output folder), the M3U
+// The main window's jobs on the listed links (clipboard, export, rename, output folder), the M3U
 // playlist of a finished session and the language kept for the next start, through Main as the program runs it.
 using System;
 using System.IO;

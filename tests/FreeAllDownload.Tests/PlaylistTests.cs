@@ -1,4 +1,4 @@
-// Tests of issue 5: a playlist link parsed through Main's path, its window, the checked videos downloaded.
+// Playlists: a playlist link parsed through Main's path, its window, the checked videos downloaded.
 using System;
 using System.IO;
 using System.Linq;

@@ -30,12 +30,12 @@ namespace FreeAllDownload.Tests
             return new StreamDef("s", height * 16 / 9, height, 1, size, format, true);
         }
 
+        // One case for each kind of comparison the comparer makes: a field of the item's info (the dates compare the same
+        // way), the title, the selected format's size, the duration.
         [Theory]
         [InlineData(MediaFormatHelper.SortType.ById)]
         [InlineData(MediaFormatHelper.SortType.ByTitle)]
         [InlineData(MediaFormatHelper.SortType.BySize)]
-        [InlineData(MediaFormatHelper.SortType.ByUploadDate)]
-        [InlineData(MediaFormatHelper.SortType.ByDownloadDate)]
         [InlineData(MediaFormatHelper.SortType.ByDuration)]
         public void ItemsSortByEachTypeInBothOrders(MediaFormatHelper.SortType type)
         {

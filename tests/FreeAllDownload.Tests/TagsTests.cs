@@ -1,4 +1,4 @@
-// Tests of issue 9: tags typed in the tags window end in the converted MP3 (cover from the item's thumbnail); a caption track served beside a clip ends as SubRip.
+// Tags and subtitles: tags typed in the tags window end in the converted MP3 (cover from the item's thumbnail); a caption track served beside a clip ends as SubRip.
 using System;
 using System.Diagnostics;
 using System.Drawing;

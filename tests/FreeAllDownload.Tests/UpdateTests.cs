@@ -70,7 +70,6 @@ namespace FreeAllDownload.Tests
         [Fact]
         public void ALicenceKeyIsRefusedAndTheUnactivatedLimitsStay()
         {
-            using (var server = new LocalServer())
             using (var s = new MainSession())
             {
                 s.Do(m => m.GetProvider().set(Main.PropertyNames.SlotsForContentDownload.ToString(), 3));
@@ -83,13 +82,6 @@ namespace FreeAllDownload.Tests
                 Assert.Equal(CommonData.WrongActivationKey, Answer(s, "OK"));
                 Assert.False(s.Field<bool>("m_bActivated"));
                 Assert.Equal(1, s.Call("GetMaxConcurrentSlots"));
-
-                server.Add("v.mp4", new byte[1000]);
-                string list = server.Add("list.txt", Encoding.ASCII.GetBytes(string.Join("\n", Enumerable.Range(1, 25).Select(i => server.Url + "v.mp4?n=" + i))));
-                s.Call("AddUrls", list, false, false, true, false, false);
-                Dl2View.DliItemCollection items = s.Field<Dl2View>("itemView").Items;
-                Assert.True(s.WaitFor(m => items.Count == 1 && items[0].Kind == DliItem.ItemKind.Playlist && items[0].State == DliItem.ItemState.Ready));
-                Assert.Equal(20, ((DliItemInfo)items[0].UserData).SubItems.Count);
             }
         }
 

@@ -6,7 +6,7 @@ namespace FreeAllDownload.Tests
 {
     public class VideoInfoTests
     {
-        // What the engine writes for a link (shared/gaps/engine.md).
+        // What the download engine writes for a link.
         private const string EngineJson = @"{""title"":""Local test clip"",
  ""formatDefs"":[
   {""code"":""http:\/\/127.0.0.1:8000\/media\/clip.mp4"",""video_type"":0,""framerate"":30,

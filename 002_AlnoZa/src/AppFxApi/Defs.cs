@@ -15,14 +15,14 @@ namespace AlnoZa.AppFxApi
             AutoNumberTracks, AutoPasteUrl, AutoStart, BURN_TO_DL, Cancel, CheckForUpdatesIndex,
             CheckTranscoderAvailability, CheckUpdateResult, CreateITunesPlaylist, CreateM3UPlaylist, DISC_MODE,
             DefaultComment, DesiredVideoQuality, DontShowSubscriptionExpiredMsg, EnableM3UOption, EnableSounds,
-            ExpiryDate, ForbidAccelerateEncodingOption, ForbidITunesOption, FormSize, HTTP_PROXY_ADDRESS,
-            HTTP_PROXY_LOGIN, HTTP_PROXY_PASSWORD, HTTP_PROXY_PORT, IS_YT2_TYPE_CONVERTER, IncludeDownloadDate,
-            IncludeOriginalFileName, IncludeUploadDate, IsActivated, LastCategoryIndex, LastPresetIndex, LogLevel,
-            Logger, NamePostfix, NamePrefix, OutputFolder, PROXY_ADDRESS, PROXY_LOGIN, PROXY_PASSWORD, PROXY_PORT,
+            ExpiryDate, ForbidAccelerateEncodingOption, ForbidITunesOption, FormSize, IS_YT2_TYPE_CONVERTER,
+            IncludeDownloadDate, IncludeOriginalFileName, IncludeUploadDate, IsActivated, LastCategoryIndex,
+            LastPresetIndex, LogLevel, Logger, NamePostfix, NamePrefix, OutputFolder,
             ProgramTerminatedUnexpectedly, ProxyAddress, ProxyPassword, ProxyPort, ProxyUserName,
-            REMOVE_DOWNLOAD_BACKUPS, ROLL_PROCESS, RecentlyActivated, SaveOriginalFiles, SeparatorIndex, ShutDown,
-            SystemProxyAddress, SystemProxyPassword, SystemProxyPort, SystemProxyUserName, TEMP_FOLDER,
-            TagsEditingEnabled, TranscoderAvailability, TranscoderAvailableType, UPDATE_RESULT, WriteCurrentYearToTags
+            REMOVE_DOWNLOAD_BACKUPS, ROLL_PROCESS, RecentlyActivated, SaveOriginalFiles, SeparatorIndex,
+            ShutDown, SystemProxyAddress, SystemProxyPassword, SystemProxyPort, SystemProxyUserName,
+            TEMP_FOLDER, TagsEditingEnabled, TranscoderAvailability, TranscoderAvailableType,
+            WriteCurrentYearToTags
         }
 
         /// <summary>Actions a host window asks of its extender (IAppExtender.DoAction).</summary>
@@ -35,7 +35,7 @@ namespace AlnoZa.AppFxApi
         /// <summary>Property names that all the maker's programs share.</summary>
         public enum CommonPN
         {
-            CookiePolicy, PROXY_CONFIG, UseCookies, UseProxy
+            CookiePolicy, UseCookies, UseProxy
         }
 
         /// <summary>Separates the values of a list kept in one property ("a;b").</summary>

@@ -9,7 +9,7 @@ namespace AlnoZa.Utils
     /// </summary>
     public static class NetUtils
     {
-        /// <summary>The stored proxy mode (setting UseProxy / PROXY_CONFIG).</summary>
+        /// <summary>The stored proxy mode (setting UseProxy).</summary>
         public enum ProxyConfiguration
         {
             NoProxy,
