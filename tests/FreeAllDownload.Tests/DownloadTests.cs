@@ -1,5 +1,6 @@
 // Downloads: links added, detected and downloaded through Main's own path, served from 127.0.0.1.
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -15,9 +16,21 @@ namespace FreeAllDownload.Tests
         string Output { get { return Path.Combine(configHome, "Videos"); } }
 
         /// <summary>The program started with these settings (the speed limit in KB/s, 0 for none).</summary>
-        MainSession Start(bool autoDownload, int maxSpeed = 0)
+        MainSession Start(bool autoDownload, int maxSpeed = 0, params string[] settings)
         {
-            return MainSession.WithSettings(configHome, "AutoDownload = " + autoDownload, "DownloadMaxSpeed = " + maxSpeed);
+            return MainSession.WithSettings(configHome, new[] { "AutoDownload = " + autoDownload, "DownloadMaxSpeed = " + maxSpeed }.Concat(settings).ToArray());
+        }
+
+        /// <summary>Adds the link, lets it download a little and pauses it as its row's pause button does.</summary>
+        static DliItem AddPaused(MainSession session, string link)
+        {
+            DliItem item = Add(session, link, link, DliItem.ItemState.Downloading);
+            Assert.True(session.WaitFor(m => item.Progress > 0));
+            session.Call("ResumeItemDownload", item);
+            Assert.Equal(DliItem.ItemState.Paused, item.State);
+            // The pause ends the download helper's queue thread before the item's task leaves the queue.
+            Thread.Sleep(1000);
+            return item;
         }
 
         /// <summary>Adds the text as a paste does and gives the row of the link once it is in the state.</summary>
@@ -54,46 +67,81 @@ namespace FreeAllDownload.Tests
             }
         }
 
+        /// <summary>A paused download stops growing; resumed with its row's button after another row downloaded, it goes on in its file.</summary>
         [Fact]
-        public void ADownloadPausedStopsGrowingAndResumedEndsWhole()
+        public void ADownloadPausedStopsGrowingAndResumedAfterAnotherEndsWhole()
         {
             using (var server = new LocalServer())
-            using (MainSession session = Start(true, 100))
+            using (MainSession session = Start(true, 100, "AutoRedownloadFailedVideos = False"))
             {
                 byte[] bytes = Media(500000);
                 string link = server.Add("slow.mp4", bytes);
-                DliItem item = Add(session, link, link, DliItem.ItemState.Downloading);
-                Assert.True(session.WaitFor(m => item.Progress > 0));
-                session.Call("ResumeItemDownload", item);
-                Assert.Equal(DliItem.ItemState.Paused, item.State);
+                DliItem item = AddPaused(session, link);
                 string file = ((DliItemInfo)item.UserData).OutputFileNameAfterDownloading;
-                Thread.Sleep(1000);
                 long paused = new FileInfo(file).Length;
                 Thread.Sleep(1500);
                 Assert.Equal(paused, new FileInfo(file).Length);
                 Assert.True(paused < bytes.Length);
-                session.Call("ResumePausedDownloads", item);
+                string other = server.Add("other.mp4", Media(20000));
+                Add(session, other, other, DliItem.ItemState.Completed);
+                session.Call("OnRowAction", null, new Dl2View.RowActionEventArgs(ListItemActionType.StartButtonClicked, item, null));
                 Assert.True(session.WaitFor(m => item.State == DliItem.ItemState.Completed));
                 Assert.Equal(bytes, File.ReadAllBytes(file));
+                Assert.Equal(2, Directory.GetFiles(Output).Length);
             }
         }
 
+        /// <summary>Start (as Downloads > Continue all) continues a paused download in its file, not from the start in another.</summary>
         [Fact]
-        public void ALinkTheServerDoesNotHaveFailsWithTheServersError()
+        public void StartContinuesAPausedDownload()
+        {
+            using (var server = new LocalServer())
+            using (MainSession session = Start(true, 100))
+            {
+                byte[] bytes = Media(300000);
+                DliItem item = AddPaused(session, server.Add("slow.mp4", bytes));
+                session.Call("OnInitialize", null, EventArgs.Empty);
+                Assert.True(session.WaitFor(m => item.State == DliItem.ItemState.Completed));
+                Assert.Equal(new[] { ((DliItemInfo)item.UserData).OutputFileNameAfterDownloading }, Directory.GetFiles(Output));
+                Assert.Equal(bytes, File.ReadAllBytes(Directory.GetFiles(Output)[0]));
+            }
+        }
+
+        /// <summary>
+        /// The program tries failed links again by itself (AutoRedownloadFailedVideos), as often as it allows, and then they stay
+        /// failed with the server's error; a link that is there at its second try ends completed.
+        /// </summary>
+        [Fact]
+        public void LinksTheServerDoesNotHaveAreTriedAFewTimesAndEndFailedWithTheServersError()
         {
             using (var server = new LocalServer())
             using (MainSession session = Start(true))
             {
-                string link = server.Url + "missing.mp4";
-                DliItem item = Add(session, link, link, DliItem.ItemState.Failed);
-                DliItemInfo info = (DliItemInfo)item.UserData;
-                // The program tries the failed link again by itself (AutoRedownloadFailedVideos): it ends failed.
-                VideoDownloadHelper helper = session.Field<VideoDownloadHelper>("downloadHelper");
-                Thread.Sleep(1000);
-                Assert.True(session.WaitFor(m => helper.IsFinished && item.State == DliItem.ItemState.Failed));
+                var asked = new ConcurrentDictionary<string, int>();
+                byte[] bytes = Media(1000);
+                // The engine's look at the link, then its first detection, find nothing: then the file is there.
+                server.Answered = name =>
+                {
+                    if (asked.AddOrUpdate(name, 1, (key, count) => count + 1) == 2 && name == "late.mp4")
+                        server.Add(name, bytes);
+                };
+                string[] missing = { server.Url + "missing1.mp4", server.Url + "missing2.mp4" };
+                string late = server.Url + "late.mp4";
+                session.Call("AddUrls", string.Join("\n", missing) + "\n" + late, true, false, true, false, false);
+                Dl2View view = session.Field<Dl2View>("itemView");
+                Func<string, DliItem> row = link => view.Items.FirstOrDefault(i => i.Url == link);
+                Assert.True(session.WaitFor(m => missing.All(link => row(link)?.State == DliItem.ItemState.Failed) && row(late)?.State == DliItem.ItemState.Completed));
+                Thread.Sleep(2000);
+                int tries = asked["missing1.mp4"];
+                Thread.Sleep(2000);
+                Assert.Equal(tries, asked["missing1.mp4"]);
+                // The first try and the retries, each a request or two: not thousands.
+                Assert.InRange(tries, 4, 10);
+                Assert.True(session.WaitFor(m => missing.All(link => row(link).State == DliItem.ItemState.Failed), 1));
+                DliItemInfo info = (DliItemInfo)row(missing[0]).UserData;
                 Assert.Equal(404u, info.LastError);
                 Assert.Contains("404", info.LastErrorMessage);
-                Assert.False(Directory.Exists(Output) && Directory.GetFiles(Output).Length > 0);
+                Assert.Equal(bytes, File.ReadAllBytes(((DliItemInfo)row(late).UserData).OutputFileNameAfterDownloading));
             }
         }
 

@@ -19,6 +19,8 @@ namespace FreeAllDownload.Tests
     {
         public readonly string Root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "LocalServer", Guid.NewGuid().ToString("N"))).FullName;
         public readonly string Url;
+        /// <summary>Called with the name asked for once each request is answered.</summary>
+        public Action<string> Answered;
         readonly HttpListener listener = new HttpListener();
 
         public LocalServer()
@@ -54,9 +56,10 @@ namespace FreeAllDownload.Tests
         void Answer(HttpListenerContext context)
         {
             HttpListenerResponse response = context.Response;
+            string name = Uri.UnescapeDataString(context.Request.Url.AbsolutePath.TrimStart('/'));
             try
             {
-                string path = Path.Combine(Root, Uri.UnescapeDataString(context.Request.Url.AbsolutePath.TrimStart('/')));
+                string path = Path.Combine(Root, name);
                 if (!File.Exists(path))
                 {
                     response.StatusCode = 404;
@@ -77,7 +80,11 @@ namespace FreeAllDownload.Tests
                     response.OutputStream.Write(body, (int)from, (int)(body.Length - from));
             }
             catch (Exception) { }
-            finally { try { response.Close(); } catch (Exception) { } }
+            finally
+            {
+                try { response.Close(); } catch (Exception) { }
+                Answered?.Invoke(name);
+            }
         }
 
         static string MimeType(string path)

@@ -134,8 +134,8 @@ namespace FreeAllDownload
             }
 
             // RetryLimit is read, then decremented, so retries happen while the old value is above
-            // zero; with a start value of 3, three retry passes run, and on the fourth pass the
-            // limit is reset to 3 instead of retrying.
+            // zero; with a start value of 3, three retry passes run. Starting downloads sets it
+            // back to 3 (ProcessSelectedItems).
             if (GetProvider().getBool(PropertyNames.AutoRedownloadFailedVideos.ToString()))
             {
                 int iRetries = RetryLimit;
@@ -144,10 +144,6 @@ namespace FreeAllDownload
                 if (iRetries > 0)
                 {
                     RetryFailedDownloads(true);
-                }
-                else
-                {
-                    RetryLimit = 3;
                 }
             }
 

@@ -51,7 +51,12 @@ namespace FreeAllDownload
                 bool flag = false;
                 foreach (DliItem current in itemView.Items)
                 {
-                    if (CanProcessItem(current, false))
+                    // A paused row is continued, as QueueItem does, not started again.
+                    if (current.State == DliItem.ItemState.Paused)
+                    {
+                        ResumePausedDownloads(current);
+                    }
+                    else if (CanProcessItem(current, false))
                     {
                         EnqueueItem(current);
                         flag = true;
@@ -95,6 +100,7 @@ namespace FreeAllDownload
                 BrareniaMain.Log.Debug(StringTable.StringResources2.N1mX7xnWqy(12124) + state);
             }
             IsCancelled = true;
+            RetryLimit = 3;
             UpdateMenuStates();
             UpdateButtonStates();
             BrareniaMain.Log.Debug(StringTable.StringResources2.N1mX7xnWqy(12192));

@@ -254,6 +254,7 @@ namespace FreeAllDownload
                             // being queued again for further failed sub-items.
                             if ((subItem.State == DliItem.ItemState.Failed) && ((subItem.UserData as DliItemInfo).LastError != 0xfa3))
                             {
+                                this.EnqueueItem(item);
                                 this.CreateDownloadHelper().AddTask(item, mode, -1);
                                 break;
                             }
@@ -266,6 +267,7 @@ namespace FreeAllDownload
                 // UserData is not a DliItemInfo throws here.
                 if ((item.State == DliItem.ItemState.Failed) && (info.LastError != 0xfa3))
                 {
+                    this.EnqueueItem(item);
                     this.CreateDownloadHelper().AddTask(item, mode, -1);
                 }
             }

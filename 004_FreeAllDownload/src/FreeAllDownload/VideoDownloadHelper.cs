@@ -1033,6 +1033,9 @@ namespace FreeAllDownload
 
             userData.StartDownloadTime = VideoDownloadHelper.GetNow();
             this.logWriter.Debug(StringTable.StringResources2.N1mX7xnWqy(63954));
+            // TrackProgress reads the phase from the state, which the item before may have left:
+            // it is set to the paused job's.
+            this.state = userData.DownloadAudioId > 0U ? VideoDownloadHelper.State.DownloadVideoSuccessful : VideoDownloadHelper.State.DetectionSucceeded;
             this.TrackProgress(e);
 
             // Merge or conversion follows only when the paused job was the video one. An audio job
