@@ -638,6 +638,10 @@ namespace FreeAllDownload
             }
 
             this.DetectItem(e);
+            // A playlist entry may get its id only while DetectItem waits for the other helper's
+            // detection, so the child id is taken again once detection is done.
+            if ((e.UserData as DliItemInfo).Id > 0U)
+                this.childId = (e.UserData as DliItemInfo).Id;
 
             // Download runs only when detection succeeded in a non-detect mode. Detect tasks stop
             // after detection.
