@@ -44,20 +44,13 @@ namespace FreeAllDownload.Tests
             return item;
         }
 
-        static byte[] Media(int size)
-        {
-            byte[] bytes = new byte[size];
-            new Random(size).NextBytes(bytes);
-            return bytes;
-        }
-
         [Fact]
         public void APastedLinkIsDetectedAndDownloadedIntoTheOutputFolder()
         {
             using (var server = new LocalServer())
             using (MainSession session = Start(true))
             {
-                byte[] bytes = Media(300000);
+                byte[] bytes = LocalServer.Media(300000);
                 string link = server.Add("clip.mp4", bytes);
                 DliItem item = Add(session, "see " + link + " there", link, DliItem.ItemState.Completed);
                 DliItemInfo info = (DliItemInfo)item.UserData;
@@ -74,7 +67,7 @@ namespace FreeAllDownload.Tests
             using (var server = new LocalServer())
             using (MainSession session = Start(true, 100, "AutoRedownloadFailedVideos = False"))
             {
-                byte[] bytes = Media(500000);
+                byte[] bytes = LocalServer.Media(500000);
                 string link = server.Add("slow.mp4", bytes);
                 DliItem item = AddPaused(session, link);
                 string file = ((DliItemInfo)item.UserData).OutputFileNameAfterDownloading;
@@ -82,7 +75,7 @@ namespace FreeAllDownload.Tests
                 Thread.Sleep(1500);
                 Assert.Equal(paused, new FileInfo(file).Length);
                 Assert.True(paused < bytes.Length);
-                string other = server.Add("other.mp4", Media(20000));
+                string other = server.Add("other.mp4", LocalServer.Media(20000));
                 Add(session, other, other, DliItem.ItemState.Completed);
                 session.Call("OnRowAction", null, new Dl2View.RowActionEventArgs(ListItemActionType.StartButtonClicked, item, null));
                 Assert.True(session.WaitFor(m => item.State == DliItem.ItemState.Completed));
@@ -98,7 +91,7 @@ namespace FreeAllDownload.Tests
             using (var server = new LocalServer())
             using (MainSession session = Start(true, 100))
             {
-                byte[] bytes = Media(300000);
+                byte[] bytes = LocalServer.Media(300000);
                 DliItem item = AddPaused(session, server.Add("slow.mp4", bytes));
                 session.Call("OnInitialize", null, EventArgs.Empty);
                 Assert.True(session.WaitFor(m => item.State == DliItem.ItemState.Completed));
@@ -118,7 +111,7 @@ namespace FreeAllDownload.Tests
             using (MainSession session = Start(true))
             {
                 var asked = new ConcurrentDictionary<string, int>();
-                byte[] bytes = Media(1000);
+                byte[] bytes = LocalServer.Media(1000);
                 // The engine's look at the link, then its first detection, find nothing: then the file is there.
                 server.Answered = name =>
                 {
@@ -151,8 +144,8 @@ namespace FreeAllDownload.Tests
         {
             using (var server = new LocalServer())
             {
-                string done = server.Add("done.mp4", Media(1000));
-                string[] waiting = { server.Add("first.mp4", Media(2000)), server.Add("second.mp4", Media(3000)) };
+                string done = server.Add("done.mp4", LocalServer.Media(1000));
+                string[] waiting = { server.Add("first.mp4", LocalServer.Media(2000)), server.Add("second.mp4", LocalServer.Media(3000)) };
                 using (MainSession session = Start(true))
                 {
                     Add(session, done, done, DliItem.ItemState.Completed);

@@ -50,19 +50,12 @@ namespace FreeAllDownload.Tests
             return form;
         }
 
-        static byte[] Media(int size)
-        {
-            byte[] bytes = new byte[size];
-            new Random(size).NextBytes(bytes);
-            return bytes;
-        }
-
         [Fact]
         public void APlaylistIsOneItemOfItsVideosAndTheCheckedOnesDownload()
         {
             using (var server = new LocalServer())
             {
-                byte[][] media = { Media(1000), Media(2000), Media(3000) };
+                byte[][] media = { LocalServer.Media(1000), LocalServer.Media(2000), LocalServer.Media(3000) };
                 string[] links = { server.Add("a.mp4", media[0]), server.Add("b.mp4", media[1]), server.Add("c.mp4", media[2]) };
                 MainSession session;
                 DliItem item = Playlist(server, out session, new string[0], links);
@@ -96,7 +89,7 @@ namespace FreeAllDownload.Tests
             using (var server = new LocalServer())
             {
                 MainSession session;
-                DliItem item = Playlist(server, out session, new string[0], server.Add("cb.mp4", Media(100)), server.Add("ab.mp4", Media(200)), server.Add("bc.mp4", Media(300)));
+                DliItem item = Playlist(server, out session, new string[0], server.Add("cb.mp4", LocalServer.Media(100)), server.Add("ab.mp4", LocalServer.Media(200)), server.Add("bc.mp4", LocalServer.Media(300)));
                 using (session)
                 {
                     PlaylistForm form = Open(session, item);

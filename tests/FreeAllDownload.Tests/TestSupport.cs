@@ -35,6 +35,14 @@ namespace FreeAllDownload.Tests
             new Thread(Serve) { IsBackground = true }.Start();
         }
 
+        /// <summary>Bytes to serve as media: random, the same for the same size.</summary>
+        public static byte[] Media(int size)
+        {
+            byte[] bytes = new byte[size];
+            new Random(size).NextBytes(bytes);
+            return bytes;
+        }
+
         /// <summary>Writes a file to serve and gives its link.</summary>
         public string Add(string name, byte[] content)
         {
