@@ -3,6 +3,7 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using AlnoZa.Controls;
 using AlnoZa.Utils;
@@ -61,6 +62,23 @@ namespace FreeAllDownload.Tests
         }
 
         /// <summary>A paused download stops growing; resumed with its row's button after another row downloaded, it goes on in its file.</summary>
+        [Fact]
+        public void ALinkIsDetectedWhileTheOtherHelpersBufferReleaseComesDue()
+        {
+            using (var server = new LocalServer())
+            using (MainSession session = Start(false))
+            {
+                // The download helper's release timer, due 30 s after its last detection, drops the shared info buffer
+                // once before the link is pasted and again while the detect helper asks the server about the link.
+                object downloadHelper = session.Call("CreateDownloadHelper");
+                MethodInfo release = typeof(VideoDownloadHelper).GetMethod("ReleaseInfoBuffer", BindingFlags.Instance | BindingFlags.NonPublic);
+                release.Invoke(downloadHelper, new object[] { null });
+                server.Answered = name => release.Invoke(downloadHelper, new object[] { null });
+                string link = server.Add("clip.mp4", LocalServer.Media(5000));
+                Assert.Equal("clip", Add(session, link, link, DliItem.ItemState.Ready).Title);
+            }
+        }
+
         [Fact]
         public void ADownloadPausedStopsGrowingAndResumedAfterAnotherEndsWhole()
         {

@@ -52,6 +52,7 @@ namespace FreeAllDownload.Tests
 
                 session.Do(m => session.Field<Dl2View>("itemView").SelectItem(item));
                 session.Main.BeginInvoke(new Action(() => session.Call("OnConvertClick", null, EventArgs.Empty)));
+                DateTime converted = File.GetLastWriteTimeUtc(mp3);
                 TagsFormAdvanced tags = null;
                 Assert.True(session.WaitFor(m => (tags = session.Field<TagsFormAdvanced>("AdvancedTagsWindow")) != null && tags.Visible));
                 session.Do(m =>
@@ -63,10 +64,21 @@ namespace FreeAllDownload.Tests
                 });
 
                 TagLib.Tag written = null;
+                // The file is read only once the program has written to it, and again while the program still holds it:
+                // an open of ours at the moment the program opens it would make the program's write fail.
                 Assert.True(session.WaitFor(m =>
                 {
-                    using (TagLib.File file = TagLib.File.Create(mp3))
-                        return (written = file.Tag).Title == "The Title";
+                    if (File.GetLastWriteTimeUtc(mp3) == converted)
+                        return false;
+                    try
+                    {
+                        using (TagLib.File file = TagLib.File.Create(mp3))
+                            return (written = file.Tag).Title == "The Title";
+                    }
+                    catch (IOException)
+                    {
+                        return false;
+                    }
                 }, 30));
                 Assert.Equal(new[] { "The Artist" }, written.Performers);
                 TagLib.IPicture cover = written.Pictures.Single();
