@@ -61,7 +61,6 @@ namespace FreeAllDownload.Tests
             }
         }
 
-        /// <summary>A paused download stops growing; resumed with its row's button after another row downloaded, it goes on in its file.</summary>
         [Fact]
         public void ALinkIsDetectedWhileTheOtherHelpersBufferReleaseComesDue()
         {
@@ -79,6 +78,7 @@ namespace FreeAllDownload.Tests
             }
         }
 
+        /// <summary>A paused download stops growing; resumed with its row's button after another row downloaded, it goes on in its file.</summary>
         [Fact]
         public void ADownloadPausedStopsGrowingAndResumedAfterAnotherEndsWhole()
         {

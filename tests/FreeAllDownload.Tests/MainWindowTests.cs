@@ -38,12 +38,12 @@ namespace FreeAllDownload.Tests
             return type.GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
         }
 
-        /// <summary>Clicks the menu item as the user does; a dialog it opens is answered by the setUp given, then its default button.</summary>
         static FieldInfo DialogField(Form form)
         {
             return form.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == typeof(CommonDialog));
         }
 
+        /// <summary>Clicks the menu item as the user does; a dialog it opens is answered by the setUp given, then its default button.</summary>
         static void ClickAndAnswer(MainSession session, string menuItem, Action<CommonDialog> setUp)
         {
             ToolStripItem item = session.Field<ToolStripItem>(menuItem);

@@ -64,7 +64,7 @@ namespace FreeAllDownload.Tests
                 });
 
                 TagLib.Tag written = null;
-                // The file is read only once the program has written to it, and again while the program still holds it:
+                // The file is read only once the program has written to it, and tried again while the program still holds it:
                 // an open of ours at the moment the program opens it would make the program's write fail.
                 Assert.True(session.WaitFor(m =>
                 {
