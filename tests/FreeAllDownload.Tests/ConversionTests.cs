@@ -90,19 +90,25 @@ namespace FreeAllDownload.Tests
             }
         }
 
+        /// <summary>Only the broken row is started with its button: after its conversion error, Start is shown and starts the other row.</summary>
         [Fact]
-        public void AConversionThatFailsEndsInTheItemsErrorState()
+        public void AConversionThatFailsEndsInTheItemsErrorStateAndStartIsShownAgain()
         {
             using (var server = new LocalServer())
-            using (MainSession session = Start("MP3 128 kbit/s", "AutoRedownloadFailedVideos = False"))
+            using (MainSession session = Start("MP3 128 kbit/s", "AutoRedownloadFailedVideos = False", "AutoDownload = False"))
             {
-                string link = server.Add("broken.mp4", new byte[50000]);
-                DliItem item = Add(session, link, DliItem.ItemState.Failed);
+                DliItem waiting = Add(session, Clip(server, "clip.mp4", 3), DliItem.ItemState.Ready);
+                DliItem item = Add(session, server.Add("broken.mp4", new byte[50000]), DliItem.ItemState.Ready);
+                session.Call("OnRowAction", null, new Dl2View.RowActionEventArgs(ListItemActionType.StartButtonClicked, item, null));
+                Assert.True(session.WaitFor(m => item.State == DliItem.ItemState.Failed, 120));
                 DliItemInfo info = (DliItemInfo)item.UserData;
                 Assert.Equal(AlnoZa.YouTubeResources.Strings.ConversionError, item.Status);
                 Assert.NotEqual(0u, info.LastError);
                 Assert.True(File.Exists(info.OutputFileNameAfterDownloading));
                 Assert.False(File.Exists(info.OutputFileNameAfterConversion));
+                Assert.True(session.Field<ComboBox>("presetComboBox").Enabled);
+                session.Do(m => session.Field<Button>("ActionButton").PerformClick());
+                Assert.True(session.WaitFor(m => waiting.State == DliItem.ItemState.Completed, 120));
             }
         }
     }

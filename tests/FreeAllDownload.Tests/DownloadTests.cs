@@ -120,7 +120,8 @@ namespace FreeAllDownload.Tests
 
         /// <summary>
         /// The program tries failed links again by itself (AutoRedownloadFailedVideos), as often as it allows, and then they stay
-        /// failed with the server's error; a link that is there at its second try ends completed.
+        /// failed with the server's error and Start is shown again; a link that is there at its second try ends completed. The
+        /// retries begin when the last link's download ends, on the download helper's thread.
         /// </summary>
         [Fact]
         public void LinksTheServerDoesNotHaveAreTriedAFewTimesAndEndFailedWithTheServersError()
@@ -137,11 +138,11 @@ namespace FreeAllDownload.Tests
                         server.Add(name, bytes);
                 };
                 string[] missing = { server.Url + "missing1.mp4", server.Url + "missing2.mp4" };
-                string late = server.Url + "late.mp4";
-                session.Call("AddUrls", string.Join("\n", missing) + "\n" + late, true, false, true, false, false);
+                string late = server.Url + "late.mp4", ok = server.Add("ok.mp4", bytes);
+                session.Call("AddUrls", string.Join("\n", missing) + "\n" + late + "\n" + ok, true, false, true, false, false);
                 Dl2View view = session.Field<Dl2View>("itemView");
                 Func<string, DliItem> row = link => view.Items.FirstOrDefault(i => i.Url == link);
-                Assert.True(session.WaitFor(m => missing.All(link => row(link)?.State == DliItem.ItemState.Failed) && row(late)?.State == DliItem.ItemState.Completed));
+                Assert.True(session.WaitFor(m => missing.All(link => row(link)?.State == DliItem.ItemState.Failed) && new[] { late, ok }.All(link => row(link)?.State == DliItem.ItemState.Completed)));
                 Thread.Sleep(2000);
                 int tries = asked["missing1.mp4"];
                 Thread.Sleep(2000);
@@ -153,6 +154,25 @@ namespace FreeAllDownload.Tests
                 Assert.Equal(404u, info.LastError);
                 Assert.Contains("404", info.LastErrorMessage);
                 Assert.Equal(bytes, File.ReadAllBytes(((DliItemInfo)row(late).UserData).OutputFileNameAfterDownloading));
+                Assert.True(session.Field<System.Windows.Forms.Button>("ActionButton").Visible);
+            }
+        }
+
+        /// <summary>Only the row whose file is gone from the server is started with its button: after its download error, Start is shown again.</summary>
+        [Fact]
+        public void ADownloadThatFailsEndsInTheItemsErrorStateAndStartIsShownAgain()
+        {
+            using (var server = new LocalServer())
+            using (MainSession session = Start(false))
+            {
+                string waiting = server.Add("waiting.mp4", LocalServer.Media(1000)), gone = server.Add("gone.mp4", LocalServer.Media(1000));
+                Add(session, waiting, waiting, DliItem.ItemState.Ready);
+                DliItem item = Add(session, gone, gone, DliItem.ItemState.Ready);
+                File.Delete(Path.Combine(server.Root, "gone.mp4"));
+                session.Call("OnRowAction", null, new Dl2View.RowActionEventArgs(ListItemActionType.StartButtonClicked, item, null));
+                Assert.True(session.WaitFor(m => item.State == DliItem.ItemState.Failed));
+                Assert.Equal(404u, ((DliItemInfo)item.UserData).LastError);
+                Assert.True(session.Field<System.Windows.Forms.Button>("ActionButton").Visible);
             }
         }
 

@@ -78,6 +78,7 @@ namespace FreeAllDownload
 				dliItemInfo.LastErrorMessage = text2;
 				MediaDownloader.DownloadHelpers.ApplyErrorStatus(item, dliItemInfo.LastError, this.GetConversionErrorMessage());
 				item.State = DliItem.ItemState.Failed;
+				this.AddCompletedItem(item);
 			}
 
 			// For a playlist, the final result is written only when the failed entry is the last
@@ -205,6 +206,7 @@ namespace FreeAllDownload
 				}
 				MediaDownloader.DownloadHelpers.ApplyErrorStatus(dliItem, dliItemInfo.LastError, (string)GetDownloadingErrorMessage());
 				dliItem.State = DliItem.ItemState.Failed;
+				this.AddCompletedItem(dliItem);
 				if (File.Exists(dliItemInfo.OutputFileNameAfterDownloading))
 				{
 					try

@@ -595,11 +595,14 @@ namespace FreeAllDownload
             }
 
             // fullComplete is raised only when the queue emptied without a stop and the last task
-            // was not a detection.
+            // was not a detection. Tasks its handler queued (the retry pass) found this worker
+            // alive, so it runs them.
             this.isFinished = true;
             if (!this.isExiting && !this.IsDetectMode() && fullCompleteEventHandler != null)
             {
                 this.fullCompleteEventHandler();
+                if (VideoDownloadHelper.GetQueueCount(this.tasks) > 0)
+                    this.ProcessTasks();
             }
             this.currentTask = (VideoDownloadHelper.TaskEntry)null;
             this.logWriter.Debug(StringTable.StringResources2.N1mX7xnWqy(61986));
