@@ -363,7 +363,7 @@ namespace FreeAllDownload
             // A buffer that is missing or emptied (shrunk by the release timer) is replaced with a
             // fresh one of full size. Callers must take it through this method, because the release
             // timer may have dropped it.
-            if (VideoDownloadHelper.infoBuffer == null || VideoDownloadHelper.infoBuffer.Capacity < 16000)
+            if (VideoDownloadHelper.infoBuffer == null || VideoDownloadHelper.infoBuffer.Capacity < InfoBufferSize)
                 VideoDownloadHelper.infoBuffer = new StringBuilder(16000);
             return VideoDownloadHelper.infoBuffer;
         }
