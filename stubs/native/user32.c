@@ -3,6 +3,7 @@
 
 intptr_t SendMessage(intptr_t hwnd, int msg, intptr_t wparam, intptr_t lparam) { return 0; }
 int SetForegroundWindow(intptr_t hwnd) { return 0; }
+int MessageBeep(unsigned int type) { return 1; }
 int SetClipboardViewer(int hwnd) { return 0; }
 intptr_t MonitorFromWindow(intptr_t hwnd, unsigned int flags) { return 0; }
 int GetMonitorInfo(intptr_t monitor, void *info) { return 0; }

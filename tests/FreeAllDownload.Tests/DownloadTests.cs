@@ -58,6 +58,12 @@ namespace FreeAllDownload.Tests
                 Assert.Equal("clip", item.Title);
                 Assert.Equal(Output, Path.GetDirectoryName(info.OutputFileNameAfterDownloading));
                 Assert.Equal(bytes, File.ReadAllBytes(info.OutputFileNameAfterDownloading));
+                // The finish sound has played: nothing keeps the program busy afterwards.
+                var process = System.Diagnostics.Process.GetCurrentProcess();
+                TimeSpan used = process.TotalProcessorTime;
+                Thread.Sleep(3000);
+                process.Refresh();
+                Assert.InRange((process.TotalProcessorTime - used).TotalSeconds, 0, 1);
             }
         }
 

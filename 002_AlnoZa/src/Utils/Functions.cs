@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Media;
 using System.Text;
 using System.Threading;
 
@@ -57,7 +56,9 @@ namespace AlnoZa.Utils
 
         public static void PlayFinishSound(FinishSound sound)
         {
-            (sound == FinishSound.Common_Error ? SystemSounds.Hand : SystemSounds.Asterisk).Play();
+            // The sound goes through user32 as SystemSounds does on Windows: Mono's SystemSounds never end without
+            // a sound card and keep a thread busy.
+            WinApi.MessageBeep(sound == FinishSound.Common_Error ? 0x10u : 0x40u);
         }
 
         /// <summary>Starts a helper tool of the common bin folder; false when it is not there.</summary>

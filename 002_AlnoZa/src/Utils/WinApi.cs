@@ -34,6 +34,10 @@ namespace AlnoZa.Utils
         [DllImport("user32.dll")]
         public static extern int SetClipboardViewer(int hWndNewViewer);
 
+        /// <summary>Plays the system sound of the type (MB_ICONHAND, MB_ICONASTERISK, ...).</summary>
+        [DllImport("user32.dll")]
+        public static extern bool MessageBeep(uint uType);
+
         /// <summary>Ends the session (uFlags: EWX_SHUTDOWN, EWX_REBOOT, EWX_FORCE, ...).</summary>
         [DllImport("user32.dll")]
         public static extern bool ExitWindowsEx(uint uFlags, uint dwReason);
