@@ -186,13 +186,14 @@ namespace AlnoZa.DownloaderYT2DvdAppExt
         }
 
         /// <summary>
-        /// Each call shrinks the list view and raises label6 by a further 65 pixels. It runs from
-        /// ModifyForm and on every OnValidate, so the shift adds up over repeated calls.
+        /// Shrinks the list view and raises label6 by 65 pixels once. It runs from ModifyForm and
+        /// on every OnValidate, but later calls leave the layout as it is.
         /// </summary>
         private void updateAlternativeControlState()
         {
-            if(visibleControls != null)
+            if(visibleControls != null && !visibleControls.Contains(visibleControlDl2View))
             {
+                visibleControls.Add(visibleControlDl2View);
                 visibleControlDl2View.Height = visibleControlDl2View.Height - 65;
                 label6.Top = label6.Top - 65;
             }
@@ -272,11 +273,11 @@ namespace AlnoZa.DownloaderYT2DvdAppExt
                 Log.Debug("start burn process");
             }
 
-            destPath = GetDiskTempLocation();
             // If the dated folder cannot be created, the output goes straight to the configured
             // temp folder.
             try
             {
+                destPath = GetDiskTempLocation();
                 if (!Directory.Exists(destPath))
                 {
                     Directory.CreateDirectory(destPath);
@@ -372,9 +373,9 @@ namespace AlnoZa.DownloaderYT2DvdAppExt
         }
 
         /// <summary>
-        /// Name built from the current local date and time, with every digit replaced by '_'. Only
-        /// the separators of the current culture's short date and long time formats stay, so the
-        /// result depends on the culture.
+        /// Name built from the current local date and time, with every character that is not a
+        /// digit replaced by '_'. The layout of the digits follows the current culture's short
+        /// date and long time formats, so the result depends on the culture.
         /// </summary>
         private string GetWorkDiscName()
         {
@@ -382,10 +383,14 @@ namespace AlnoZa.DownloaderYT2DvdAppExt
             String date = now.ToShortDateString();
             String time = now.ToLongTimeString();
 
-            char[] repl = ("0123456789").ToCharArray();
+            char[] repl = (date + time).ToCharArray();
 
             foreach(char c in repl)
             {
+                if (char.IsDigit(c))
+                {
+                    continue;
+                }
                 date = date.Replace(c, '_');
                 time = time.Replace(c, '_');
             }
