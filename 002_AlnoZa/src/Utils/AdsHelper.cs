@@ -419,7 +419,7 @@ namespace AlnoZa.Utils
             }
             if (linksWithoutFreqParam.Count != 0)
             {
-                uint incFr = (uint)((100 - fr) / linksWithoutFreqParam.Count);
+                uint incFr = fr >= 100 ? 0 : (uint)((100 - fr) / linksWithoutFreqParam.Count);
 
                 foreach (var link in linksWithoutFreqParam)
                 {
