@@ -130,7 +130,7 @@ namespace FreeAllDownload
             lock (syncLock)
             {
                 // Automatic refresh on count changes stays off while items are added in bulk. It
-                // is turned back on below, but only on the normal exit path.
+                // is turned back on below.
                 itemView.RefreshUpdateOnItemCountChanged = false;
                 DliItem LastAddedRealDLI = null;
 
@@ -220,9 +220,8 @@ namespace FreeAllDownload
                                 }
                             }
 
-                            // A failure marks the item Failed and returns from the whole method.
-                            // The remaining URLs in the paste are not processed, and
-                            // RefreshUpdateOnItemCountChanged stays false.
+                            // A failure marks the item Failed and moves on to the next URL in
+                            // the paste.
                             if (Log != null && result != 0)
                             {
                                 Log.Error("GetLinkType failed: " + result);
@@ -234,7 +233,7 @@ namespace FreeAllDownload
 
                                 itemView.Refresh(true);
                                 UpdateEmptyState();
-                                return;
+                                continue;
                             }
                         }
 
@@ -247,8 +246,8 @@ namespace FreeAllDownload
 
                         // Type 8192 is a page that wraps other links. The placeholder item is
                         // removed and the extracted links are re-added in append mode. The
-                        // recursive call handles the rest of the list from the new text, so this
-                        // call returns at once, and any later URLs in this paste are dropped.
+                        // recursive call handles the extracted links, and this call then moves on
+                        // to the next URL in the paste.
                         if (outUrlType == 8192)
                         {
                             Cursor = Cursors.WaitCursor;
@@ -266,7 +265,8 @@ namespace FreeAllDownload
                             }
 
                             AddUrls(embeddedLinks, true, false, true, false, true);
-                            return;
+                            sendMessage = false;
+                            continue;
                         }
 
                         DLI.Url = sNewLink;
@@ -434,12 +434,12 @@ namespace FreeAllDownload
                 Application.DoEvents();
 
                 // The notice appears only if no link was processed and at least one was rejected
-                // or yielded no embedded links. An early return here also leaves automatic list
-                // refresh disabled.
+                // or yielded no embedded links. Automatic list refresh is turned back on first.
                 if (sendMessage == true)
                 {
                     if (OnlyAdded == true && !makeCritical)
                     {
+                        itemView.RefreshUpdateOnItemCountChanged = true;
                         ShowInfoMessage("");
                         return;
                     }
