@@ -343,7 +343,7 @@ namespace FreeAllDownload
             DliItem item;
             if (IsInvokeRequired(this))
             {
-                handler = new VideoDownloadHelper.OnPlaylistCompletedEventHandler(this.HandleSubPlaylistCompleted);
+                handler = new VideoDownloadHelper.OnPlaylistCompletedEventHandler(this.ProcessPlaylistCompletion);
                 this.Invoke(handler, new object[] { itemId });
                 return;
             }
