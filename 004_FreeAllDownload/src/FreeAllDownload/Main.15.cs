@@ -105,7 +105,15 @@ namespace FreeAllDownload
                     webClient.Proxy = GetWebProxy();
                 // Every caption URL downloads to the same temporary path, which is converted and
                 // deleted before the next URL reuses it.
-                webClient.DownloadFile(sCcUrl, sCcFileName);
+                try
+                {
+                    webClient.DownloadFile(sCcUrl, sCcFileName);
+                }
+                catch(Exception ex)
+                {
+                    BrareniaMain.Log.Debug(sCcUrl + " " + ex.ToString());
+                    continue;
+                }
 
                 string sLanguage = "";
                 try
@@ -207,7 +215,7 @@ namespace FreeAllDownload
                     subItemInfo.OutputFileNameAfterConversion = FileUtils.MakeCorrectPathLenght(sFileName);
                     // An AudioFormat of -2 is passed to the converter as its own flag; the last
                     // argument is true when ConversionAfterDownload is off.
-                    CreateConverter().addTask(subItemInfo.OutputFileNameAfterDownloading, subItemInfo.OutputFileNameAfterConversion, subItemInfo, (int)GetSelectedPreset().AudioFormat == -2, !GetProvider().getBool(PropertyNames.ConversionAfterDownload.ToString()));
+                    CreateConverter().addTask(subItemInfo.OutputFileNameAfterDownloading, subItemInfo.OutputFileNameAfterConversion, subItemInfo, GetSelectedPreset() != null && (int)GetSelectedPreset().AudioFormat == -2, !GetProvider().getBool(PropertyNames.ConversionAfterDownload.ToString()));
                 }
                 else
                 {
@@ -254,7 +262,7 @@ namespace FreeAllDownload
                         sFileName = FileUtils.AppendIndexToFileName(sFileName);
 
                     itemInfo.OutputFileNameAfterConversion = FileUtils.MakeCorrectPathLenght(sFileName);
-                    CreateConverter().addTask(itemInfo.OutputFileNameAfterDownloading, itemInfo.OutputFileNameAfterConversion, itemInfo, (int)GetSelectedPreset().AudioFormat == -2, !GetProvider().getBool(PropertyNames.ConversionAfterDownload.ToString()));
+                    CreateConverter().addTask(itemInfo.OutputFileNameAfterDownloading, itemInfo.OutputFileNameAfterConversion, itemInfo, GetSelectedPreset() != null && (int)GetSelectedPreset().AudioFormat == -2, !GetProvider().getBool(PropertyNames.ConversionAfterDownload.ToString()));
                 }
                 else
                 {
