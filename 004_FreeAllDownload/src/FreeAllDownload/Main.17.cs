@@ -52,6 +52,7 @@ namespace FreeAllDownload
 			{
 				RemoveItem(item, false);
 				AddUrls(itemInfo.OriginalUrl, false, true, true, false, false);
+				return;
 			}
 
 			// Metadata lines come first and each starts with '$'; the first line without it ends
