@@ -98,10 +98,10 @@ namespace FreeAllDownload
 			{
 				ApplyConversionInfos(convs, tags);
 				// The conversion runs on a separate thread so the modal tags dialog closes and the
-				// UI stays responsive; the selected collection itself is handed over, so changing
-				// the selection while it runs changes what the thread enumerates.
+				// UI stays responsive; a copy of the selection is handed over, so changing
+				// the selection while it runs does not change what the thread enumerates.
 				Thread convert_thread = new Thread(new ParameterizedThreadStart(ConvertSelectedItems));
-				convert_thread.Start(itemView.SelectedItems);
+				convert_thread.Start(new List<DliItem>(itemView.SelectedItems));
 			}
 		}//end method
 
