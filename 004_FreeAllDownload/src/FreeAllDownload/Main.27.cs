@@ -226,13 +226,13 @@ namespace FreeAllDownload
 
             string faqUrl = (string)ConcatText(siteUrl, BrareniaUrls.FaqErrDldPart);
 
-            if (detInfo.LastError == 825)
+            if (err == 825)
             {
                 System.Windows.Forms.MessageBox.Show(this, StringTable.StringResources2.GetString(16380), CommonData.Error, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
             }
 
-            if (detInfo.LastError == 3000)
+            if (err == 3000)
             {
                 if (System.Windows.Forms.MessageBox.Show(this, errMessage, CommonData.Error, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
                 {
@@ -243,7 +243,7 @@ namespace FreeAllDownload
                 return;
             }
 
-            if (detInfo.LastError == 3001)
+            if (err == 3001)
             {
                 if (ShowUpdatePrompt())
                 {
@@ -277,8 +277,8 @@ namespace FreeAllDownload
             else
                 detRes = msgBox.Show(CommonData.Error, msgText, linkText, faqUrl);
 
-            if (detInfo.LastError == 2005
-                || (detInfo.LastError == 10003 && detRes == DialogResult.OK))
+            if (err == 2005
+                || (err == 10003 && detRes == DialogResult.OK))
             {
                 GetOptionsForm().SetNecessaryTab(OptionsForm.TabType.Output);
                 ApplySettings(this, null);
