@@ -69,10 +69,11 @@ namespace FreeAllDownload
                 freeOutputFolderSpace = FileUtils.GetFreeSpaceOnDriveEx(getOutputFolder());
             }
 
-            // Zero free space is treated as an unusable output folder. The setting is reset to the
-            // default folder and the space is measured again there, so the check and the later
-            // message refer to the default folder.
-            if (freeOutputFolderSpace == 0)
+            // Zero free space is treated as an unusable output folder. For the list-wide sum the
+            // setting is reset to the default folder and the space is measured again there, so the
+            // check and the later message refer to the default folder. A single item keeps the
+            // measurement of its own output folder.
+            if (freeOutputFolderSpace == 0 && item == null)
             {
                 GetProvider().set(Defs.PN.OutputFolder.ToString(), defaultOutputFolder);
 
