@@ -44,6 +44,9 @@ namespace FreeAllDownload.Tests
                 {
                     UpdateChecker checker = s.Field<UpdateChecker>("updateChecker");
                     Assert.True(s.WaitFor(m => checker.Result == UpdateCheckResult.NoConnection));
+                    // The version list read at start has no '#': its check ends quietly.
+                    server.Add("free_all_niconico_list", Encoding.ASCII.GetBytes("2.0.0.0"));
+                    s.Call("CheckForUpdates", true);
                     ToolStripMenuItem checkForUpdates = s.Field<ToolStripMenuItem>("DetailsLayoutMenuItem");
                     Version installed = typeof(Main).Assembly.GetName().Version;
 

@@ -365,6 +365,10 @@ namespace FreeAllDownload
             }
 
             // When the response has no '#', versionPart is still null here.
+            if (versionPart == null)
+            {
+                return;
+            }
             index = versionPart.IndexOf(StringLookup.GetString(18166));
             string serverVersionText = null;
             // When the separator is missing, serverVersionText stays null, ParseVersion returns
