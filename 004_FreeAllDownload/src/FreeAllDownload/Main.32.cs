@@ -389,7 +389,7 @@ namespace FreeAllDownload {
                 {
                     foreach (DliItem subItem in (item.UserData as DliItemInfo).SubItems)
                     {
-                        if (curInfoNumber < infos.Count)
+                        if (curInfoNumber < infos.Count && (subItem.UserData as DliItemInfo).ConvItem != null)
                         {
                             (subItem.UserData as DliItemInfo).ConvItem.Info = infos[curInfoNumber++];
                         }
