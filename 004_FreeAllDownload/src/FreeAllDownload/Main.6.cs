@@ -202,11 +202,11 @@ namespace FreeAllDownload
 
             switch ((int)m.Msg)
             {
-                // Returning without calling the base handler leaves the message unanswered by the
-                // default window procedure.
+                // Breaking out lets the base handler answer the message, so the session can
+                // end.
                 case WM_QUERYENDSESSION:
                     {
-                        return;
+                        break;
                     }
                 case WM_GETMINMAXINFO:
                     {
