@@ -213,7 +213,7 @@ namespace FreeAllDownload
             {
                 // With nothing selected, the focused row is removed instead; -1 means no row has
                 // focus.
-                int focusedIndex = HasLargePlaylist() ? itemListView.FocusedItem.Index : playlistView.FocusedIndex;
+                int focusedIndex = HasLargePlaylist() ? (itemListView.FocusedItem != null ? itemListView.FocusedItem.Index : -1) : playlistView.FocusedIndex;
                 if (focusedIndex != -1)
                 {
                     if (HasLargePlaylist())
