@@ -179,7 +179,10 @@ namespace FreeAllDownload
 			while (m_parsePlaylistTasks.Count > 0)
 			{
 				// take parse playlist task to execute
-				m_parcePlaylistCurTask = GetNextTask();
+				PlaylistTask curTask = GetNextTask();
+				m_parcePlaylistCurTask = curTask;
+				if (curTask == null)
+					break;
 
 				// The stop check comes after dequeuing, so the dequeued task is dropped without a
 				// completion callback.
@@ -193,17 +196,17 @@ namespace FreeAllDownload
 				m_sbParseInfo.Length = 0;
 
 				// obtain get info info
-				nParseRet = NativeDownloader.parsePlaylist((string)m_parcePlaylistCurTask.Url, m_parcePlaylistCurTask.OriginalUrlType,
-					m_parcePlaylistCurTask.SubType, m_sbNewURLStr, m_nParseURLBufferSize,
+				nParseRet = NativeDownloader.parsePlaylist((string)curTask.Url, curTask.OriginalUrlType,
+					curTask.SubType, m_sbNewURLStr, m_nParseURLBufferSize,
 					m_sbParseInfo, m_nParseInfoBufferSize);
 
 				// The native job is released before the callback, so the handler sees a finished
 				// task.
-				NativeDownloader.dlhpr_removeJob(m_parcePlaylistCurTask.TaskId);
+				NativeDownloader.dlhpr_removeJob(curTask.TaskId);
 
 				// call completed callback
 				if(completedEventHandler != null)
-				completedEventHandler(m_parcePlaylistCurTask.TaskId, nParseRet, Functions.Utf8ToUnicode(m_sbNewURLStr.ToString()).ToString(), Functions.Utf8ToUnicode(m_sbParseInfo.ToString()));
+				completedEventHandler(curTask.TaskId, nParseRet, Functions.Utf8ToUnicode(m_sbNewURLStr.ToString()).ToString(), Functions.Utf8ToUnicode(m_sbParseInfo.ToString()));
 			}
 
 			m_sbParseInfo.Length = 0;
@@ -215,6 +218,15 @@ namespace FreeAllDownload
 			m_sbParseInfo = null;
 			m_sbNewURLStr = null;
 			GC.Collect();
+
+			lock (m_objVars)
+			{
+				if (!bStopParsing && m_parsePlaylistTasks.Count > 0)
+				{
+					m_threadParse = null;
+					Start();
+				}
+			}
 
 			if (m_log != null)
 				m_log.Debug("Playlist parsing finished");
