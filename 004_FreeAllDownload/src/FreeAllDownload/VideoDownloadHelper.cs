@@ -1140,6 +1140,7 @@ namespace FreeAllDownload
                 // Live downloads block this worker until the RTMP complete or failed callback, or
                 // Stop, sets the static finished event. The event is then cleared for the next
                 // download.
+                ResetEvent(downloadFinishedEvent);
                 itemInfo.DownloadVideoId = (uint)GetRtmpManager().startDownload(StringTable.StringResources2.N1mX7xnWqy(64148), e.Url, e.Title, itemInfo.OutputFileNameAfterDownloading, streamDef.FormatId);
                 itemInfo.StartDownloadTime = GetNow();
                 WaitOne2(downloadFinishedEvent);
