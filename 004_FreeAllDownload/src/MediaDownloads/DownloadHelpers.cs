@@ -1091,6 +1091,14 @@ namespace MediaDownloads
                 // a combined size.
                 ulong audioSize = (object)audioStream == null ? 0UL : audioStream.Size;
 
+                if (presetIndex < 0 || presetIndex >= presets.Count)
+                {
+                    info.SelectedItemFileId = info.StreamDefs[0].Id;
+
+                    ((DliItem)item).SelectedFormat = AlnoZa.Utils.VssHelpers.StreamDefToLongString(info.GetSelectedFormat(), audioSize);
+                    return;
+                }
+
                 Preset preset = presets[presetIndex];
 
                 // Default params with a frame size means "highest quality": the largest height
