@@ -796,11 +796,11 @@ namespace MediaLinkHelpers
             {
                 VssHelpers.StreamDef audioStream = info.GetBestAudioStream();
                 ulong audioSize = audioStream == null ? 0ul : audioStream.Size;
-                Preset preset = presets[presetIndex];
+                Preset preset = presetIndex >= 0 && presetIndex < presets.Count ? presets[presetIndex] : null;
                 // For the best-quality preset with dimensions, the tallest stream wins. Ties on
                 // height go to the wider stream, then the larger file. The loop starts from the
                 // first stream, so equal candidates keep the earlier one.
-                if (preset.AdditionalParams.Equals((string)BestQualityParams) && preset.VideoWidth != 0 && preset.VideoHeight != 0)
+                if (preset != null && preset.AdditionalParams.Equals((string)BestQualityParams) && preset.VideoWidth != 0 && preset.VideoHeight != 0)
                 {
                     if (info.StreamDefs != null && info.StreamDefs.Count > 0)
                     {
@@ -818,7 +818,7 @@ namespace MediaLinkHelpers
                     }
                     return;
                 }
-                if (preset.AdditionalParams.Equals((string)BestQualityParams) || preset.VideoHeight == 0 || preset.VideoWidth == 0)
+                if (preset != null && (preset.AdditionalParams.Equals((string)BestQualityParams) || preset.VideoHeight == 0 || preset.VideoWidth == 0))
                 {
                     // The search starts from the last stream, and only audio streams larger than
                     // the current pick replace it. When the result is not audio, the code falls
