@@ -1090,7 +1090,7 @@ namespace PlaylistPersistence
             {
                 // The date is written with the same format string that ParseDate expects when
                 // reading it back.
-                writer.WriteAttributeString((string)DownloadDateAttribute, info.DownloadDate.ToString((string)DateFormat));
+                writer.WriteAttributeString((string)DownloadDateAttribute, info.DownloadDate.ToString((string)DateFormat, System.Globalization.CultureInfo.InvariantCulture));
                 writer.WriteAttributeString((string)CultureAttribute,
                     System.Threading.Thread.CurrentThread.CurrentUICulture.Name);
             }
