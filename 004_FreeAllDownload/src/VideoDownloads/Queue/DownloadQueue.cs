@@ -1093,7 +1093,7 @@ internal partial class DownloadQueue
 							DliItem item = collection[index];
 							// Items already written from the live list are skipped, so no entry
 							// appears twice.
-							if (Items.Count > 0 && Items.IndexOf(item) >= 0)
+							if (Items.Count > 0 && Items.IndexOf(item) >= 0 && item.State == DliItem.ItemState.Completed)
 							{
 								continue;
 							}
