@@ -965,7 +965,7 @@ namespace PlaylistPersistence
                                 DliItem listItem = dliItems[index];
                                 // Entries already in Items were written by the loop above;
                                 // skipping them keeps each item in the file once.
-                                if (Items.Count > 0 && Items.IndexOf(listItem) >= 0)
+                                if (Items.Count > 0 && Items.IndexOf(listItem) >= 0 && listItem.State == DliItem.ItemState.Completed)
                                 {
                                     continue;
                                 }
