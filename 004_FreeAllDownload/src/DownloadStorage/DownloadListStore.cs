@@ -1217,7 +1217,7 @@ namespace DownloadStorage
                                 // Entries already written from Items are skipped, so an item held
                                 // both in Items and in the view collection appears only once in
                                 // the file.
-                                if (GetCount(Items) > 0 && Items.IndexOf(collectionItem) >= 0)
+                                if (GetCount(Items) > 0 && Items.IndexOf(collectionItem) >= 0 && collectionItem.State == AlnoZa.Utils.DliItem.ItemState.Completed)
                                 {
                                     continue;
                                 }
@@ -1364,7 +1364,7 @@ namespace DownloadStorage
             if (item.State == AlnoZa.Utils.DliItem.ItemState.Completed)
             {
                 WriteAttribute(writer, DownloadDateName,
-                    info.DownloadDate.ToString(dateFormat));
+                    info.DownloadDate.ToString(dateFormat, System.Globalization.CultureInfo.InvariantCulture));
                 WriteAttribute(writer, CultureName,
                     GetCultureName(GetUICulture(GetCurrentThread())));
             }

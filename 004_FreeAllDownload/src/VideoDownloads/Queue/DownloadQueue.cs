@@ -1211,7 +1211,7 @@ internal partial class DownloadQueue
 		{
 			// Written with the same DateFormat that ParseDate expects, so the two must stay in
 			// step.
-			writer.WriteAttributeString(DownloadDateAttributeName, info.DownloadDate.ToString(DateFormat));
+			writer.WriteAttributeString(DownloadDateAttributeName, info.DownloadDate.ToString(DateFormat, CultureInfo.InvariantCulture));
 			writer.WriteAttributeString(CultureAttributeName, Thread.CurrentThread.CurrentUICulture.Name);
 		}
 		return true;
