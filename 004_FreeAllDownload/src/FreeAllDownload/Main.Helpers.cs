@@ -10,7 +10,8 @@ namespace FreeAllDownload
 {
     /// <summary>
     /// Helpers of the main window that the other Main files call and that were lost with the
-    /// designer code: one-line wrappers in the style of Main.40-43, and the texts they show.
+    /// designer code: one-line wrappers in the style of Main.Constructor, Main.Wrappers,
+    /// Main.HandlerWrappers and Main.DisplaySettings, and the texts they show.
     /// </summary>
     public partial class Main : BrareniaMain
     {
