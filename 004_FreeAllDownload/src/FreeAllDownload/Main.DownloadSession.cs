@@ -92,14 +92,14 @@ namespace FreeAllDownload
                 }
             }
 
-            // Sleep is only blocked when IsCancelled is false; IsCancelled is then set to true, so
-            // a second call does not block it again.
-            if (!IsCancelled)
+            // Sleep is only blocked when IsSessionRunning is false; IsSessionRunning is then set to
+            // true, so a second call does not block it again.
+            if (!IsSessionRunning)
             {
                 int state = SysUtils.DeactivateSystemSleep();
                 BrareniaMain.Log.Debug(StringTable.StringResources2.N1mX7xnWqy(12124) + state);
             }
-            IsCancelled = true;
+            IsSessionRunning = true;
             RetryLimit = 3;
             UpdateMenuStates();
             UpdateButtonStates();
@@ -295,11 +295,11 @@ namespace FreeAllDownload
             }
             UpdateMenuStates();
             UpdateButtonStates();
-            // IsCancelled follows whether the cancel button is still shown. Sleep is allowed again
-            // only when it is hidden, which mirrors the blocking in ProcessSelectedItems.
-            IsCancelled = IsControlShown(cancelButton);
+            // IsSessionRunning follows whether the cancel button is still shown. Sleep is allowed
+            // again only when it is hidden, which mirrors the blocking in ProcessSelectedItems.
+            IsSessionRunning = IsControlShown(cancelButton);
             SetPresetComboEnabled(!IsControlShown(cancelButton));
-            if (!IsCancelled)
+            if (!IsSessionRunning)
             {
                 int state = SysUtils.ActivateSystemSleep();
                 BrareniaMain.Log.Debug(StringTable.StringResources2.N1mX7xnWqy(12272) + state);

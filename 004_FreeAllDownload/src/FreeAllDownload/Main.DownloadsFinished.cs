@@ -76,9 +76,9 @@ namespace FreeAllDownload
                 }
             }
 
-            // The finish sound, summary, M3U playlist and sleep steps run only when IsCancelled is
-            // set; the flag is always cleared afterwards.
-            if (IsCancelled)
+            // The finish sound, summary, M3U playlist and sleep steps run only when IsSessionRunning
+            // is set; the flag is always cleared afterwards.
+            if (IsSessionRunning)
             {
                 PlayFinishSound(Functions.FinishSound.Success);
 
@@ -116,7 +116,7 @@ namespace FreeAllDownload
                 UpdateButtonStates();
             }
 
-            IsCancelled = false;
+            IsSessionRunning = false;
 
             bool bSomeItemCompleted = false;
 

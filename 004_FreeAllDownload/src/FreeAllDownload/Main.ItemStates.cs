@@ -219,7 +219,7 @@ namespace FreeAllDownload
 			DeleteMenuItem.Enabled = HasActiveItems();
 			OpenFolderMenuItem.Enabled = selectedItemsCount > 0;
 			SettingsMenuItem.Enabled = selectedItemsCount > 0;
-			ZoomInMenuItem.Enabled = HasFailedItems() && !IsCancelled;
+			ZoomInMenuItem.Enabled = HasFailedItems() && !IsSessionRunning;
 			ClearListMenuItem.Enabled = selectedItemsCount > 0;
 			ShowInfoMenuItem.Enabled = selectedItemsCount > 0;
 			RenameMenuItem.Enabled = selectedItemsCount > 0;

@@ -143,8 +143,8 @@ namespace FreeAllDownload
 			
 			UpdateButtonStates();
 			// Sleep is re-enabled only when the cancel button is hidden.
-			IsCancelled = cancelButton.Visible;
-			if(!IsCancelled)
+			IsSessionRunning = cancelButton.Visible;
+			if(!IsSessionRunning)
 			{
 				int resetMixedPriorities = SysUtils.ActivateSystemSleep();
 				Log.Debug(StringTable.StringResources2.GetString(12662) + resetMixedPriorities);

@@ -91,7 +91,7 @@ namespace FreeAllDownload
         DownloadState CurrentDownloadState;
 
         bool IsBusy;
-        bool IsCancelled;
+        bool IsSessionRunning;
 
         object syncLock;
         object SelectedItem;
