@@ -154,7 +154,7 @@ namespace FreeAllDownload
 			if (NetUtils.OpenUrlInBrowser(strLink) != 0)
 				Log.Error(AlnoZa.VideoUtils.Strings.ERRMSG_BROWSE_URL, strLink, DebugHelper.CurrentMethod);
 		}
-		private void OnOpenFolderClicked(Object sender, LinkLabelLinkClickedEventArgs e)
+		private void OnTryLiteLinkClicked(Object sender, LinkLabelLinkClickedEventArgs e)
 		{
 			string strLink = FileUtils.GetBrareniaPath(FileUtils.BrareniaFolderType.CommonBin, FileUtils.ffmpegexe);
 			// The tool is started only if its file exists; otherwise the click does nothing and

@@ -82,7 +82,7 @@ namespace FreeAllDownload
             SetControlText(tryLiteLink, ConcatFourTexts(StringLookup.Get(38446), GetTryYTDownloaderLiteText(),
                 StringLookup.Get(38456), GetToDownloadSingleLinkText()));
             SetLinkLabelUseCompatibleTextRendering(tryLiteLink, true);
-            tryLiteLink.LinkClicked += new LinkLabelLinkClickedEventHandler(OnOpenFolderClicked);
+            tryLiteLink.LinkClicked += new LinkLabelLinkClickedEventHandler(OnTryLiteLinkClicked);
             controls.Add(tryLiteLink);
             // Widths are measured after the text is set, since MeasureString reads the final text;
             // the first measured line seeds maxWidth.
