@@ -4,11 +4,11 @@ namespace FreeAllDownload
     {
         private void InitializeControls()
         {
-            PrimaryIconButton.ImageNorm = (System.Drawing.Image)GckhyJBEbD9BGvcCRw1("OKDis");
-            PrimaryIconButton.ImageOver = (System.Drawing.Image)GckhyJBEbD9BGvcCRw1(StringTable.StringResources2.N1mX7xnWqy(44290));
-            SecondaryIconButton.ImageNorm = (System.Drawing.Image)GckhyJBEbD9BGvcCRw1(StringTable.StringResources2.N1mX7xnWqy(44312));
-            SecondaryIconButton.ImageOver = (System.Drawing.Image)GckhyJBEbD9BGvcCRw1(StringTable.StringResources2.N1mX7xnWqy(44320));
-            TertiaryIconButton.ImageNorm = (System.Drawing.Image)GckhyJBEbD9BGvcCRw1("CancelDis");
+            PrimaryIconButton.ImageNorm = (System.Drawing.Image)GetResourceImage("OKDis");
+            PrimaryIconButton.ImageOver = (System.Drawing.Image)GetResourceImage(StringTable.StringResources2.N1mX7xnWqy(44290));
+            SecondaryIconButton.ImageNorm = (System.Drawing.Image)GetResourceImage(StringTable.StringResources2.N1mX7xnWqy(44312));
+            SecondaryIconButton.ImageOver = (System.Drawing.Image)GetResourceImage(StringTable.StringResources2.N1mX7xnWqy(44320));
+            TertiaryIconButton.ImageNorm = (System.Drawing.Image)GetResourceImage("CancelDis");
 
             PresetList.Items.Clear();
             // The handler is removed before it is added so that running this method again does not
@@ -16,17 +16,17 @@ namespace FreeAllDownload
             PresetList.SelectedIndexChanged -= new System.EventHandler(OnListSelectionChanged);
             PresetList.SelectedIndexChanged += new System.EventHandler(OnListSelectionChanged);
 
-            FirstListItem = new System.Windows.Forms.ListViewItem((string)WJkkoLBKospW90sPvr9());
+            FirstListItem = new System.Windows.Forms.ListViewItem(GetNumberText());
             FirstListItem.Name = "Label_Language";
-            ListItemMiddle = new System.Windows.Forms.ListViewItem((string)LTrFoQBvwjjTGA6WtJG());
+            ListItemMiddle = new System.Windows.Forms.ListViewItem(GetTitleText());
             ListItemMiddle.Name = "Ls";
-            FifthListItem = new System.Windows.Forms.ListViewItem((string)HJ3QqrBIUpHKgphP43w());
+            FifthListItem = new System.Windows.Forms.ListViewItem(GetAuthorText());
             FifthListItem.Name = StringTable.StringResources2.N1mX7xnWqy(44414);
-            ListItemLast = new System.Windows.Forms.ListViewItem((string)FDUPZ8BhSyqQ9MIqeSI());
+            ListItemLast = new System.Windows.Forms.ListViewItem(GetResolutionText());
             ListItemLast.Name = "Label_Options";
-            ListItemSecondary = new System.Windows.Forms.ListViewItem((string)qoJEcyBZiB9Lap4526v());
+            ListItemSecondary = new System.Windows.Forms.ListViewItem(GetDownloadDateText());
             ListItemSecondary.Name = "Label_Location";
-            FourthListItem = new System.Windows.Forms.ListViewItem((string)f8PN9TBiCAoWOuEFxZg());
+            FourthListItem = new System.Windows.Forms.ListViewItem(GetUploadDateText());
             FourthListItem.Name = "Label_AddingPresetsToTheEnd";
 
             // Tags follow the page order, not the creation order above. FifthListItem and
@@ -49,29 +49,28 @@ namespace FreeAllDownload
             // The colours are set once here, because the handler is otherwise called only when the
             // selection changes.
             OnListSelectionChanged(PresetList, null);
-            HintTooltip.SetToolTip(ShowHintCheck, z6CH4D2xgC0GfeGh52D());
+            HintTooltip.SetToolTip(ShowHintCheck, GetCookiesHintText());
             MaxCountUpDown.Maximum = decimal.MaxValue;
         }
 
         /// <summary>
         /// A picture of the form's resources, or null when they have none of that name.
         /// </summary>
-        private static object GckhyJBEbD9BGvcCRw1(string name)
+        private static object GetResourceImage(string name)
         {
             return GetResourceObject(new System.ComponentModel.ComponentResourceManager(typeof(OptionsForm)), name);
         }
 
         // The texts of the name parts, the check box hint and the format sources.
-        private static string WJkkoLBKospW90sPvr9() { return "Number"; }
-        private static string LTrFoQBvwjjTGA6WtJG() { return "Title"; }
-        private static string HJ3QqrBIUpHKgphP43w() { return "Author"; }
-        private static string FDUPZ8BhSyqQ9MIqeSI() { return "Resolution"; }
-        private static string qoJEcyBZiB9Lap4526v() { return "Download date"; }
-        private static string f8PN9TBiCAoWOuEFxZg() { return "Upload date"; }
-        private static string z6CH4D2xgC0GfeGh52D() { return "Sends the browser's cookies with each request"; }
-        private static string ztwCcS2AGKMeyME57AK() { return "Best quality"; }
-        private static string oV4kpE2B75jyYSOeEpR() { return "Smallest size"; }
-        private static string Bau2oS22Gbhcrn0Zc0E() { return (string)GetPreferVideoFormatText(); }
+        private static string GetNumberText() { return "Number"; }
+        private static string GetTitleText() { return "Title"; }
+        private static string GetAuthorText() { return "Author"; }
+        private static string GetResolutionText() { return "Resolution"; }
+        private static string GetDownloadDateText() { return "Download date"; }
+        private static string GetUploadDateText() { return "Upload date"; }
+        private static string GetCookiesHintText() { return "Sends the browser's cookies with each request"; }
+        private static string GetBestQualityText() { return "Best quality"; }
+        private static string GetSmallestSizeText() { return "Smallest size"; }
 
         private void OnListSelectionChanged(object sender, System.EventArgs e)
         {
@@ -181,9 +180,9 @@ namespace FreeAllDownload
         private void LoadProviders()
         {
             ProviderCombo.Items.Clear();
-            ProviderCombo.Items.Add(ztwCcS2AGKMeyME57AK());
-            ProviderCombo.Items.Add(oV4kpE2B75jyYSOeEpR());
-            ProviderCombo.Items.Add(Bau2oS22Gbhcrn0Zc0E());
+            ProviderCombo.Items.Add(GetBestQualityText());
+            ProviderCombo.Items.Add(GetSmallestSizeText());
+            ProviderCombo.Items.Add(GetPreferVideoFormatText());
             // Index 2 exists only because exactly three entries are added just above.
             ProviderCombo.SelectedIndex = 2;
             ProviderCombo.Enabled = false;
