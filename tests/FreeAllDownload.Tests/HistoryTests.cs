@@ -30,7 +30,7 @@ namespace FreeAllDownload.Tests
 
         static HistoryForm OpenHistory(MainSession session)
         {
-            session.Call("ShowHistory2", null, EventArgs.Empty);
+            session.Call("OnHistoryClick", null, EventArgs.Empty);
             return (HistoryForm)session.Call("GetHistoryForm");
         }
 

@@ -68,9 +68,9 @@ namespace FreeAllDownload
             ScaleMenuItem = NewMenuItem("Open a file of links...", miOpenLinkFile_Click);
             NewPlaylistMenuItem = NewMenuItem("Export links...", ExportUrlList);
             SavePlaylistMenuItem = NewMenuItem("Restore the saved list", SetBusyState);
-            HistoryMenuItem = NewMenuItem("History", ShowHistory2);
+            HistoryMenuItem = NewMenuItem("History", OnHistoryClick);
             FileMenuSeparator = new ToolStripSeparator();
-            ZoomOutMenuItem = NewMenuItem("Exit", ResetAndRefresh2);
+            ZoomOutMenuItem = NewMenuItem("Exit", OnExitClick);
             FileMenuItem.DropDownItems.AddRange(new ToolStripItem[] { GoToMenuItem, ScaleMenuItem, NewPlaylistMenuItem,
                 SavePlaylistMenuItem, HistoryMenuItem, FileMenuSeparator, ZoomOutMenuItem });
 
@@ -190,7 +190,7 @@ namespace FreeAllDownload
 
 
             AboutMenuItem = NewMenuItem("Help", null);
-            AboutMenuItem.DropDownOpening += UpdateMenuState2;
+            AboutMenuItem.DropDownOpening += OnHelpMenuOpening;
             HelpContentsMenuItem = NewMenuItem("User guide", downloadGuide);
             ReportBugMenuItem = NewMenuItem("Contact", OpenContactPage);
             SortBySizeMenuItem = NewMenuItem("Forum", OpenForumWebsite);

@@ -222,7 +222,7 @@ namespace FreeAllDownload
 		}
 		private void ForwardToBaseHandler(object sender, EventArgs e)
 		{
-			ResetAndRefresh2(sender, e);
+			OnExitClick(sender, e);
 		}
 		private void OnTrayIconMouseUp(object sender, MouseEventArgs e)
 		{

@@ -34,7 +34,7 @@ namespace FreeAllDownload
             AddUrls(StringTable.StringResources2.GetString(21710), false, false, false, false, false);
         }
 
-        private void ResetAndRefresh2(object sender, EventArgs e)
+        private void OnExitClick(object sender, EventArgs e)
         {
             // Cleared before exiting so that closing the main window during shutdown ends the
             // application instead of hiding it in the tray.
@@ -47,7 +47,7 @@ namespace FreeAllDownload
             FileUtils.OpenDirectory(getOutputFolder());
         }
 
-        private void UpdateMenuState2(object sender, EventArgs e)
+        private void OnHelpMenuOpening(object sender, EventArgs e)
         {
             // While m_bActivated is set, this item stays checked and disabled, and the feedback
             // item is hidden.
@@ -100,7 +100,7 @@ namespace FreeAllDownload
             itemView.NotifyParentEvent(Dl2View.ParentEvent.Activated);
         }
 
-        private void ShowHistory2(object sender, EventArgs e)
+        private void OnHistoryClick(object sender, EventArgs e)
         {
             // The queue is refreshed first so that pendingItems reflects its current contents
             // before it is copied.
