@@ -364,7 +364,7 @@ namespace FreeAllDownload
             // fresh one of full size. Callers must take it through this method, because the release
             // timer may have dropped it.
             if (VideoDownloadHelper.infoBuffer == null || VideoDownloadHelper.infoBuffer.Capacity < InfoBufferSize)
-                VideoDownloadHelper.infoBuffer = new StringBuilder(16000);
+                VideoDownloadHelper.infoBuffer = new StringBuilder(InfoBufferSize);
             return VideoDownloadHelper.infoBuffer;
         }
 
@@ -739,11 +739,11 @@ namespace FreeAllDownload
                         lock (nativeLock)
                         {
                             this.logWriter.Debug("getMediaUrlInfo " + itemInfo.Id + " " + currentTask.TaskMode);
-                            // The 16000 capacity passed here must match the size the buffer is
+                            // The capacity passed here is InfoBufferSize, the size the buffer is
                             // created with in GetInfoBuffer and the static constructor.
                             contaminatedResult = NativeDownloader.getMediaUrlInfo_raw(itemInfo.Id,
                               GetInfoBuffer(),
-                              16000U);
+                              InfoBufferSize);
                         }
                         Main.WriteExtraDebugLogDBG("", e);
 
