@@ -136,7 +136,7 @@ namespace AlnoZa.AppFx
         private static void AddSharedSettings(PropsProvider settings)
         {
             foreach (string name in ProxyPNs)
-                settings.addStorableValue(name, name == Defs.CommonPN.UseProxy.ToString() ? (object)(int)NetUtils.ProxyConfiguration.NoProxy : "");
+                settings.addStorableValue(name, name == Defs.CommonPN.UseProxy.ToString() ? (int)NetUtils.ProxyConfiguration.NoProxy : "");
             settings.addStorableValue(Defs.PN.CheckUpdateResult.ToString(), UpdateCheckResult.VersionIsUpToDate);
         }
 

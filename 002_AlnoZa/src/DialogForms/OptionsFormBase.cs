@@ -80,7 +80,7 @@ namespace AlnoZa.DialogForms
                 return;
             languages.Clear();
             combo.Items.Clear();
-            foreach (string culture in LocalizationManager.GetAvailableLanguages((System.Reflection.Assembly)null))
+            foreach (string culture in LocalizationManager.GetAvailableLanguages(null))
             {
                 languages.Add(culture);
                 combo.Items.Add(LocaleUtils.GetLanguageNameNoCountry(culture));

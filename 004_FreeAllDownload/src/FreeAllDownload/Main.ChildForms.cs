@@ -200,7 +200,7 @@ namespace FreeAllDownload
             const int WM_DRAWCLIPBOARD = 776;
             const int WM_CHANGECBCHAIN = 781;
 
-            switch ((int)m.Msg)
+            switch (m.Msg)
             {
                 // Breaking out lets the base handler answer the message, so the session can
                 // end.

@@ -302,7 +302,7 @@ namespace FreeAllDownload
 			CheckedMessageBox messageBox = new CheckedMessageBox(this);
 			bool dontAskAgain = false;
 			ShowAndActivateWindow();
-			DialogResult answer = messageBox.Show((string)GetInformationText(), (string)GetPasteAsPlaylistText(), (string)GetDontAskAgainText2(), ref dontAskAgain);
+			DialogResult answer = messageBox.Show((string)GetInformationText(), GetPasteAsPlaylistText(), (string)GetDontAskAgainText2(), ref dontAskAgain);
 			// The answer is stored even if "don't ask again" is unchecked, and the caller gets the
 			// stored value back.
 			GetProvider().set(PropertyNames.PasteVideoAsPlaylist.ToString(), answer == DialogResult.Yes);

@@ -41,7 +41,7 @@ namespace FreeAllDownload {
 
             proxyType = (NetUtils.ProxyConfiguration)GetProvider().getInt(Defs.CommonPN.UseProxy.ToString());
 
-            string subFile = (string)FileUtils.GetBrareniaPath(FileUtils.BrareniaFolderType.AppData) +
+            string subFile = FileUtils.GetBrareniaPath(FileUtils.BrareniaFolderType.AppData) +
                                          SubscriptionHelper.NewSubscriptionFileName;
 
             // The default enum value means no proxy; in that case address, user, password and port
@@ -137,7 +137,7 @@ namespace FreeAllDownload {
                         try
                         {
                             string tmpFileName =
-                                (string)FileUtils.GetBrareniaPath(FileUtils.BrareniaFolderType.AppData) +
+                                FileUtils.GetBrareniaPath(FileUtils.BrareniaFolderType.AppData) +
                                 SubscriptionHelper.NewSubscriptionFileName;
 
                             File.Delete(tmpFileName);

@@ -254,11 +254,11 @@ namespace FreeAllDownload
                 // FreeAllDownload resources when the string is empty. Any exception is swallowed,
                 // and the value read so far is returned.
                 rm = new System.Resources.ResourceManager(ApplicationNamespace + ".Lang_ids", typeof(CommonData).Assembly);
-                s = (string)rm.GetString(id);
+                s = rm.GetString(id);
                 if (StringFunctions.IsEmpty(s))
                 {
                     rm = new System.Resources.ResourceManager("FreeAllDownload.Lang_ids", typeof(Strings).Assembly);
-                    s = (string)rm.GetString(id); 
+                    s = rm.GetString(id); 
                 }
                 return s;
             }
@@ -301,7 +301,7 @@ namespace FreeAllDownload
 
             var xmlUserFileName = GetProfileXmlFileName();
             var xmlAppFileName = Path.Combine(appRoamingPath, @"Presets", xmlUserFileName);
-            var xmlCommonFileName = (string)(propman[Defs.PN.AppPath.ToString()] + xmlUserFileName);
+            var xmlCommonFileName = propman[Defs.PN.AppPath.ToString()] + xmlUserFileName;
 
             // On first run the common preset file is copied into the roaming Presets folder. A
             // failed copy is only logged.
@@ -345,7 +345,7 @@ namespace FreeAllDownload
 
             // The short preset list is read from the application path, never from the roaming
             // folder. A load failure is logged and makes the result false.
-            var xmlAppFileNameShort = (string)(Path.Combine(propman[Defs.PN.AppPath.ToString()], Path.GetDirectoryName(GetProfileXmlFileName()), "PresetsShort.xml"));
+            var xmlAppFileNameShort = Path.Combine(propman[Defs.PN.AppPath.ToString()], Path.GetDirectoryName(GetProfileXmlFileName()), "PresetsShort.xml");
 
             try
             {

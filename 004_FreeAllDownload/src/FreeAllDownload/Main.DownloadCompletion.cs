@@ -215,7 +215,7 @@ namespace FreeAllDownload
                     subItemInfo.OutputFileNameAfterConversion = FileUtils.MakeCorrectPathLenght(sFileName);
                     // An AudioFormat of -2 is passed to the converter as its own flag; the last
                     // argument is true when ConversionAfterDownload is off.
-                    CreateConverter().addTask(subItemInfo.OutputFileNameAfterDownloading, subItemInfo.OutputFileNameAfterConversion, subItemInfo, GetSelectedPreset() != null && (int)GetSelectedPreset().AudioFormat == -2, !GetProvider().getBool(PropertyNames.ConversionAfterDownload.ToString()));
+                    CreateConverter().addTask(subItemInfo.OutputFileNameAfterDownloading, subItemInfo.OutputFileNameAfterConversion, subItemInfo, GetSelectedPreset() != null && GetSelectedPreset().AudioFormat == -2, !GetProvider().getBool(PropertyNames.ConversionAfterDownload.ToString()));
                 }
                 else
                 {
@@ -262,7 +262,7 @@ namespace FreeAllDownload
                         sFileName = FileUtils.AppendIndexToFileName(sFileName);
 
                     itemInfo.OutputFileNameAfterConversion = FileUtils.MakeCorrectPathLenght(sFileName);
-                    CreateConverter().addTask(itemInfo.OutputFileNameAfterDownloading, itemInfo.OutputFileNameAfterConversion, itemInfo, GetSelectedPreset() != null && (int)GetSelectedPreset().AudioFormat == -2, !GetProvider().getBool(PropertyNames.ConversionAfterDownload.ToString()));
+                    CreateConverter().addTask(itemInfo.OutputFileNameAfterDownloading, itemInfo.OutputFileNameAfterConversion, itemInfo, GetSelectedPreset() != null && GetSelectedPreset().AudioFormat == -2, !GetProvider().getBool(PropertyNames.ConversionAfterDownload.ToString()));
                 }
                 else
                 {

@@ -62,7 +62,7 @@ namespace FreeAllDownload
 					// The dictionary filled by Analyze is passed on with the checksum, then
 					// cleared so tags never carry over to the next file.
 					int checksum = rockId.Analyze(scannedFileName, dictHelper);
-					HandleLookupResult((item.UserData as DliItemInfo).ConvItem.Info as TagsInfo, checksum, dictHelper, true);
+					HandleLookupResult((item.UserData as DliItemInfo).ConvItem.Info, checksum, dictHelper, true);
 					dictHelper.Clear();
 				}
 				// The tags form is closed only after every item has been scanned.
@@ -119,7 +119,7 @@ namespace FreeAllDownload
 		{
 			if (IsControlShown(PopularListConfigWindow))
 			{
-				PopularListConfigWindow.UpdatePopularList((IList<MediaFormatHelper.PopularListItem>)BuildPopularItems());
+				PopularListConfigWindow.UpdatePopularList(BuildPopularItems());
 			}
 		}
 		private void HandleFileDrop(object sender, DragEventArgs e)

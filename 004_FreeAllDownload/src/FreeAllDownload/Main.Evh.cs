@@ -169,7 +169,7 @@ namespace FreeAllDownload {
             VssHelpers.StreamDef bestAudio = info.GetBestAudioStream();
             // Stream labels include the best audio stream's size; with no audio stream this adds
             // 0.
-            ulong audioSize = bestAudio != null ? (ulong)bestAudio.Size : 0;
+            ulong audioSize = bestAudio != null ? bestAudio.Size : 0;
             foreach (VssHelpers.StreamDef se in info.StreamDefs) {
                 ToolStripMenuItem mi = new ToolStripMenuItem(VssHelpers.StreamDefToLongString(se, audioSize));
                 mi.Click += new EventHandler(OnStreamMenuItemClick);
@@ -209,7 +209,7 @@ namespace FreeAllDownload {
                 return;
             }
             VssHelpers.StreamDef bestAudio = info.GetBestAudioStream();
-            ulong audioSize = bestAudio != null ? (ulong)bestAudio.Size : 0;
+            ulong audioSize = bestAudio != null ? bestAudio.Size : 0;
             // The selection is not changed while the item is downloading, so a running transfer
             // keeps the format it started with.
             if (MediaDownloader.DownloadHelpers.IsItemInProgress(item)) {

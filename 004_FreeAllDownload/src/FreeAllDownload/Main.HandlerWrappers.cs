@@ -309,7 +309,7 @@ namespace FreeAllDownload
 		{
 			// Returns -1 when the item is absent. Matching uses Equals, so an equal but distinct
 			// object also matches.
-			return ((System.Windows.Forms.ComboBox.ObjectCollection)items).IndexOf((object)item);
+			return ((System.Windows.Forms.ComboBox.ObjectCollection)items).IndexOf(item);
 		}
 
 		/// <summary>
@@ -605,13 +605,13 @@ namespace FreeAllDownload
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetToolTipAutomaticDelay(object toolTip, int delay)
 		{
-			((ToolTip)toolTip).AutomaticDelay = (int)delay;
+			((ToolTip)toolTip).AutomaticDelay = delay;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetToolTipBalloon(object toolTip, bool isBalloon)
 		{
-			((ToolTip)toolTip).IsBalloon = (bool)isBalloon;
+			((ToolTip)toolTip).IsBalloon = isBalloon;
 		}
 
 		/// <summary>
@@ -633,7 +633,7 @@ namespace FreeAllDownload
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetBandReadOnly(object band, bool readOnly)
 		{
-			((DataGridViewBand)band).ReadOnly = (bool)readOnly;
+			((DataGridViewBand)band).ReadOnly = readOnly;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -688,7 +688,7 @@ namespace FreeAllDownload
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetAllowDrop(object control, bool allowDrop)
 		{
-			((Control)control).AllowDrop = (bool)allowDrop;
+			((Control)control).AllowDrop = allowDrop;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -726,7 +726,7 @@ namespace FreeAllDownload
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static System.Drawing.Color ColorFromRgb(int red, int green, int blue)
 		{
-			return System.Drawing.Color.FromArgb((int)red, (int)green, (int)blue);
+			return System.Drawing.Color.FromArgb(red, green, blue);
 		}
 
 		/// <summary>
@@ -785,7 +785,7 @@ namespace FreeAllDownload
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetUseVisualStyleBackColor(object button, bool useVisualStyleBackColor)
 		{
-			((ButtonBase)button).UseVisualStyleBackColor = (bool)useVisualStyleBackColor;
+			((ButtonBase)button).UseVisualStyleBackColor = useVisualStyleBackColor;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -813,7 +813,7 @@ namespace FreeAllDownload
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetMenuItemCheckOnClick(object menuItem, bool checkOnClick)
 		{
-			((ToolStripMenuItem)menuItem).CheckOnClick = (bool)checkOnClick;
+			((ToolStripMenuItem)menuItem).CheckOnClick = checkOnClick;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

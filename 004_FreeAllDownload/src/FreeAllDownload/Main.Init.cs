@@ -241,7 +241,7 @@ namespace FreeAllDownload
         private void BuildLanguageMenu()
         {
             AlnoZa.AppFx.BrareniaMain.Log.Trace(StringTable.StringResources2.GetString(1698));
-            IList<string> availableLanguages = AlnoZa.AppFx.LocalizationManager.GetAvailableLanguages((System.Reflection.Assembly)null);
+            IList<string> availableLanguages = AlnoZa.AppFx.LocalizationManager.GetAvailableLanguages(null);
 
             // This relies on the menu starting empty, so that drop-down index i is the item just
             // added for availableLanguages[i].

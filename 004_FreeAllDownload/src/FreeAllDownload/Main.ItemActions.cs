@@ -159,7 +159,7 @@ namespace FreeAllDownload
             MessageBox msgBox;
             DialogResult detRes;
 
-            msgBox = new MessageBox((Form)this);
+            msgBox = new MessageBox(this);
             Log.Debug((string)ConcatObjects(StringTable.StringResources2.GetString(16164), err));
 
             if (DownloadHelpers.TryGetItemInfo(e, out detInfo))

@@ -204,7 +204,7 @@ sBuilder.AppendFormat("Items.LogItems | {0}", sMessage);
 if (item == null)
 sBuilder.AppendFormat(" Id=null");
 else
-sBuilder.AppendFormat(" Id={0}", (object)(item.UserData as DliItemInfo).Id);
+sBuilder.AppendFormat(" Id={0}", (item.UserData as DliItemInfo).Id);
 Log.Debug(sBuilder.ToString());
 }
 }

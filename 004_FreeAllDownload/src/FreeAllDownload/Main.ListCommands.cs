@@ -185,7 +185,7 @@ namespace FreeAllDownload
                 {
                     // Each item is written as "[InternetShortcut]" plus "URL=...", a line each.
                     // Items are written in reverse order, last list item first.
-                    builder.Append("[InternetShortcut]\r\nURL=" + ((string)this.itemView.Items[i].Url) + "\r\n");
+                    builder.Append("[InternetShortcut]\r\nURL=" + itemView.Items[i].Url + "\r\n");
                 }
                 // The StreamWriter is not disposed if Write throws.
                 StreamWriter sw = new StreamWriter(this.saveDialog.FileName);

@@ -107,7 +107,7 @@ namespace FreeAllDownload
                     // becomes the last queued item.
                     int index = itemView.Items.IndexOf(tl);
                     int at = downloadQueue.CurrentItem != null
-                        ? itemView.Items.IndexOf((DliItem)downloadQueue.CurrentItem)
+                        ? itemView.Items.IndexOf(downloadQueue.CurrentItem)
                         : itemView.Items.Count;
                     Log.Debug("Insert: at=" + at + ", index=" + index);
                     if (at >= 0 && index >= 0)

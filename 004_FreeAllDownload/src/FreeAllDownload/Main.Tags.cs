@@ -107,7 +107,7 @@ namespace FreeAllDownload
 			// closed.
 			try
 			{
-				HandleLookupResult(convItem.Info as TagsInfo, res, dictHelp, false);
+				HandleLookupResult(convItem.Info, res, dictHelp, false);
 			}
 			catch (Exception)
 			{
@@ -304,7 +304,7 @@ namespace FreeAllDownload
 
 							if (subInfo.ConvItem.OutFilePath == outPath)
 							{
-								TagsInfo tagsInf = subInfo.ConvItem.Info as TagsInfo;
+								TagsInfo tagsInf = subInfo.ConvItem.Info;
 								return tagsInf;
 							}
 						}
@@ -318,7 +318,7 @@ namespace FreeAllDownload
 					{
 						if (dliInfo.ConvItem.OutFilePath == outPath)
 						{
-							TagsInfo tagsInf = dliInfo.ConvItem.Info as TagsInfo;
+							TagsInfo tagsInf = dliInfo.ConvItem.Info;
 							return tagsInf;
 						}
 					}

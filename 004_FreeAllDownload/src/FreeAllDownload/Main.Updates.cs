@@ -344,7 +344,7 @@ namespace FreeAllDownload
                 string storedMessage = null;
                 try
                 {
-                    storedMessage = Regedit.ReadString(false, StringLookup.GetString(18006), StringLookup.GetString(18068), (string)null);
+                    storedMessage = Regedit.ReadString(false, StringLookup.GetString(18006), StringLookup.GetString(18068), null);
                 }
                 catch
                 {

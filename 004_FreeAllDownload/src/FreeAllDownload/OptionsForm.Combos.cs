@@ -207,14 +207,14 @@ namespace FreeAllDownload
 
                 // Maximum is raised before Value, since a NumericUpDown throws if Value is set
                 // above the current Maximum.
-                OutlineSizeUpDown.Maximum = (decimal)Main.MAX_NR_OF_CONNECTIONS_WITH_ACCELERATION;
-                OutlineSizeUpDown.Value = (decimal)Main.DEFAULT_NR_OF_CONNECTIONS_WITH_ACCELERATION;
+                OutlineSizeUpDown.Maximum = Main.MAX_NR_OF_CONNECTIONS_WITH_ACCELERATION;
+                OutlineSizeUpDown.Value = Main.DEFAULT_NR_OF_CONNECTIONS_WITH_ACCELERATION;
                 // The new default is also stored, so the raised connection count is kept beyond
                 // this dialog.
                 provider.set(Main.PropertyNames.NumberOfConnections.ToString(), Main.DEFAULT_NR_OF_CONNECTIONS_WITH_ACCELERATION);
 
-                ShadowSizeUpDown.Maximum = (decimal)Main.MAX_NR_OF_CONNECTIONS_WITH_ACCELERATION;
-                ShadowSizeUpDown.Value = (decimal)Main.DEFAULT_NR_OF_CONNECTIONS_THROUGH_PROXY;
+                ShadowSizeUpDown.Maximum = Main.MAX_NR_OF_CONNECTIONS_WITH_ACCELERATION;
+                ShadowSizeUpDown.Value = Main.DEFAULT_NR_OF_CONNECTIONS_THROUGH_PROXY;
             }
 
             // These are re-enabled on every outcome, success or failure, so another key can be

@@ -27,7 +27,7 @@ namespace FreeAllDownload
       // Init only runs once; AdjustOnDpiChange runs on every culture change once the helper is
       // initialized.
       if (!this.layoutHelper.Initialized)
-        this.layoutHelper.Init((Form) this);
+        this.layoutHelper.Init(this);
       if (this.layoutHelper.Initialized)
         this.layoutHelper.AdjustOnDpiChange();
       this.LayoutPanelControls(culture != "ru");

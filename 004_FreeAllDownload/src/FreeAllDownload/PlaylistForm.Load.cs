@@ -231,7 +231,7 @@ namespace FreeAllDownload {
 					objRefHandler = objSetHandler;
 					VoidDelegate objNewHandler = (VoidDelegate)Delegate.Combine(objRefHandler, value);
 					objSetHandler = Interlocked.CompareExchange<VoidDelegate>(ref refreshHandler, objNewHandler, objRefHandler);
-				} while ((object)objSetHandler != (object)objRefHandler);
+				} while (objSetHandler != (object)objRefHandler);
 			}
 			remove {
 				VoidDelegate objSetHandler = refreshHandler;
@@ -240,7 +240,7 @@ namespace FreeAllDownload {
 					objRefHandler = objSetHandler;
 					VoidDelegate objNewHandler = (VoidDelegate)Delegate.Remove(objRefHandler, value);
 					objSetHandler = Interlocked.CompareExchange<VoidDelegate>(ref refreshHandler, objNewHandler, objRefHandler);
-				} while ((object)objSetHandler != (object)objRefHandler);
+				} while (objSetHandler != (object)objRefHandler);
 			}
 		}
 

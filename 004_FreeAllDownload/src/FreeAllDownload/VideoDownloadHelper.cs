@@ -62,7 +62,7 @@ namespace FreeAllDownload
             this.nativeLock = new object();
             this.startLock = new object();
             this.logWriter = log;
-            this.bufferReleaseTimer = new Timer(new TimerCallback(this.ReleaseInfoBuffer), (object)null, -1, -1);
+            this.bufferReleaseTimer = new Timer(new TimerCallback(this.ReleaseInfoBuffer), null, -1, -1);
             this.state = VideoDownloadHelper.State.Initialization;
             this.extension = sExtention;
             this.tasks = new List<VideoDownloadHelper.TaskEntry>();
@@ -96,7 +96,7 @@ namespace FreeAllDownload
         {
             logWriter.Debug("Stopping cancelation thread");
             DliItem dliItem = e as DliItem;
-            if ((object)dliItem != null)
+            if (dliItem != null)
             {
                 if (isExiting && workerThread != null)
                 {
@@ -118,12 +118,12 @@ namespace FreeAllDownload
             {
                 foreach (VideoDownloadHelper.TaskEntry current in tasks)
                 {
-                    if (current.Item == (object)e)
+                    if (current.Item == e)
                         return current;
                 }
             }
 
-            return (VideoDownloadHelper.TaskEntry)null;
+            return null;
         }
 
         private void RemoveSubItems(DliItem e)
@@ -144,7 +144,7 @@ namespace FreeAllDownload
             {
                 // Removing the item that is currently running stops its native downloads and
                 // deletes its native job under the native lock.
-                if (currentTask != null && currentTask.Item == (object)it)
+                if (currentTask != null && currentTask.Item == it)
                 {
                     Stop();
                     lock (nativeLock)
@@ -253,7 +253,7 @@ namespace FreeAllDownload
             if (currentTask != null)
             {
                 // Inside a playlist, the running child is stopped instead of the parent.
-                object item = currentSubItem != null ? (object)currentSubItem : currentTask.Item;
+                object item = currentSubItem != null ? currentSubItem : currentTask.Item;
                 DliItem dliItem = (DliItem)item;
                 lock (nativeLock)
                 {
@@ -272,9 +272,9 @@ namespace FreeAllDownload
                         // RTMP lookups throw if the manager is in a bad state. Any failure here is
                         // ignored so that the stop flag and events below are still set.
                         if (rtmpManager != null
-                            && rtmpManager.existsDownload((ulong)(dliItem.UserData as DliItemInfo).DownloadVideoId))
+                            && rtmpManager.existsDownload((dliItem.UserData as DliItemInfo).DownloadVideoId))
                         {
-                            rtmpManager.stopDownload((ulong)(dliItem.UserData as DliItemInfo).DownloadVideoId);
+                            rtmpManager.stopDownload((dliItem.UserData as DliItemInfo).DownloadVideoId);
                         }
                     }
                     catch
@@ -299,7 +299,7 @@ namespace FreeAllDownload
         {
             logWriter.Debug("Pausing...");
             DliItem dliItem = e as DliItem;
-            if ((object)dliItem != null)
+            if (dliItem != null)
             {
                 // The stop flag and stop event end the worker loop. This thread waits for the
                 // worker to exit before editing the queue, then restarts it if work remains.
@@ -341,11 +341,11 @@ namespace FreeAllDownload
             if (result == 0)
             {
                 Thread thread = new Thread(new ParameterizedThreadStart(PauseWorker));
-                StartThread(thread, (object)it);
+                StartThread(thread, it);
             }
             else
             {
-                logWriter.Debug((string)ConcatObjectArray(new object[] { StringTable.StringResources2.N1mX7xnWqy(61204), (object)num, StringTable.StringResources2.N1mX7xnWqy(61262), (object)result }));
+                logWriter.Debug((string)ConcatObjectArray(new object[] { StringTable.StringResources2.N1mX7xnWqy(61204), num, StringTable.StringResources2.N1mX7xnWqy(61262), result }));
             }
             return result;
         }
@@ -423,7 +423,7 @@ namespace FreeAllDownload
         {
             if (this.progressEventHandler != null && !this.isExiting)
             {
-                this.progressEventHandler(this.taskId, this.childId, (object)new DownloadProgressData(progress, speed, timeLeft));
+                this.progressEventHandler(this.taskId, this.childId, new DownloadProgressData(progress, speed, timeLeft));
             }
         }
 
@@ -443,7 +443,7 @@ namespace FreeAllDownload
             // ignored.
             if (this.state == VideoDownloadHelper.State.DownloadVideoFailed)
                 return;
-            this.logWriter.Debug((string)ConcatObjectArray(new object[] { StringTable.StringResources2.N1mX7xnWqy(61432), (object)reason, StringTable.StringResources2.N1mX7xnWqy(61480), (object)error }));
+            this.logWriter.Debug((string)ConcatObjectArray(new object[] { StringTable.StringResources2.N1mX7xnWqy(61432), reason, StringTable.StringResources2.N1mX7xnWqy(61480), error }));
             if (!this.isExiting && this.errorEventHandler != null)
                 this.errorEventHandler(this.taskId, this.childId, error);
             this.state = VideoDownloadHelper.State.DownloadVideoFailed;
@@ -466,7 +466,7 @@ namespace FreeAllDownload
 
         private VideoDownloadHelper.TaskEntry DequeueTask()
         {
-            VideoDownloadHelper.TaskEntry v = (VideoDownloadHelper.TaskEntry)null;
+            VideoDownloadHelper.TaskEntry v = null;
             lock (this.tasksLock)
             {
                 if (VideoDownloadHelper.GetQueueCount(this.tasks) > 0)
@@ -499,7 +499,7 @@ namespace FreeAllDownload
             }
             if (result != 0)
             {
-                this.logWriter.Error("dlhprError " + (object)result);
+                this.logWriter.Error("dlhprError " + result);
                 return result;
             }
             userData.UrlType = urlType;
@@ -537,18 +537,18 @@ namespace FreeAllDownload
                 // keeps its own id.
                 this.taskId = (userData.ParentId > 0U ? userData.ParentId : userData.Id);
                 this.childId = userData.Id;
-                this.currentSubItem = (DliItem)null;
+                this.currentSubItem = null;
 
                 if (taskItem.IsMultiItem)
                 {
-                    if ((object)userData != null && userData.CheckedSubItems != null)
+                    if (userData != null && userData.CheckedSubItems != null)
                     {
                         if (!this.IsDetectMode())
                             userData.StartDownloadTime = VideoDownloadHelper.GetNow();
                         List<DliItem> dliItemList = new List<DliItem>();
                         // The sub-items are copied first, so changes to the playlist while it
                         // downloads do not disturb the loop.
-                        dliItemList.AddRange((IEnumerable<DliItem>)userData.SubItems);
+                        dliItemList.AddRange(userData.SubItems);
 
                         foreach (DliItem dliItem in dliItemList)
                         {
@@ -604,7 +604,7 @@ namespace FreeAllDownload
                 if (VideoDownloadHelper.GetQueueCount(this.tasks) > 0)
                     this.ProcessTasks();
             }
-            this.currentTask = (VideoDownloadHelper.TaskEntry)null;
+            this.currentTask = null;
             this.logWriter.Debug(StringTable.StringResources2.N1mX7xnWqy(61986));
         }
 
@@ -805,7 +805,7 @@ namespace FreeAllDownload
 
                     // The parsed fields land in a fresh, reader-less provider. They are kept apart
                     // from this helper's own settings.
-                    PropsProvider provider = new PropsProvider((IPropsReader)null);
+                    PropsProvider provider = new PropsProvider(null);
                     var parser = new VideoInfoDeserializer(provider);
                     uint contNum = parser.parse(detectJsonResult);
 
@@ -955,7 +955,7 @@ namespace FreeAllDownload
                     PrepareOutputFileName(itemCopy);
 
                     if (this.detectCompletedEventHandler != null && !this.isExiting)
-                        this.detectCompletedEventHandler(this.taskId, this.childId, (object)itemCopy);
+                        this.detectCompletedEventHandler(this.taskId, this.childId, itemCopy);
                 }
 
                 ChangeTimer(bufferReleaseTimer, 30000, -1);
@@ -1032,7 +1032,7 @@ namespace FreeAllDownload
             result = NativeDownloader.resumeDownload(downloadId);
             if (result != 0)
             {
-                this.logWriter.Debug((string)ConcatObjectArray(new object[] { StringTable.StringResources2.N1mX7xnWqy(63864), (object)downloadId, StringTable.StringResources2.N1mX7xnWqy(63930), (object)result }));
+                this.logWriter.Debug((string)ConcatObjectArray(new object[] { StringTable.StringResources2.N1mX7xnWqy(63864), downloadId, StringTable.StringResources2.N1mX7xnWqy(63930), result }));
                 if (!this.isExiting && this.errorEventHandler != null)
                     this.errorEventHandler(this.taskId, this.childId, result);
                 return;
@@ -1049,7 +1049,7 @@ namespace FreeAllDownload
             // resumed here is tracked to the end without the merge step.
             if (userData.DownloadAudioId == 0U)
             {
-                VssHelpers.StreamDef streamDef = VssHelpers.GetStreamDefById((IList<VssHelpers.StreamDef>)userData.StreamDefs, userData.SelectedItemFileId);
+                VssHelpers.StreamDef streamDef = VssHelpers.GetStreamDefById(userData.StreamDefs, userData.SelectedItemFileId);
                 bool bConversionNeeded = this.props.@get<bool>(Main.PropertyNames.ConversionNeeded.ToString());
                 if (!bConversionNeeded && this.state == VideoDownloadHelper.State.DownloadVideoSuccessful && streamDef.VideoFormat == AlnoZa.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_AUDIO)
                     result = this.ConvertAudio(e);
@@ -1072,7 +1072,7 @@ namespace FreeAllDownload
             VssHelpers.StreamDef selectedFormat = (e.UserData as DliItemInfo).GetSelectedFormat();
             // A JPEG stream is already an image, so no separate artwork is fetched for it. Without
             // a thumbnail URL nothing is downloaded.
-            if ((object)selectedFormat != null && selectedFormat.VideoFormat == AlnoZa.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_JPEG)
+            if (selectedFormat != null && selectedFormat.VideoFormat == AlnoZa.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_JPEG)
                 return;
 
             if (IsNullOrEmptyString(e.ThumbnailUrl))
@@ -1116,7 +1116,7 @@ namespace FreeAllDownload
                 DownloadArtwork(e);
 
             DliItemInfo itemInfo = e.UserData as DliItemInfo;
-            VssHelpers.StreamDef streamDef = VssHelpers.GetStreamDefById((IList<VssHelpers.StreamDef>)itemInfo.StreamDefs, itemInfo.SelectedItemFileId);
+            VssHelpers.StreamDef streamDef = VssHelpers.GetStreamDefById(itemInfo.StreamDefs, itemInfo.SelectedItemFileId);
             string streamUrl = streamDef.StreamUrl;
 
             // Ordinary streams go through the native downloader and are tracked by polling. Live
@@ -1385,7 +1385,7 @@ namespace FreeAllDownload
 
                 if (dliInfo.StreamDefs != null && GetStreamCount(dliInfo.StreamDefs) > 0)
                 {
-                    VssHelpers.StreamDef streamDef = VssHelpers.GetStreamDefById((IList<VssHelpers.StreamDef>)dliInfo.StreamDefs, dliInfo.SelectedItemFileId);
+                    VssHelpers.StreamDef streamDef = VssHelpers.GetStreamDefById(dliInfo.StreamDefs, dliInfo.SelectedItemFileId);
 
                     // This flag decides whether a separate audio download and merge follows the
                     // video.
@@ -1423,7 +1423,7 @@ namespace FreeAllDownload
                 if (!this.isExiting && this.errorEventHandler != null)
                     this.errorEventHandler(this.taskId, this.childId, -1);
             }
-            this.logWriter.Debug("3. bExiting=" + (object)this.isExiting);
+            this.logWriter.Debug("3. bExiting=" + isExiting);
         }
 
         private bool IsFailed(VideoDownloadHelper.State e)
@@ -1444,22 +1444,22 @@ namespace FreeAllDownload
             // being fetched, and DownloadVideoSuccessful means this call tracks the follow-up
             // audio job. The same test picks the native id to poll below.
             bool downloadingAudio = state == VideoDownloadHelper.State.DownloadVideoSuccessful;
-            bool videoOnly = VssHelpers.GetStreamDefById((IList<VssHelpers.StreamDef>)itemInfo.StreamDefs, itemInfo.SelectedItemFileId).VideoFormat == AlnoZa.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_VIDEO_ONLY;
+            bool videoOnly = VssHelpers.GetStreamDefById(itemInfo.StreamDefs, itemInfo.SelectedItemFileId).VideoFormat == AlnoZa.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_VIDEO_ONLY;
 
             List<VssHelpers.StreamDef> audioStreams = itemInfo.GetAudioStreams();
             long audioSize = 0L;
             if (audioStreams != null && GetStreamCount(audioStreams) > 0)
                 audioSize = (long)audioStreams[0].Size;
 
-            long videoSize = (long)VssHelpers.GetStreamDefById((IList<VssHelpers.StreamDef>)itemInfo.StreamDefs, itemInfo.SelectedItemFileId).Size;
+            long videoSize = (long)VssHelpers.GetStreamDefById(itemInfo.StreamDefs, itemInfo.SelectedItemFileId).Size;
 
             // The two weights split the 0 to 100 bar between the video and audio phases of a
             // video-only download. The 0.4 shift cancels out, so the two weights always add up to
             // 1.0. For example, with audio 10 MB and video 90 MB, audioWeight = 0.1 + 0.4 = 0.5
             // and videoWeight = 0.9 - 0.4 = 0.5. The video phase then reports 0 to 50 and the
             // audio phase reports 50 to 100.
-            double audioWeight = (double)audioSize / (double)(audioSize + videoSize) + 0.4;
-            double videoWeight = (double)videoSize / (double)(audioSize + videoSize) - 0.4;
+            double audioWeight = audioSize / (double)(audioSize + videoSize) + 0.4;
+            double videoWeight = videoSize / (double)(audioSize + videoSize) - 0.4;
 
             uint taskId = state == VideoDownloadHelper.State.DownloadVideoSuccessful ? itemInfo.DownloadAudioId : itemInfo.DownloadVideoId;
 
@@ -1471,7 +1471,7 @@ namespace FreeAllDownload
                 StartThread(thread, dliItem);
             }
 
-            while ((object)dliItem != null)
+            while (dliItem != null)
             {
                 if (isExiting)
                     return;
@@ -1514,14 +1514,14 @@ namespace FreeAllDownload
                     // videoWeight. The audio phase is scaled by audioWeight and shifted up by the
                     // video's share, so the bar never moves backwards between phases.
                     if (!videoOnly)
-                        progress = (double)position / (double)videoSize * 100d;
+                        progress = position / (double)videoSize * 100d;
                     else if (!downloadingAudio)
-                        progress = (double)position / (double)videoSize * 100d * videoWeight;
+                        progress = position / (double)videoSize * 100d * videoWeight;
                     else
-                        progress = (double)position / (double)audioSize * 100d * audioWeight + videoWeight * 100d;
+                        progress = position / (double)audioSize * 100d * audioWeight + videoWeight * 100d;
 
                     if (!isExiting && progressEventHandler != null)
-                        progressEventHandler(this.taskId, childId, (object)progress);
+                        progressEventHandler(this.taskId, childId, progress);
                 }
 
                 if (isDone)
@@ -1531,7 +1531,7 @@ namespace FreeAllDownload
                     // For a video-only stream, 100 is held back after the video phase, because the
                     // audio phase still has to fill the rest of the bar.
                     if (!isExiting && (downloadingAudio || !videoOnly) && progressEventHandler != null)
-                        progressEventHandler(this.taskId, childId, (object)100d);
+                        progressEventHandler(this.taskId, childId, 100d);
 
                     // This advances the state one step, from DetectionSucceeded to
                     // DownloadVideoSuccessful, or from DownloadVideoSuccessful to
@@ -1785,7 +1785,7 @@ namespace FreeAllDownload
             {
                 VideoDownloadHelper.TaskEntry.InitializeTaskLibrary();
                 njrekpeSBUWoKo83qFu(this);
-                this.Item = (object)e;
+                this.Item = e;
                 this.TaskMode = m;
             }
 

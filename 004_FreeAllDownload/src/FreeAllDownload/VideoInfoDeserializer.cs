@@ -62,7 +62,7 @@ namespace FreeAllDownload
                 // Escaped slashes are undone before parsing, so CleanValue's replace only matters
                 // for text that is produced later.
                 sIn = sIn.Replace("\\/", "/");
-                JObject jobject = (JObject)JObject.Parse(sIn);
+                JObject jobject = JObject.Parse(sIn);
                 string text = "title";
                 if (jobject[text] != null)
                 {

@@ -89,7 +89,7 @@ namespace FreeNicoVideoDownload
                 }
                 else if ((int)e.VideoFormat <= 0 || (int)m.VideoFormat <= 0)
                 {
-                    result = (int)e.VideoFormat == 0 ? -1 : 1;
+                    result = e.VideoFormat == 0 ? -1 : 1;
                 }
                 else
                 {

@@ -121,7 +121,7 @@ namespace MediaDownloader
                 // Only the downloaded original is disposed. The adjusted copy stays on the item.
                 DisposeImage(image);
             } catch (System.Exception) {
-                ((AlnoZa.Utils.DliItem) item).Thumbnail = (System.Drawing.Image) null;
+                ((AlnoZa.Utils.DliItem) item).Thumbnail = null;
             }
         }
 
@@ -180,12 +180,12 @@ namespace MediaDownloader
             // The cast yields null when UserData is not a DliItemInfo, and the member access then
             // throws.
             AlnoZa.Utils.ConversionItem conversionItem = (((AlnoZa.Utils.DliItem) item).UserData as AlnoZa.Utils.DliItemInfo).ConvItem;
-            if ((System.Object) conversionItem == null) {
+            if (conversionItem == null) {
                 return;
             }
 
             AlnoZa.Utils.ConversionInfo conversionInfo = conversionItem.Info as AlnoZa.Utils.ConversionInfo;
-            if ((System.Object) conversionInfo == null) {
+            if (conversionInfo == null) {
                 return;
             }
 
@@ -245,7 +245,7 @@ namespace MediaDownloader
             System.String extension;
             // The caller's default extension is used when no format is selected, or when
             // conversion is on and the source format is kept.
-            if ((System.Object) format == null || (settings.getBool(FreeAllDownload.Main.PropertyNames.ConversionNeeded.ToString()) && keepSourceFormat)) {
+            if (format == null || (settings.getBool(FreeAllDownload.Main.PropertyNames.ConversionNeeded.ToString()) && keepSourceFormat)) {
                 extension = (System.String) defaultExtension;
             } else if ((format.FrameHeight != 0 && format.FrameWidth != 0) || format.VideoFormat == AlnoZa.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_JPEG) {
                 extension = AlnoZa.Utils.MediaFormatHelper.fileExtensionByFormat(format.VideoFormat);
@@ -329,7 +329,7 @@ namespace MediaDownloader
 
                         break;
                         case FreeAllDownload.OptionsForm.NamePart.ResolutionStandard:
-                        if (settings.getBool(FreeAllDownload.Main.PropertyNames.IncludeResolutionStandard.ToString()) && (System.Object) format != null && ! IsNullOrEmptyText(AlnoZa.Utils.VssHelpers.GetStreamDRStandardStr(format))) {
+                        if (settings.getBool(FreeAllDownload.Main.PropertyNames.IncludeResolutionStandard.ToString()) && format != null && ! IsNullOrEmptyText(AlnoZa.Utils.VssHelpers.GetStreamDRStandardStr(format))) {
                             if (! IsNullOrEmptyText(name)) {
                                 name = (System.String) ConcatStrings(name, separator);
                             }
@@ -556,7 +556,7 @@ namespace MediaDownloader
                         // The division is done in floating point.
                         weight = 1f / ((AlnoZa.Utils.DliItem) item).CheckedVideoCount;
                     } catch (System.Exception) {
-                        weight = (System.Single) info.SubItems.IndexOf(subItem) / (System.Single) ((AlnoZa.Utils.DliItem) item).CheckedVideoCount;
+                        weight = info.SubItems.IndexOf(subItem) / (System.Single) ((AlnoZa.Utils.DliItem) item).CheckedVideoCount;
                     }
 
                     System.Single subProgress = 0;
@@ -769,9 +769,9 @@ namespace MediaDownloader
             System.Boolean useGigabytes = gigabytes >= 1d;
             System.String format = (System.String) FormatText(StringTable.StringResources2.N1mX7xnWqy(59928),
                 approximate && sizeInBytes > 0 ? StringTable.StringResources2.N1mX7xnWqy(59970) : "",
-                (System.Object) (megabytes - (int) megabytes == 0d ? 0 : 1));
+                megabytes - (int) megabytes == 0d ? 0 : 1);
 
-            return (System.String) FormatText(format, (System.Object) (useGigabytes ? gigabytes : megabytes),
+            return (System.String) FormatText(format, useGigabytes ? gigabytes : megabytes,
                 useGigabytes ? StringTable.StringResources2.N1mX7xnWqy(59986) : StringTable.StringResources2.N1mX7xnWqy(59978));
         }
 
@@ -845,7 +845,7 @@ namespace MediaDownloader
 
             info = ((AlnoZa.Utils.DliItem) item).UserData as AlnoZa.Utils.DliItemInfo;
 
-            return ! ((System.Object) info == null);
+            return ! (info == null);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -943,7 +943,7 @@ namespace MediaDownloader
             AlnoZa.Utils.VssHelpers.StreamDef bestAudio = info.GetBestAudioStream();
             // The best audio size is added into the format and size text of whichever stream is
             // selected.
-            System.UInt64 audioSize = (System.Object) bestAudio == null ? 0ul : bestAudio.Size;
+            System.UInt64 audioSize = bestAudio == null ? 0ul : bestAudio.Size;
             AlnoZa.Presets.Preset preset = presetIndex >= 0 && presetIndex < presets.Count ? presets[presetIndex] : null;
 
             // The special preset with a frame size takes the tallest stream, then the widest at

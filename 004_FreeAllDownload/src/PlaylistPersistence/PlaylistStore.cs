@@ -1061,7 +1061,7 @@ namespace PlaylistPersistence
 
                 try
                 {
-                    ((System.Drawing.Image)item.Thumbnail).Save(thumbnailPath);
+                    item.Thumbnail.Save(thumbnailPath);
                     writer.WriteAttributeString((string)ImagePathAttribute, thumbnailPath);
                     item.ImagePath = thumbnailPath;
                 }

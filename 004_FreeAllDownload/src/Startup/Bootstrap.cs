@@ -105,7 +105,7 @@ namespace Startup
                         );
                     SetFormIcon(showRetCodeForm, global::FreeAllDownload.Properties.Resources.main_icon);
                     // There is no owner window, because the main form failed or was never shown.
-                    showRetCodeForm.ShowModal((IWin32Window)null);
+                    showRetCodeForm.ShowModal(null);
                 }
                 catch (global::System.Exception exception)
                 {
@@ -119,7 +119,7 @@ namespace Startup
                     showRetCodeForm.ProgramPageUrlSubstring =
                         global::AlnoZa.Utils.Programs.GetProgramPageUrlSubstring(appName);
                     SetFormIcon(showRetCodeForm, global::FreeAllDownload.Properties.Resources.main_icon);
-                    showRetCodeForm.ShowModal((IWin32Window)null);
+                    showRetCodeForm.ShowModal(null);
                 }
                 // The first copy must return here so it never runs the hand-off code below.
                 return;

@@ -206,9 +206,9 @@ namespace AlnoZa.DownloaderYT2DvdAppExt
         {
             switch (name)
             {
-                case PN.IS_YT2_TYPE_CONVERTER: return (object)GoToYT2Disk;
+                case PN.IS_YT2_TYPE_CONVERTER: return GoToYT2Disk;
                 case PN.TEMP_FOLDER: return destPath;
-                case PN.BURN_TO_DL: return (object)worker.ShowDialog;
+                case PN.BURN_TO_DL: return worker.ShowDialog;
                 default:
                     return null;
             }
@@ -247,7 +247,7 @@ namespace AlnoZa.DownloaderYT2DvdAppExt
             }
 
             GoToYT2Disk = false;
-            provider.set(PN.DISC_MODE.ToString(), (object)launchBurner.Index);
+            provider.set(PN.DISC_MODE.ToString(), launchBurner.Index);
         }
 
         /// <summary>
