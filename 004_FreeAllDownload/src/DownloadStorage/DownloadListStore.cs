@@ -112,8 +112,7 @@ namespace DownloadStorage
                 {
                     if (item.State == AlnoZa.Utils.DliItem.ItemState.Completed)
                     {
-                        bool found = true;
-                        return found;
+                        return true;
                     }
                 }
             }

@@ -57,8 +57,7 @@ namespace FreeAllDownload
             // Only items still in downloadQueue.Items go into the finished counts; every other
             // item shown in itemView goes into the active counts, so each shown item is counted
             // once.
-            DownloadStatistics downloadStatistics = new DownloadStatistics(activeDownloads, finishedDownloads, activePlaylists, finishedPlaylists);
-            return downloadStatistics;
+            return new DownloadStatistics(activeDownloads, finishedDownloads, activePlaylists, finishedPlaylists);
         }
 
         private void DownloadAsSinglefiles(DliItem dliItem, string outFolder)

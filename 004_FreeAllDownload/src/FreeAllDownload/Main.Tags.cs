@@ -304,8 +304,7 @@ namespace FreeAllDownload
 
 							if (subInfo.ConvItem.OutFilePath == outPath)
 							{
-								TagsInfo tagsInf = subInfo.ConvItem.Info;
-								return tagsInf;
+								return subInfo.ConvItem.Info;
 							}
 						}
 
@@ -318,8 +317,7 @@ namespace FreeAllDownload
 					{
 						if (dliInfo.ConvItem.OutFilePath == outPath)
 						{
-							TagsInfo tagsInf = dliInfo.ConvItem.Info;
-							return tagsInf;
+							return dliInfo.ConvItem.Info;
 						}
 					}
 
@@ -369,8 +367,7 @@ namespace FreeAllDownload
 			try
 			{
 				pb.Save(destPath);
-				string result = destPath;
-				return result;
+				return destPath;
 			}
 			catch
 			{

@@ -173,8 +173,7 @@ namespace FreeAllDownload
         private string FormatPresetName(AlnoZa.Presets.Preset preset)
         {
             string name = preset.Name;
-            string result = string.Format("{0} - {1}", name, preset.Description);
-            return result;
+            return string.Format("{0} - {1}", name, preset.Description);
         }
 
         private void LoadProviders()

@@ -822,8 +822,7 @@ namespace MediaDownloader
         private static System.Collections.Generic.List<System.String> SplitItems(System.Object itemsText)
         {
             System.String separators = StringTable.StringResources2.N1mX7xnWqy(60030);
-            System.Collections.Generic.List<System.String> items = new System.Collections.Generic.List<string>(((System.String) itemsText).Split(separators.ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries));
-            return items;
+            return new System.Collections.Generic.List<string>(((System.String) itemsText).Split(separators.ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries));
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -931,8 +931,7 @@ namespace MediaDownloads
         private static List<string> SplitToList(object text)
         {
             string delimiters = StringLookup.KxZTkGSl5q(64544);
-            List<string> parts = new List<string>(((string)text).Split(delimiters.ToCharArray(), StringSplitOptions.RemoveEmptyEntries));
-            return parts;
+            return new List<string>(((string)text).Split(delimiters.ToCharArray(), StringSplitOptions.RemoveEmptyEntries));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
