@@ -489,13 +489,13 @@ namespace FreeAllDownload
             {
                 this.logWriter.Debug("Start Detecting " + e.Url);
             }
-            // The job buffer is static and shared, so it is cleared before each call. 4000 matches
+            // The job buffer is static and shared, so it is cleared before each call. JobBufferSize is
             // its allocated capacity.
             SetBuilderLength(VideoDownloadHelper.jobBuffer, 0);
             int result;
             lock (this.nativeLock)
             {
-                result = NativeDownloader.addJob_raw(e.Url, VideoDownloadHelper.jobBuffer, 4000U, ref urlType, ref parentJobId, ref jobId);
+                result = NativeDownloader.addJob_raw(e.Url, VideoDownloadHelper.jobBuffer, JobBufferSize, ref urlType, ref parentJobId, ref jobId);
             }
             if (result != 0)
             {
