@@ -27,7 +27,7 @@ namespace FreeAllDownload.Tests
         {
             DliItem item = Add(session, link, link, DliItem.ItemState.Downloading);
             Assert.True(session.WaitFor(m => item.Progress > 0));
-            session.Call("ResumeItemDownload", item);
+            session.Call("PauseDownloadingItems", item);
             Assert.Equal(DliItem.ItemState.Paused, item.State);
             // The pause ends the download helper's queue thread before the item's task leaves the queue.
             Thread.Sleep(1000);
@@ -117,7 +117,7 @@ namespace FreeAllDownload.Tests
             {
                 byte[] bytes = LocalServer.Media(300000);
                 DliItem item = AddPaused(session, server.Add("slow.mp4", bytes));
-                session.Call("OnInitialize", null, EventArgs.Empty);
+                session.Call("OnStartClick", null, EventArgs.Empty);
                 Assert.True(session.WaitFor(m => item.State == DliItem.ItemState.Completed));
                 Assert.Equal(new[] { ((DliItemInfo)item.UserData).OutputFileNameAfterDownloading }, Directory.GetFiles(Output));
                 Assert.Equal(bytes, File.ReadAllBytes(Directory.GetFiles(Output)[0]));

@@ -73,9 +73,9 @@ namespace FreeAllDownload.Tests
                 session.Do(m =>
                 {
                     Invoke(view, typeof(Control), "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.A));
-                    session.Field<ToolStripItem>("CopyLinkMenuItem").PerformClick();
+                    session.Field<ToolStripItem>("CopyLinksMenuItem").PerformClick();
                     links = Clipboard.GetText();
-                    session.Field<ToolStripItem>("CutMenuItem").PerformClick();
+                    session.Field<ToolStripItem>("CopyTitlesMenuItem").PerformClick();
                     titles = Clipboard.GetText();
                 });
                 Assert.Equal(string.Join(Environment.NewLine, view.Items.Select(i => i.Url)), links);
@@ -91,7 +91,7 @@ namespace FreeAllDownload.Tests
             using (MainSession session = Start())
             {
                 Dl2View view = AddTwoLinks(session, server);
-                ClickAndAnswer(session, "NewPlaylistMenuItem", dialog =>
+                ClickAndAnswer(session, "ExportLinksMenuItem", dialog =>
                     ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).Text = file);
                 Assert.True(session.WaitFor(m => File.Exists(file), 30));
                 Assert.Equal(string.Concat(view.Items.Reverse().Select(i => "[InternetShortcut]\r\nURL=" + i.Url + "\r\n")), File.ReadAllText(file));
@@ -127,7 +127,7 @@ namespace FreeAllDownload.Tests
             using (MainSession session = Start())
             {
                 Dl2View view = AddTwoLinks(session, server);
-                ClickAndAnswer(session, "LightThemeMenuItem", dialog => ((FolderBrowserDialog)dialog).SelectedPath = folder);
+                ClickAndAnswer(session, "OutputFolderMenuItem", dialog => ((FolderBrowserDialog)dialog).SelectedPath = folder);
                 Assert.True(session.WaitFor(m => m.GetProvider().getString("OutputFolder") == folder, 30));
                 Assert.All(view.Items, i => Assert.Equal(folder, ((DliItemInfo)i.UserData).OutputFolder));
             }
@@ -158,12 +158,12 @@ namespace FreeAllDownload.Tests
             // Clicked as the user does, in the window's own context (Invoke would carry the test thread's culture).
             using (MainSession session = Start())
             using (ExecutionContext.SuppressFlow())
-                session.Do(m => session.Field<ToolStripMenuItem>("UndoMenuItem").DropDownItems.Cast<ToolStripItem>()
+                session.Do(m => session.Field<ToolStripMenuItem>("LanguageMenuItem").DropDownItems.Cast<ToolStripItem>()
                     .Single(i => (string)i.Tag == "de-DE").PerformClick());
             using (var session = new MainSession(configHome))
             {
                 ToolStripMenuItem chosen = null;
-                session.Do(m => chosen = session.Field<ToolStripMenuItem>("UndoMenuItem").DropDownItems.Cast<ToolStripMenuItem>().Single(i => i.Checked));
+                session.Do(m => chosen = session.Field<ToolStripMenuItem>("LanguageMenuItem").DropDownItems.Cast<ToolStripMenuItem>().Single(i => i.Checked));
                 Assert.Equal("de-DE", chosen.Tag);
                 Assert.Equal("de-DE", session.Field<LocalizationManager>("locMgr").CurrentCulture);
             }

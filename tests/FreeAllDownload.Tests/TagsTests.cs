@@ -51,7 +51,7 @@ namespace FreeAllDownload.Tests
                 string mp3 = ((DliItemInfo)item.UserData).OutputFileNameAfterConversion;
 
                 session.Do(m => session.Field<Dl2View>("itemView").SelectItem(item));
-                session.Main.BeginInvoke(new Action(() => session.Call("OnConvertClick", null, EventArgs.Empty)));
+                session.Main.BeginInvoke(new Action(() => session.Call("OnEditTagsClick", null, EventArgs.Empty)));
                 DateTime converted = File.GetLastWriteTimeUtc(mp3);
                 TagsFormAdvanced tags = null;
                 Assert.True(session.WaitFor(m => (tags = session.Field<TagsFormAdvanced>("AdvancedTagsWindow")) != null && tags.Visible));

@@ -47,7 +47,7 @@ namespace FreeAllDownload.Tests
                     // The version list read at start has no '#': its check ends quietly.
                     server.Add("free_all_niconico_list", Encoding.ASCII.GetBytes("2.0.0.0"));
                     s.Call("CheckForUpdates", true);
-                    ToolStripMenuItem checkForUpdates = s.Field<ToolStripMenuItem>("DetailsLayoutMenuItem");
+                    ToolStripMenuItem checkForUpdates = s.Field<ToolStripMenuItem>("CheckForUpdatesMenuItem");
                     Version installed = typeof(Main).Assembly.GetName().Version;
 
                     server.Add("FreeAllDownload.txt", Encoding.ASCII.GetBytes(installed + "\n"));

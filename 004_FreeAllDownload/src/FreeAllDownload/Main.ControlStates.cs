@@ -289,10 +289,10 @@ namespace FreeAllDownload
                 }
             }
 
-            SetToolStripItemEnabled(RetryMenuItem, atLeastOneDownloadingItem);
-            SetToolStripItemEnabled(MinimizeMenuItem, atLeastOneDownloadingItem);
-            SetToolStripItemEnabled(ProxyMenuItem, atLeastOnePausedItem);
-            SetToolStripItemEnabled(FilterMenuItem, atLeastOnePausedItem);
+            SetToolStripItemEnabled(PauseAllMenuItem, atLeastOneDownloadingItem);
+            SetToolStripItemEnabled(StopAllMenuItem, atLeastOneDownloadingItem);
+            SetToolStripItemEnabled(ResumeAllMenuItem, atLeastOnePausedItem);
+            SetToolStripItemEnabled(ContinueAllMenuItem, atLeastOnePausedItem);
 
             // The flags are reset so the second pass reflects only the selected items, not the
             // whole list.
@@ -318,8 +318,8 @@ namespace FreeAllDownload
                 }
             }
 
-            SetToolStripItemEnabled(ClearHistoryMenuItem, atLeastOneDownloadingItem);
-            SetToolStripItemEnabled(PlayMenuItem, atLeastOnePausedItem);
+            SetToolStripItemEnabled(PauseSelectedMenuItem, atLeastOneDownloadingItem);
+            SetToolStripItemEnabled(ResumeSelectedMenuItem, atLeastOnePausedItem);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

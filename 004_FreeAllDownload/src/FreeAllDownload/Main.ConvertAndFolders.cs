@@ -58,7 +58,7 @@ namespace FreeAllDownload
 		}//end method
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void OnConvertClick(object sender, EventArgs e)
+		private void OnEditTagsClick(object sender, EventArgs e)
 		{
 			if (Log.IsDebugEnabled)
 			{

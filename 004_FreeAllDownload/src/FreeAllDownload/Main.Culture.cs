@@ -157,9 +157,9 @@ namespace FreeAllDownload
             // When tag editing is not enabled, its menu entries and the separator are hidden.
             if (!FormattingFunctions.IsTrueValue(propman[BrareniaMain.App_TagsEditingEnabled_EN]))
             {
-                ConvertMenuItem.Visible = false;
-                PasteMenuItem.Visible = false;
-                RefreshMenuItem.Visible = false;
+                ItemTagsMenuItem.Visible = false;
+                EditTagsMenuItem.Visible = false;
+                AllFinishedTagsMenuItem.Visible = false;
                 HelpMenuSeparator.Visible = false;
             }
 
@@ -170,17 +170,17 @@ namespace FreeAllDownload
             // One program ID shows only the name and size sort entries. Every other program shows
             // the layout, scale, zoom, filter and other sort entries instead.
             bool bFreeYTConv = Programs.GetProgramID(Id) == Programs.ID.FreeYouTubeToMP3ConverterClassic;
-            SortByNameMenuItem.Visible = bFreeYTConv;
-            SortBySizeMenuItem.Visible = bFreeYTConv;
-            AscendingMenuItem.Visible = !bFreeYTConv;
-            ScaleMenuItem.Visible = !bFreeYTConv;
-            ZoomMenuItem.Visible = !bFreeYTConv;
-            GridLayoutMenuItem.Visible = !bFreeYTConv;
-            LayoutMenuItem.Visible = !bFreeYTConv;
-            ListLayoutMenuItem.Visible = !bFreeYTConv;
-            SortByDateMenuItem.Visible = !bFreeYTConv;
-            DescendingMenuItem.Visible = !bFreeYTConv;
-            FilterAllMenuItem.Visible = !bFreeYTConv;
+            Link14MenuItem.Visible = bFreeYTConv;
+            ForumMenuItem.Visible = bFreeYTConv;
+            Link04MenuItem.Visible = !bFreeYTConv;
+            OpenLinkFileMenuItem.Visible = !bFreeYTConv;
+            Link09MenuItem.Visible = !bFreeYTConv;
+            ViewLogMenuItem.Visible = !bFreeYTConv;
+            SettingsMenuItem.Visible = !bFreeYTConv;
+            AboutMenuItem.Visible = !bFreeYTConv;
+            Link15MenuItem.Visible = !bFreeYTConv;
+            Link08MenuItem.Visible = !bFreeYTConv;
+            Link03MenuItem.Visible = !bFreeYTConv;
             ScaleMenuSeparator.Visible = !bFreeYTConv;
 
             // These two program IDs get an extra DPI adjustment keyed by Id.

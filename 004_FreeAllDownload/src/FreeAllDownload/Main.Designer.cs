@@ -63,114 +63,114 @@ namespace FreeAllDownload
             ProgressContextMenu = new ContextMenuStrip(Components);
 
             FileMenuItem = NewMenuItem("File", null);
-            GoToMenuItem = NewMenuItem("Paste links", OnOutputFolderClick);
-            GoToMenuItem.ShortcutKeys = Keys.Control | Keys.V;
-            ScaleMenuItem = NewMenuItem("Open a file of links...", miOpenLinkFile_Click);
-            NewPlaylistMenuItem = NewMenuItem("Export links...", ExportUrlList);
-            SavePlaylistMenuItem = NewMenuItem("Restore the saved list", SetBusyState);
+            PasteLinksMenuItem = NewMenuItem("Paste links", OnPasteLinksClick);
+            PasteLinksMenuItem.ShortcutKeys = Keys.Control | Keys.V;
+            OpenLinkFileMenuItem = NewMenuItem("Open a file of links...", miOpenLinkFile_Click);
+            ExportLinksMenuItem = NewMenuItem("Export links...", ExportUrlList);
+            RestoreSavedListMenuItem = NewMenuItem("Restore the saved list", OnRestoreSavedListClick);
             HistoryMenuItem = NewMenuItem("History", OnHistoryClick);
             FileMenuSeparator = new ToolStripSeparator();
-            ZoomOutMenuItem = NewMenuItem("Exit", OnExitClick);
-            FileMenuItem.DropDownItems.AddRange(new ToolStripItem[] { GoToMenuItem, ScaleMenuItem, NewPlaylistMenuItem,
-                SavePlaylistMenuItem, HistoryMenuItem, FileMenuSeparator, ZoomOutMenuItem });
+            ExitMenuItem = NewMenuItem("Exit", OnExitClick);
+            FileMenuItem.DropDownItems.AddRange(new ToolStripItem[] { PasteLinksMenuItem, OpenLinkFileMenuItem, ExportLinksMenuItem,
+                RestoreSavedListMenuItem, HistoryMenuItem, FileMenuSeparator, ExitMenuItem });
 
             EditMenuItem = NewMenuItem("Edit", null);
             EditMenuItem.DropDownOpening += UpdateItemMenus;
-            CopyMenuItem = NewMenuItem("Add the selected links again", OnCopyUrlsClicked);
-            RedoMenuItem = NewMenuItem("Move up", moveUpItems);
-            SelectMenuItem = NewMenuItem("Move down", moveDownItems);
+            AddSelectedAgainMenuItem = NewMenuItem("Add the selected links again", OnAddSelectedAgainClick);
+            MoveUpMenuItem = NewMenuItem("Move up", moveUpItems);
+            MoveDownMenuItem = NewMenuItem("Move down", moveDownItems);
             EditMenuSeparator = new ToolStripSeparator();
-            ClearCacheMenuItem = NewMenuItem("Clear the finished downloads", miClearListExceptDownloading_Click);
-            DeleteAllMenuItem = NewMenuItem("Remove all", OnRemoveAllClicked);
-            EditTagsMenuItem = NewMenuItem("Remove the first link", OnListChanged);
+            ClearFinishedMenuItem = NewMenuItem("Clear the finished downloads", miClearListExceptDownloading_Click);
+            RemoveAllMenuItem = NewMenuItem("Remove all", OnRemoveAllClicked);
+            RemoveFirstLinkMenuItem = NewMenuItem("Remove the first link", OnRemoveFirstLinkClick);
             TagsMenuSeparator = new ToolStripSeparator();
-            TagsMenuItem = NewMenuItem("Tags of finished downloads...", CollectCompletedAndTag);
-            EditMenuItem.DropDownItems.AddRange(new ToolStripItem[] { CopyMenuItem, RedoMenuItem, SelectMenuItem, EditMenuSeparator,
-                ClearCacheMenuItem, DeleteAllMenuItem, EditTagsMenuItem, TagsMenuSeparator, TagsMenuItem });
+            FinishedTagsMenuItem = NewMenuItem("Tags of finished downloads...", CollectCompletedAndTag);
+            EditMenuItem.DropDownItems.AddRange(new ToolStripItem[] { AddSelectedAgainMenuItem, MoveUpMenuItem, MoveDownMenuItem, EditMenuSeparator,
+                ClearFinishedMenuItem, RemoveAllMenuItem, RemoveFirstLinkMenuItem, TagsMenuSeparator, FinishedTagsMenuItem });
 
-            ViewMenuItem = NewMenuItem("Downloads", null);
-            ViewMenuItem.DropDownOpening += OnMenuDropDownOpening;
-            FilterMenuItem = NewMenuItem("Continue all", OnInitialize);
-            RetryMenuItem = NewMenuItem("Pause all", UpdateMenuState3);
-            ProxyMenuItem = NewMenuItem("Resume all", miViewInfoForm_Click);
-            MinimizeMenuItem = NewMenuItem("Stop all", OnProgressUpdate);
+            DownloadsMenuItem = NewMenuItem("Downloads", null);
+            DownloadsMenuItem.DropDownOpening += OnMenuDropDownOpening;
+            ContinueAllMenuItem = NewMenuItem("Continue all", OnStartClick);
+            PauseAllMenuItem = NewMenuItem("Pause all", OnPauseAllClick);
+            ResumeAllMenuItem = NewMenuItem("Resume all", OnResumeAllClick);
+            StopAllMenuItem = NewMenuItem("Stop all", OnStopAllClick);
             ViewMenuSeparator = new ToolStripSeparator();
-            ClearHistoryMenuItem = NewMenuItem("Pause the selected", ProcessSelectedItems);
-            PlayMenuItem = NewMenuItem("Resume the selected", StopSelectedItems);
+            PauseSelectedMenuItem = NewMenuItem("Pause the selected", OnPauseSelectedClick);
+            ResumeSelectedMenuItem = NewMenuItem("Resume the selected", OnResumeSelectedClick);
             ViewMenuSeparatorTwo = new ToolStripSeparator();
-            ExportMenuItem = NewMenuItem("Statistics", OnStatisticsClick);
-            ViewMenuItem.DropDownItems.AddRange(new ToolStripItem[] { FilterMenuItem, RetryMenuItem, ProxyMenuItem, MinimizeMenuItem,
-                ViewMenuSeparator, ClearHistoryMenuItem, PlayMenuItem, ViewMenuSeparatorTwo, ExportMenuItem });
+            StatisticsMenuItem = NewMenuItem("Statistics", OnStatisticsClick);
+            DownloadsMenuItem.DropDownItems.AddRange(new ToolStripItem[] { ContinueAllMenuItem, PauseAllMenuItem, ResumeAllMenuItem, StopAllMenuItem,
+                ViewMenuSeparator, PauseSelectedMenuItem, ResumeSelectedMenuItem, ViewMenuSeparatorTwo, StatisticsMenuItem });
 
             OptionsMenuItem = NewMenuItem("Options", null);
             OptionsMenuItem.DropDownOpening += UpdateSettingsMenu;
-            LayoutMenuItem = NewMenuItem("Settings...", ApplySettings);
-            LightThemeMenuItem = NewMenuItem("Output folder...", selectOutputFolder);
-            CheckLanguageMenuItem = NewMenuItem("Open the output folder", OpenOutputFolder);
-            ProxyEnableMenuItem = NewMenuItem("Proxy...", ResetAndRefresh);
-            UndoMenuItem = NewMenuItem("Language", null);
+            SettingsMenuItem = NewMenuItem("Settings...", ApplySettings);
+            OutputFolderMenuItem = NewMenuItem("Output folder...", selectOutputFolder);
+            OpenOutputFolderMenuItem = NewMenuItem("Open the output folder", OpenOutputFolder);
+            ProxyMenuItem = NewMenuItem("Proxy...", OnProxyClick);
+            LanguageMenuItem = NewMenuItem("Language", null);
             LanguageMenuSeparator = new ToolStripSeparator();
-            DarkThemeMenuItem = NewMenuItem("Download when detected", null);
-            DarkThemeMenuItem.CheckOnClick = true;
-            DarkThemeMenuItem.CheckedChanged += SetDownloadSettings;
-            CheckForUpdateMenuItem = NewMenuItem("Skip files already downloaded", null);
-            CheckForUpdateMenuItem.CheckOnClick = true;
-            CheckForUpdateMenuItem.CheckedChanged += saveSkipDownSettings;
+            AutoDownloadMenuItem = NewMenuItem("Download when detected", null);
+            AutoDownloadMenuItem.CheckOnClick = true;
+            AutoDownloadMenuItem.CheckedChanged += SetDownloadSettings;
+            SkipDownloadedMenuItem = NewMenuItem("Skip files already downloaded", null);
+            SkipDownloadedMenuItem.CheckOnClick = true;
+            SkipDownloadedMenuItem.CheckedChanged += saveSkipDownSettings;
             subtitlesMenuItem = NewMenuItem("Download subtitles", null);
             subtitlesMenuItem.CheckOnClick = true;
             subtitlesMenuItem.CheckedChanged += OnSubtitlesChecked;
             fullDetectionMenuItem = NewMenuItem("Full detection", null);
             fullDetectionMenuItem.CheckOnClick = true;
             fullDetectionMenuItem.CheckedChanged += OnFullDetectionChecked;
-            ConnectionsMenuItem = NewMenuItem("Shut down when done", null);
-            ConnectionsMenuItem.CheckOnClick = true;
-            ConnectionsMenuItem.CheckedChanged += saveShutDownSettings;
-            OptionsMenuItem.DropDownItems.AddRange(new ToolStripItem[] { LayoutMenuItem, LightThemeMenuItem, CheckLanguageMenuItem,
-                ProxyEnableMenuItem, UndoMenuItem, LanguageMenuSeparator, DarkThemeMenuItem, CheckForUpdateMenuItem,
-                subtitlesMenuItem, fullDetectionMenuItem, ConnectionsMenuItem });
+            ShutDownWhenDoneMenuItem = NewMenuItem("Shut down when done", null);
+            ShutDownWhenDoneMenuItem.CheckOnClick = true;
+            ShutDownWhenDoneMenuItem.CheckedChanged += saveShutDownSettings;
+            OptionsMenuItem.DropDownItems.AddRange(new ToolStripItem[] { SettingsMenuItem, OutputFolderMenuItem, OpenOutputFolderMenuItem,
+                ProxyMenuItem, LanguageMenuItem, LanguageMenuSeparator, AutoDownloadMenuItem, SkipDownloadedMenuItem,
+                subtitlesMenuItem, fullDetectionMenuItem, ShutDownWhenDoneMenuItem });
 
-            // The popular lists are filled in code; DonateMenuItem and its separator end the menu.
+            // The popular lists are filled in code; ConfigurePopularMenuItem and its separator end the menu.
             popularMenuItem = NewMenuItem("Popular", null);
             DonateMenuSeparator = new ToolStripSeparator();
-            DonateMenuItem = NewMenuItem("Configure...", ShowPopularListDialog);
+            ConfigurePopularMenuItem = NewMenuItem("Configure...", ShowPopularListDialog);
 
-            ConvertPresetMenuItem = NewMenuItem("Tools", null);
-            FilterDoneMenuItem = NewMenuItem("Troubleshooter...", OpenTroubleshooter);
-            GridLayoutMenuItem = NewMenuItem("View the log", RunLogReportClick);
-            ScaleFitMenuItem = NewMenuItem("Report a problem", LaunchSysReport);
+            ToolsMenuItem = NewMenuItem("Tools", null);
+            TroubleshooterMenuItem = NewMenuItem("Troubleshooter...", OpenTroubleshooter);
+            ViewLogMenuItem = NewMenuItem("View the log", RunLogReportClick);
+            ReportProblemMenuItem = NewMenuItem("Report a problem", LaunchSysReport);
             ToolsMenuSeparator = new ToolStripSeparator();
-            ConvertOptionsMenuItem = NewMenuItem("Start page", OnStartupLabelClick);
+            StartPageMenuItem = NewMenuItem("Start page", OnStartupLabelClick);
             WebsiteLinkLabel = NewMenuItem("Website", OnOpenWebsiteClick);
-            MessageMenuItem = NewMenuItem("Second page", OnModeLabelClick);
-            OpenWebsiteSecondMenuItem = NewMenuItem("Second site", OnOpenForumClick);
-            ConvertPresetMenuItem.DropDownItems.AddRange(new ToolStripItem[] { FilterDoneMenuItem, GridLayoutMenuItem, ScaleFitMenuItem,
-                ToolsMenuSeparator, ConvertOptionsMenuItem, WebsiteLinkLabel, MessageMenuItem, OpenWebsiteSecondMenuItem });
+            SecondPageMenuItem = NewMenuItem("Second page", OnModeLabelClick);
+            SecondSiteMenuItem = NewMenuItem("Second site", OnOpenForumClick);
+            ToolsMenuItem.DropDownItems.AddRange(new ToolStripItem[] { TroubleshooterMenuItem, ViewLogMenuItem, ReportProblemMenuItem,
+                ToolsMenuSeparator, StartPageMenuItem, WebsiteLinkLabel, SecondPageMenuItem, SecondSiteMenuItem });
 
             // Pages and lists the program offers; each adds its link to the list or opens it.
-            PlaylistMenuItem = NewMenuItem("Links", null);
-            FilterVideoMenuItem = NewMenuItem("Link 1", OpenLink01);
-            FilterAudioMenuItem = NewMenuItem("Link 2", OpenLink02);
-            FilterAllMenuItem = NewMenuItem("Link 3", OpenLink03);
-            AscendingMenuItem = NewMenuItem("Link 4", OpenLink04);
-            FilterPendingMenuItem = NewMenuItem("Link 5", OpenLink05);
-            FindMenuItem = NewMenuItem("Link 6", OpenLink06);
-            ReplaceMenuItem = NewMenuItem("Link 7", OpenLink07);
-            DescendingMenuItem = NewMenuItem("Link 8", OpenLink08);
-            ZoomMenuItem = NewMenuItem("Link 9", OpenLink09);
-            DeleteFinishedMenuItem = NewMenuItem("Link 10", OpenLink10);
-            DeleteFailedMenuItem = NewMenuItem("Link 11", OpenLink11);
-            CleanupOptionsMenuItem = NewMenuItem("Link 12", OpenLink12);
-            CacheMenuItem = NewMenuItem("Link 13", OpenLink13);
-            SortByNameMenuItem = NewMenuItem("Link 14", OpenLink14);
-            SortByDateMenuItem = NewMenuItem("Link 15", OpenLink15);
-            ZoomResetMenuItem = NewMenuItem("Link 16", OpenLink16);
-            FullScreenMenuItem = NewMenuItem("Link 17", OpenLink17);
-            ThemeMenuItem = NewMenuItem("Link 18", OpenLink18);
-            TrayShowMenuItem = NewMenuItem("Link 19", OpenLink19);
+            LinksMenuItem = NewMenuItem("Links", null);
+            Link01MenuItem = NewMenuItem("Link 1", OpenLink01);
+            Link02MenuItem = NewMenuItem("Link 2", OpenLink02);
+            Link03MenuItem = NewMenuItem("Link 3", OpenLink03);
+            Link04MenuItem = NewMenuItem("Link 4", OpenLink04);
+            Link05MenuItem = NewMenuItem("Link 5", OpenLink05);
+            Link06MenuItem = NewMenuItem("Link 6", OpenLink06);
+            Link07MenuItem = NewMenuItem("Link 7", OpenLink07);
+            Link08MenuItem = NewMenuItem("Link 8", OpenLink08);
+            Link09MenuItem = NewMenuItem("Link 9", OpenLink09);
+            Link10MenuItem = NewMenuItem("Link 10", OpenLink10);
+            Link11MenuItem = NewMenuItem("Link 11", OpenLink11);
+            Link12MenuItem = NewMenuItem("Link 12", OpenLink12);
+            Link13MenuItem = NewMenuItem("Link 13", OpenLink13);
+            Link14MenuItem = NewMenuItem("Link 14", OpenLink14);
+            Link15MenuItem = NewMenuItem("Link 15", OpenLink15);
+            Link16MenuItem = NewMenuItem("Link 16", OpenLink16);
+            Link17MenuItem = NewMenuItem("Link 17", OpenLink17);
+            Link18MenuItem = NewMenuItem("Link 18", OpenLink18);
+            Link19MenuItem = NewMenuItem("Link 19", OpenLink19);
             PlaylistMenuSeparator = new ToolStripSeparator();
-            CleanupMenuItem = NewMenuItem("Twitter", OnTwitterClick);
-            DeselectMenuItem = NewMenuItem("Facebook", OnFacebookClick);
-            OpenWebsiteMenuItem = NewMenuItem("Google+", OnGooglePlusClick);
+            TwitterMenuItem = NewMenuItem("Twitter", OnTwitterClick);
+            FacebookMenuItem = NewMenuItem("Facebook", OnFacebookClick);
+            GooglePlusMenuItem = NewMenuItem("Google+", OnGooglePlusClick);
             ConvertMenuSeparator = new ToolStripSeparator();
             ToolStripMenuItem pagesMenuItem = NewMenuItem("Pages", null);
             pagesMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
@@ -182,68 +182,68 @@ namespace FreeAllDownload
                 NewMenuItem("Uninstall page", OpenUninstallPage), NewMenuItem("Donate page", OpenDonatePage),
                 NewMenuItem("Tutorial page", OpenTutorialPage), NewMenuItem("News page", OpenNewsPage),
                 NewMenuItem("Support forum page", OpenSupportForumPage) });
-            PlaylistMenuItem.DropDownItems.AddRange(new ToolStripItem[] { FilterVideoMenuItem, FilterAudioMenuItem, FilterAllMenuItem,
-                AscendingMenuItem, FilterPendingMenuItem, FindMenuItem, ReplaceMenuItem, DescendingMenuItem, ZoomMenuItem,
-                DeleteFinishedMenuItem, DeleteFailedMenuItem, CleanupOptionsMenuItem, CacheMenuItem, SortByNameMenuItem,
-                SortByDateMenuItem, ZoomResetMenuItem, FullScreenMenuItem, ThemeMenuItem, TrayShowMenuItem, PlaylistMenuSeparator,
-                CleanupMenuItem, DeselectMenuItem, OpenWebsiteMenuItem, ConvertMenuSeparator, pagesMenuItem });
+            LinksMenuItem.DropDownItems.AddRange(new ToolStripItem[] { Link01MenuItem, Link02MenuItem, Link03MenuItem,
+                Link04MenuItem, Link05MenuItem, Link06MenuItem, Link07MenuItem, Link08MenuItem, Link09MenuItem,
+                Link10MenuItem, Link11MenuItem, Link12MenuItem, Link13MenuItem, Link14MenuItem,
+                Link15MenuItem, Link16MenuItem, Link17MenuItem, Link18MenuItem, Link19MenuItem, PlaylistMenuSeparator,
+                TwitterMenuItem, FacebookMenuItem, GooglePlusMenuItem, ConvertMenuSeparator, pagesMenuItem });
 
 
-            AboutMenuItem = NewMenuItem("Help", null);
-            AboutMenuItem.DropDownOpening += OnHelpMenuOpening;
-            HelpContentsMenuItem = NewMenuItem("User guide", downloadGuide);
-            ReportBugMenuItem = NewMenuItem("Contact", OpenContactPage);
-            SortBySizeMenuItem = NewMenuItem("Forum", OpenForumWebsite);
-            SortOrderMenuItem = NewMenuItem("Company website", OpenCompanyWebsite);
-            LanguageMenuItem = NewMenuItem("Donate", OnDonateClick);
+            HelpMenuItem = NewMenuItem("Help", null);
+            HelpMenuItem.DropDownOpening += OnHelpMenuOpening;
+            UserGuideMenuItem = NewMenuItem("User guide", downloadGuide);
+            ContactMenuItem = NewMenuItem("Contact", OpenContactPage);
+            ForumMenuItem = NewMenuItem("Forum", OpenForumWebsite);
+            CompanyWebsiteMenuItem = NewMenuItem("Company website", OpenCompanyWebsite);
+            DonateMenuItem = NewMenuItem("Donate", OnDonateClick);
             ScaleMenuSeparator = new ToolStripSeparator();
-            SupportMenuItem = NewMenuItem("Premium...", ShowPremiumOptions);
-            FeedbackMenuItem = NewMenuItem("Buy Premium", OpenStore);
-            LoadPlaylistMenuItem = NewMenuItem("Check the first link in the browser", OpenFirstItem);
+            PremiumMenuItem = NewMenuItem("Premium...", ShowPremiumOptions);
+            BuyPremiumMenuItem = NewMenuItem("Buy Premium", OpenStore);
+            CheckFirstLinkMenuItem = NewMenuItem("Check the first link in the browser", OpenFirstItem);
             CloseMenuSeparator = new ToolStripSeparator();
-            DetailsLayoutMenuItem = NewMenuItem("Check for updates", checkForUpdate);
-            CheckUpdatesMenuItem = NewMenuItem("Check for updates again", OnCheckForUpdateClick);
-            UpdateMenuItem = NewMenuItem("Download the update", StartUpdateDownload);
+            CheckForUpdatesMenuItem = NewMenuItem("Check for updates", checkForUpdate);
+            CheckForUpdatesAgainMenuItem = NewMenuItem("Check for updates again", OnCheckForUpdateClick);
+            DownloadUpdateMenuItem = NewMenuItem("Download the update", StartUpdateDownload);
             WindowMenuSeparator = new ToolStripSeparator();
-            ListLayoutMenuItem = NewMenuItem("About", OpenAboutPage);
-            AboutMenuItem.DropDownItems.AddRange(new ToolStripItem[] { HelpContentsMenuItem, ReportBugMenuItem, SortBySizeMenuItem,
-                SortOrderMenuItem, LanguageMenuItem, ScaleMenuSeparator, SupportMenuItem, FeedbackMenuItem, LoadPlaylistMenuItem, CloseMenuSeparator,
-                DetailsLayoutMenuItem, CheckUpdatesMenuItem, UpdateMenuItem, WindowMenuSeparator, ListLayoutMenuItem });
+            AboutMenuItem = NewMenuItem("About", OpenAboutPage);
+            HelpMenuItem.DropDownItems.AddRange(new ToolStripItem[] { UserGuideMenuItem, ContactMenuItem, ForumMenuItem,
+                CompanyWebsiteMenuItem, DonateMenuItem, ScaleMenuSeparator, PremiumMenuItem, BuyPremiumMenuItem, CheckFirstLinkMenuItem, CloseMenuSeparator,
+                CheckForUpdatesMenuItem, CheckForUpdatesAgainMenuItem, DownloadUpdateMenuItem, WindowMenuSeparator, AboutMenuItem });
 
-            MainMenuStrip.Items.AddRange(new ToolStripItem[] { FileMenuItem, EditMenuItem, ViewMenuItem, OptionsMenuItem,
-                popularMenuItem, ConvertPresetMenuItem, PlaylistMenuItem, AboutMenuItem });
+            MainMenuStrip.Items.AddRange(new ToolStripItem[] { FileMenuItem, EditMenuItem, DownloadsMenuItem, OptionsMenuItem,
+                popularMenuItem, ToolsMenuItem, LinksMenuItem, HelpMenuItem });
 
             // The list's context menu acts on the selected rows.
-            ProxyDisableMenuItem = NewMenuItem("Play", OpenDownloadedFiles);
+            PlayMenuItem = NewMenuItem("Play", OpenDownloadedFiles);
             PlayMenuSeparator = new ToolStripSeparator();
-            TrayExitMenuItem = NewMenuItem("Start", OnInitialize);
+            StartMenuItem = NewMenuItem("Start", OnStartClick);
             OpenFolderMenuItem = NewMenuItem("Open the folder", OnOpenFolderClick);
-            ShowInfoMenuItem = NewMenuItem("Open in the browser", OpenSelectedInBrowser);
-            CopyLinkMenuItem = NewMenuItem("Copy the links", CopySelectedUrls);
-            CutMenuItem = NewMenuItem("Copy the titles", CopySelectedTitles);
+            OpenInBrowserMenuItem = NewMenuItem("Open in the browser", OpenSelectedInBrowser);
+            CopyLinksMenuItem = NewMenuItem("Copy the links", CopySelectedUrls);
+            CopyTitlesMenuItem = NewMenuItem("Copy the titles", CopySelectedTitles);
             RenameMenuItem = NewMenuItem("Rename", EditSelectedTitle);
-            SettingsMenuItem = NewMenuItem("Output folder...", OnBrowseFolderClick);
-            SelectAllMenuItem = NewMenuItem("Format", null);
-            WindowMenuItem = NewMenuItem("Detect again", redetectSelectedItems);
+            ItemOutputFolderMenuItem = NewMenuItem("Output folder...", OnBrowseFolderClick);
+            FormatMenuItem = NewMenuItem("Format", null);
+            DetectAgainMenuItem = NewMenuItem("Detect again", redetectSelectedItems);
             SelectAllMenuSeparator = new ToolStripSeparator();
-            ZoomInMenuItem = NewMenuItem("Retry the failed", OnRetryFailedClick);
-            ClearListMenuItem = NewMenuItem("Remove", HandleFocusedItem);
-            DeleteMenuItem = NewMenuItem("Remove the unfinished", OnRemoveClick);
+            RetryFailedMenuItem = NewMenuItem("Retry the failed", OnRetryFailedClick);
+            RemoveMenuItem = NewMenuItem("Remove", OnRemoveClick);
+            RemoveUnfinishedMenuItem = NewMenuItem("Remove the unfinished", OnRemoveUnfinishedClick);
             HelpMenuSeparator = new ToolStripSeparator();
-            ConvertMenuItem = NewMenuItem("Tags", null);
-            PasteMenuItem = NewMenuItem("Edit the tags...", OnConvertClick);
-            RefreshMenuItem = NewMenuItem("Tags of all finished...", CollectCompletedAndTag);
+            ItemTagsMenuItem = NewMenuItem("Tags", null);
+            EditTagsMenuItem = NewMenuItem("Edit the tags...", OnEditTagsClick);
+            AllFinishedTagsMenuItem = NewMenuItem("Tags of all finished...", CollectCompletedAndTag);
             ItemMenuSeparator = new ToolStripSeparator();
-            ItemContextMenu.Items.AddRange(new ToolStripItem[] { ProxyDisableMenuItem, PlayMenuSeparator, TrayExitMenuItem,
-                OpenFolderMenuItem, ShowInfoMenuItem, CopyLinkMenuItem, CutMenuItem, RenameMenuItem, SettingsMenuItem,
-                SelectAllMenuItem, WindowMenuItem, SelectAllMenuSeparator, ZoomInMenuItem, ClearListMenuItem, DeleteMenuItem,
-                HelpMenuSeparator, ConvertMenuItem, PasteMenuItem, RefreshMenuItem, ItemMenuSeparator });
+            ItemContextMenu.Items.AddRange(new ToolStripItem[] { PlayMenuItem, PlayMenuSeparator, StartMenuItem,
+                OpenFolderMenuItem, OpenInBrowserMenuItem, CopyLinksMenuItem, CopyTitlesMenuItem, RenameMenuItem, ItemOutputFolderMenuItem,
+                FormatMenuItem, DetectAgainMenuItem, SelectAllMenuSeparator, RetryFailedMenuItem, RemoveMenuItem, RemoveUnfinishedMenuItem,
+                HelpMenuSeparator, ItemTagsMenuItem, EditTagsMenuItem, AllFinishedTagsMenuItem, ItemMenuSeparator });
             ItemContextMenu.Opening += OnContextMenuOpening;
             ItemContextMenu.Opened += UpdateMenuState;
             ItemContextMenu.Closing += OnMenuClosing;
 
-            ExitMenuItem = NewMenuItem("Exit", ForwardToBaseHandler);
-            TrayMenu.Items.Add(ExitMenuItem);
+            TrayExitMenuItem = NewMenuItem("Exit", OnTrayExitClick);
+            TrayMenu.Items.Add(TrayExitMenuItem);
 
             ProgressCancelMenuItem = NewMenuItem("Cancel", ForwardEvent);
             ProgressMenuSeparator = new ToolStripSeparator();
@@ -267,7 +267,7 @@ namespace FreeAllDownload
             BrowseButton.Location = new Point(12, 32);
             BrowseButton.Size = new Size(90, 28);
             BrowseButton.UseVisualStyleBackColor = true;
-            BrowseButton.Click += OnOutputFolderClick;
+            BrowseButton.Click += OnPasteLinksClick;
 
             presetComboBox = new ComboBox();
             presetComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
@@ -283,7 +283,7 @@ namespace FreeAllDownload
             ActionButton.Location = new Point(360, 32);
             ActionButton.Size = new Size(90, 28);
             ActionButton.UseVisualStyleBackColor = true;
-            ActionButton.Click += OnInitialize;
+            ActionButton.Click += OnStartClick;
 
             cancelButton = new Button();
             cancelButton.Text = "Stop";
@@ -291,7 +291,7 @@ namespace FreeAllDownload
             cancelButton.Size = ActionButton.Size;
             cancelButton.UseVisualStyleBackColor = true;
             cancelButton.Visible = false;
-            cancelButton.Click += OnProgressUpdate;
+            cancelButton.Click += OnStopAllClick;
 
             PauseIconButton = new IconButton();
             PauseIconButton.Size = new Size(28, 28);

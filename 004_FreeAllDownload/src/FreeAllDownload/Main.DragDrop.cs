@@ -220,7 +220,7 @@ namespace FreeAllDownload
 		{
 			RefreshAdBanner(false, false);
 		}
-		private void ForwardToBaseHandler(object sender, EventArgs e)
+		private void OnTrayExitClick(object sender, EventArgs e)
 		{
 			OnExitClick(sender, e);
 		}

@@ -58,7 +58,7 @@ namespace FreeAllDownload {
                     // In this program, while no cancel is possible, Start runs the full
                     // initialization over all selected items instead of only this row.
                     if (Programs.GetProgramID(Id) == Programs.ID.FreeYouTubeToDVDConverter && !cancelButton.Visible) {
-                        OnInitialize(sender, null);
+                        OnStartClick(sender, null);
                         break;
                     }
                     getBannerParamsAndShowBannerInThread(100);
@@ -70,7 +70,7 @@ namespace FreeAllDownload {
                     break;
                 }
                 case ListItemActionType.PauseButtonClicked: {
-                    ResumeItemDownload(args.Item);
+                    PauseDownloadingItems(args.Item);
                     break;
                 }
                 case ListItemActionType.RemoveButtonClicked: {
@@ -181,9 +181,9 @@ namespace FreeAllDownload {
                 TrayContextMenu.Items.Add(mi);
             }
             TrayContextMenu.Items.Add(new ToolStripSeparator());
-            TrayContextMenu.Items.Add(ToolsMenuItem);
+            TrayContextMenu.Items.Add(QualityMenuItem);
             TrayContextMenu.Items.Add(new ToolStripSeparator());
-            TrayContextMenu.Items.Add(HelpMenuItem);
+            TrayContextMenu.Items.Add(SupportMenuItem);
         }
         [MethodImpl(MethodImplOptions.NoInlining)] private void OnStreamMenuItemClick(object sender, EventArgs e) {
             DliItemInfo itemInfo = TrayContextMenu.Tag as DliItemInfo;
@@ -227,7 +227,7 @@ namespace FreeAllDownload {
         #endregion context menu events handlers
 
         #region other events handlers
-        [MethodImpl(MethodImplOptions.NoInlining)] private void OnInitialize(object sender, EventArgs e) {
+        [MethodImpl(MethodImplOptions.NoInlining)] private void OnStartClick(object sender, EventArgs e) {
             if (BrareniaMain.Log.IsDebugEnabled) {
                 BrareniaMain.Log.Debug("Form Activated Event");
             }
@@ -242,7 +242,7 @@ namespace FreeAllDownload {
             getBannerParamsAndShowBannerInThread(100);
             ProcessSelectedItems(null);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)] private void OnOutputFolderClick(object sender, System.EventArgs e) {
+        [MethodImpl(MethodImplOptions.NoInlining)] private void OnPasteLinksClick(object sender, System.EventArgs e) {
             if (IsButtonEnabled(BrowseButton)) {
                 // Adds any URLs found in clipboard text, but only while the browse button is
                 // enabled.
@@ -252,7 +252,7 @@ namespace FreeAllDownload {
                 }
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)] private void OnProgressUpdate(object sender, System.EventArgs e) {
+        [MethodImpl(MethodImplOptions.NoInlining)] private void OnStopAllClick(object sender, System.EventArgs e) {
             if (BrareniaMain.Log.IsDebugEnabled) {
                 BrareniaMain.Log.Debug("Form Deactivated Event");
             }

@@ -250,7 +250,7 @@ namespace FreeAllDownload
             ShowPremiumOffer(bUpdated);
         }
 
-        private void OnListChanged(object sender, EventArgs e)
+        private void OnRemoveFirstLinkClick(object sender, EventArgs e)
         {
             lock (syncLock)
             {

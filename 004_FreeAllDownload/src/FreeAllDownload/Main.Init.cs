@@ -247,26 +247,26 @@ namespace FreeAllDownload
             // added for availableLanguages[i].
             for (int i = 0; i < GetStringCount(availableLanguages); i++)
             {
-                AddDropDownItemText(GetDropDownItems(UndoMenuItem), AlnoZa.Utils.LocaleUtils.GetLanguageNameNoCountry(availableLanguages[i]));
-                AddItemClickHandler(GetDropDownItemAt(GetDropDownItems(UndoMenuItem), i), new EventHandler(ApplyPresetFromMenu));
+                AddDropDownItemText(GetDropDownItems(LanguageMenuItem), AlnoZa.Utils.LocaleUtils.GetLanguageNameNoCountry(availableLanguages[i]));
+                AddItemClickHandler(GetDropDownItemAt(GetDropDownItems(LanguageMenuItem), i), new EventHandler(ApplyPresetFromMenu));
                 // The tag holds the language code and is matched against the UI culture name
                 // below.
-                SetItemTag(GetDropDownItemAt(GetDropDownItems(UndoMenuItem), i), availableLanguages[i]);
+                SetItemTag(GetDropDownItemAt(GetDropDownItems(LanguageMenuItem), i), availableLanguages[i]);
             }
 
             string appLanguageCode = GetCultureName(GetThreadUICulture(GetCurrentThread())) as string;
             // If no tag matches the current UI culture, the first language is checked.
             int selectedIndex = 0;
-            for (int i = 0; i < GetArrangedElementCount(GetDropDownItems(UndoMenuItem)); i++)
+            for (int i = 0; i < GetArrangedElementCount(GetDropDownItems(LanguageMenuItem)); i++)
             {
-                if (AreStringsEqual(GetItemTag(GetDropDownItemAt(GetDropDownItems(UndoMenuItem), i)) as string, appLanguageCode))
+                if (AreStringsEqual(GetItemTag(GetDropDownItemAt(GetDropDownItems(LanguageMenuItem), i)) as string, appLanguageCode))
                 {
                     selectedIndex = i;
                     break;
                 }
             }
 
-            SetMenuItemChecked(GetDropDownItemAt(GetDropDownItems(UndoMenuItem), selectedIndex) as ToolStripMenuItem, true);
+            SetMenuItemChecked(GetDropDownItemAt(GetDropDownItems(LanguageMenuItem), selectedIndex) as ToolStripMenuItem, true);
         }
     }
 }

@@ -215,16 +215,16 @@ namespace FreeAllDownload
         {
 			int selectedItemsCount = itemView.SelectedItems.Count;
 
-			CopyLinkMenuItem.Enabled = BrowseButton.Enabled;
-			DeleteMenuItem.Enabled = HasActiveItems();
+			CopyLinksMenuItem.Enabled = BrowseButton.Enabled;
+			RemoveUnfinishedMenuItem.Enabled = HasActiveItems();
 			OpenFolderMenuItem.Enabled = selectedItemsCount > 0;
-			SettingsMenuItem.Enabled = selectedItemsCount > 0;
-			ZoomInMenuItem.Enabled = HasFailedItems() && !IsSessionRunning;
-			ClearListMenuItem.Enabled = selectedItemsCount > 0;
-			ShowInfoMenuItem.Enabled = selectedItemsCount > 0;
+			ItemOutputFolderMenuItem.Enabled = selectedItemsCount > 0;
+			RetryFailedMenuItem.Enabled = HasFailedItems() && !IsSessionRunning;
+			RemoveMenuItem.Enabled = selectedItemsCount > 0;
+			OpenInBrowserMenuItem.Enabled = selectedItemsCount > 0;
 			RenameMenuItem.Enabled = selectedItemsCount > 0;
-			CutMenuItem.Enabled = selectedItemsCount > 0;
-			PasteMenuItem.Enabled = PasteMenuItem.Available && selectedItemsCount > 0;
+			CopyTitlesMenuItem.Enabled = selectedItemsCount > 0;
+			EditTagsMenuItem.Enabled = EditTagsMenuItem.Available && selectedItemsCount > 0;
 
 			bool ready = false;
 			// The play command is shown only for a single completed selection whose output name
@@ -236,20 +236,20 @@ namespace FreeAllDownload
 				{
 					ready = itemView.SelectedItems[0].State == DliItem.ItemState.Completed;
 					if (VideoDefs.IsVideoFormat(curInfo.OutputFileNameAfterDownloading))
-						ProxyDisableMenuItem.Image = Properties.Resources.PlayVideo;
+						PlayMenuItem.Image = Properties.Resources.PlayVideo;
 					else
-						ProxyDisableMenuItem.Image = Properties.Resources.PlayAudio;
+						PlayMenuItem.Image = Properties.Resources.PlayAudio;
 				}
 			}
-			ProxyDisableMenuItem.Visible = ready;
+			PlayMenuItem.Visible = ready;
 
-			WindowMenuItem.Enabled = AllSelectedItemsReady();
-			SelectAllMenuItem.Enabled = HasUnqueuedSelection();
+			DetectAgainMenuItem.Enabled = AllSelectedItemsReady();
+			FormatMenuItem.Enabled = HasUnqueuedSelection();
 			// The preset menu is rebuilt only when it is enabled.
-			if (SelectAllMenuItem.Enabled)
+			if (FormatMenuItem.Enabled)
 				RebuildPresetMenu();
 
-			TrayExitMenuItem.Enabled = AnySelectedReady();
+			StartMenuItem.Enabled = AnySelectedReady();
 		}
 
 		private bool AnySelectedReady()

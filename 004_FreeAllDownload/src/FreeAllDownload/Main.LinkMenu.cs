@@ -150,8 +150,8 @@ namespace FreeAllDownload
 		{
 			// These flags can only be turned off here, never on: each keeps its current Enabled
 			// value and additionally requires a selection or a non-empty, valid queue.
-			PasteMenuItem.Enabled = PasteMenuItem.Enabled && itemView.SelectedItems.Count > 0;
-			RefreshMenuItem.Enabled = RefreshMenuItem.Enabled && downloadQueue.Items.Count > 0 && downloadQueue.AllItemsCompleted;
+			EditTagsMenuItem.Enabled = EditTagsMenuItem.Enabled && itemView.SelectedItems.Count > 0;
+			AllFinishedTagsMenuItem.Enabled = AllFinishedTagsMenuItem.Enabled && downloadQueue.Items.Count > 0 && downloadQueue.AllItemsCompleted;
 		}
 
 		private void ApplyPresetFromMenu(object sender, EventArgs e)
@@ -163,9 +163,9 @@ namespace FreeAllDownload
 
 		private ToolStripMenuItem BuildPresetMenu()
 		{
-			ToolsMenuItem = new ToolStripMenuItem((string)GetBestQualityLabel());
-			ToolsMenuItem.DropDownItemClicked += new ToolStripItemClickedEventHandler(SaveQualityChoice);
-			ToolsMenuItem.DropDownOpening += new EventHandler(RefreshPresetChecks);
+			QualityMenuItem = new ToolStripMenuItem((string)GetBestQualityLabel());
+			QualityMenuItem.DropDownItemClicked += new ToolStripItemClickedEventHandler(SaveQualityChoice);
+			QualityMenuItem.DropDownOpening += new EventHandler(RefreshPresetChecks);
 
 			// Preset names are looked up in a resource table from CommonData's assembly; a missing
 			// or empty translation falls back to the raw preset name.
@@ -175,7 +175,7 @@ namespace FreeAllDownload
 			{
 				string text = resources.GetString(preset.Name);
 
-				ToolStripItem item = ToolsMenuItem.DropDownItems.Add(
+				ToolStripItem item = QualityMenuItem.DropDownItems.Add(
 					string.IsNullOrEmpty(text) ? preset.Name : text);
 
 				// The Preset object is stored in Tag so RefreshPresetChecks can read VideoHeight
@@ -183,20 +183,20 @@ namespace FreeAllDownload
 				item.Tag = preset;
 			}
 
-			return ToolsMenuItem;
+			return QualityMenuItem;
 		}
 
 		private ToolStripMenuItem BuildSupportMenu()
 		{
-			HelpMenuItem = new ToolStripMenuItem(GetSupportMenuText());
-			HelpMenuItem.Click += new EventHandler(OpenSupportPage);
-			return HelpMenuItem;
+			SupportMenuItem = new ToolStripMenuItem(GetSupportMenuText());
+			SupportMenuItem.Click += new EventHandler(OpenSupportPage);
+			return SupportMenuItem;
 		}
 
 		private void RefreshPresetChecks(object sender, EventArgs e)
 		{
 			// All checks are cleared first so that at most one item ends up checked.
-			foreach (ToolStripItem item in ToolsMenuItem.DropDownItems)
+			foreach (ToolStripItem item in QualityMenuItem.DropDownItems)
 			{
 				(item as ToolStripMenuItem).Checked = false;
 
@@ -212,9 +212,9 @@ namespace FreeAllDownload
 			int quality = GetProvider().getInt(Defs.PN.DesiredVideoQuality.ToString());
 
 			// An index at or beyond the item count leaves nothing checked instead of throwing.
-			if (ToolsMenuItem.DropDownItems.Count > quality)
+			if (QualityMenuItem.DropDownItems.Count > quality)
 			{
-				(ToolsMenuItem.DropDownItems[quality] as ToolStripMenuItem).Checked = true;
+				(QualityMenuItem.DropDownItems[quality] as ToolStripMenuItem).Checked = true;
 			}
 		}
 
@@ -224,7 +224,7 @@ namespace FreeAllDownload
 			// items are not collected again.
 			if ((e.ClickedItem as ToolStripMenuItem).Checked) return;
 
-			GetProvider().set(Defs.PN.DesiredVideoQuality.ToString(), ToolsMenuItem.DropDownItems.IndexOf(e.ClickedItem));
+			GetProvider().set(Defs.PN.DesiredVideoQuality.ToString(), QualityMenuItem.DropDownItems.IndexOf(e.ClickedItem));
 
 			// The new index is saved before ApplyQualityPreset runs, so the apply step reads the
 			// updated choice.

@@ -127,7 +127,7 @@ namespace FreeAllDownload
             ReleaseResources();
             ShowProxyOptionsForm();
 		}
-		private void ResetAndRefresh(Object sender, EventArgs e)
+		private void OnProxyClick(Object sender, EventArgs e)
 		{
 			ReleaseResources();
 			ShowProxyOptionsForm();

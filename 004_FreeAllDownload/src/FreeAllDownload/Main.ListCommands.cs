@@ -113,7 +113,7 @@ namespace FreeAllDownload
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleFocusedItem(object sender, EventArgs e)
+        private void OnRemoveClick(object sender, EventArgs e)
         {
             if (this.itemView.IsEditing)
             {
@@ -136,39 +136,39 @@ namespace FreeAllDownload
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnRemoveClick(object sender, EventArgs e)
+        private void OnRemoveUnfinishedClick(object sender, EventArgs e)
         {
             this.RemoveItems(null);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void UpdateMenuState3(object sender, EventArgs e)
+        private void OnPauseAllClick(object sender, EventArgs e)
         {
             // With nothing selected, this acts on all items: it resumes them and then resumes the
             // queue. Otherwise it handles only the selection.
             if (this.itemView.SelectedItems.Count == 0)
             {
-                this.ResumeItemDownload(null);
+                this.PauseDownloadingItems(null);
                 this.ResumeQueuedItems();
             }
             else
             {
-                this.ProcessSelectedItems(sender, e);
+                this.OnPauseSelectedClick(sender, e);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void miViewInfoForm_Click(object sender, EventArgs e)
+        private void OnResumeAllClick(object sender, EventArgs e)
         {
             // With nothing selected, all paused downloads are resumed; otherwise the selected
-            // items are stopped.
+            // items are resumed.
             if (this.itemView.SelectedItems.Count == 0)
             {
                 this.ResumePausedDownloads(null);
             }
             else
             {
-                this.StopSelectedItems(sender, e);
+                this.OnResumeSelectedClick(sender, e);
             }
         }
 
@@ -207,7 +207,7 @@ namespace FreeAllDownload
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void SetBusyState(object sender, EventArgs e)
+        private void OnRestoreSavedListClick(object sender, EventArgs e)
         {
             this.RefreshItemList(true);
         }

@@ -243,19 +243,19 @@ namespace FreeAllDownload
         //********************************************************************************
         private void SetDownloadSettings(object sender, EventArgs e)
         {
-            GetProvider().set(PropertyNames.AutoDownload.ToString(), DarkThemeMenuItem.Checked);
+            GetProvider().set(PropertyNames.AutoDownload.ToString(), AutoDownloadMenuItem.Checked);
         }
 
         //********************************************************************************
         private void saveSkipDownSettings(object sender, EventArgs e)
         {
-            GetProvider().set(PropertyNames.SkipDownloading.ToString(), CheckForUpdateMenuItem.Checked);
+            GetProvider().set(PropertyNames.SkipDownloading.ToString(), SkipDownloadedMenuItem.Checked);
         }
 
         //********************************************************************************
         private void saveShutDownSettings(object sender, EventArgs e)
         {
-            GetProvider().set(AlnoZa.AppFxApi.Defs.PN.ShutDown.ToString(), ConnectionsMenuItem.Checked);
+            GetProvider().set(AlnoZa.AppFxApi.Defs.PN.ShutDown.ToString(), ShutDownWhenDoneMenuItem.Checked);
         }
 
         //********************************************************************************

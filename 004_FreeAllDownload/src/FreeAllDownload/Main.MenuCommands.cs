@@ -15,11 +15,11 @@ namespace FreeAllDownload
         {
             // Each checkmark mirrors the boolean property named on the same line; the menu items
             // are set from the stored settings and do not write them back.
-            DarkThemeMenuItem.Checked = GetProvider().getBool(PropertyNames.AutoDownload.ToString());
-            ConnectionsMenuItem.Checked = GetProvider().getBool(AlnoZa.AppFxApi.Defs.PN.ShutDown.ToString());
+            AutoDownloadMenuItem.Checked = GetProvider().getBool(PropertyNames.AutoDownload.ToString());
+            ShutDownWhenDoneMenuItem.Checked = GetProvider().getBool(AlnoZa.AppFxApi.Defs.PN.ShutDown.ToString());
             subtitlesMenuItem.Checked = GetProvider().getBool(PropertyNames.DownloadSubtitles.ToString());
             fullDetectionMenuItem.Checked = GetProvider().getBool(PropertyNames.FullDetection.ToString());
-            CheckForUpdateMenuItem.Checked = GetProvider().getBool(PropertyNames.SkipDownloading.ToString());
+            SkipDownloadedMenuItem.Checked = GetProvider().getBool(PropertyNames.SkipDownloading.ToString());
         }
 
         private void OpenStore(object sender, EventArgs e)
@@ -51,20 +51,20 @@ namespace FreeAllDownload
         {
             // While m_bActivated is set, this item stays checked and disabled, and the feedback
             // item is hidden.
-            SupportMenuItem.Enabled = !m_bActivated;
-            SupportMenuItem.Checked = m_bActivated;
-            FeedbackMenuItem.Visible = !m_bActivated;
+            PremiumMenuItem.Enabled = !m_bActivated;
+            PremiumMenuItem.Checked = m_bActivated;
+            BuyPremiumMenuItem.Visible = !m_bActivated;
             // Enabled only when the list has at least one item.
-            LoadPlaylistMenuItem.Enabled = itemView.Items.Count > 0;
+            CheckFirstLinkMenuItem.Enabled = itemView.Items.Count > 0;
         }
 
-        private void ProcessSelectedItems(object sender, EventArgs e)
+        private void OnPauseSelectedClick(object sender, EventArgs e)
         {
             foreach (var item in itemView.SelectedItems)
-                ResumeItemDownload(item);
+                PauseDownloadingItems(item);
         }
 
-        private void StopSelectedItems(object sender, EventArgs e)
+        private void OnResumeSelectedClick(object sender, EventArgs e)
         {
             // Each selected item is passed to ResumePausedDownloads; the handler itself keeps no
             // state and stops nothing directly.
@@ -87,10 +87,10 @@ namespace FreeAllDownload
             // Shared menu states are refreshed first; the assignments below then override the
             // enabled state of these specific items.
             UpdateMenuStates();
-            DeleteAllMenuItem.Enabled = HasActiveItems();
-            CopyMenuItem.Enabled = itemView.SelectedItems.Count > 0;
-            ClearCacheMenuItem.Enabled = IsOperationDone(downloadQueue);
-            TagsMenuItem.Enabled = CanOperationRun(downloadQueue);
+            RemoveAllMenuItem.Enabled = HasActiveItems();
+            AddSelectedAgainMenuItem.Enabled = itemView.SelectedItems.Count > 0;
+            ClearFinishedMenuItem.Enabled = IsOperationDone(downloadQueue);
+            FinishedTagsMenuItem.Enabled = CanOperationRun(downloadQueue);
         }
 
         private void OnMenuClosing(object sender, ToolStripDropDownClosingEventArgs e)

@@ -69,7 +69,7 @@ namespace FreeAllDownload
             }
 
             // The preset menu is rebuilt before the programs menu adds its entries under
-            // ConvertPresetMenuItem.
+            // ToolsMenuItem.
             RebuildPresetMenu();
             PopulateProgramsMenu();
             ApplyMenuTexts();
@@ -97,44 +97,44 @@ namespace FreeAllDownload
 
         void ApplyMenuTexts()
         {
-            SetToolStripItemImage( ZoomOutMenuItem, Resources.menu_file_exit);
-            SetToolStripItemImage( ScaleMenuItem, Resources.menu_dnd_open);
-            SetToolStripItemImage( GoToMenuItem, Resources.menu_add_fragments);
+            SetToolStripItemImage( ExitMenuItem, Resources.menu_file_exit);
+            SetToolStripItemImage( OpenLinkFileMenuItem, Resources.menu_dnd_open);
+            SetToolStripItemImage( PasteLinksMenuItem, Resources.menu_add_fragments);
 
-            SetToolStripItemImage( LayoutMenuItem, Resources.menu_settings);
+            SetToolStripItemImage( SettingsMenuItem, Resources.menu_settings);
 
-            SetToolStripItemImage( GridLayoutMenuItem, Resources.menu_view_log);
-            SetToolStripItemImage( ScaleFitMenuItem, ResolveObject( "Resources.menu_report_bug" ) );
+            SetToolStripItemImage( ViewLogMenuItem, Resources.menu_view_log);
+            SetToolStripItemImage( ReportProblemMenuItem, ResolveObject( "Resources.menu_report_bug" ) );
 
-            SetToolStripItemImage( ListLayoutMenuItem, Resources.menu_about );
+            SetToolStripItemImage( AboutMenuItem, Resources.menu_about );
 
-            SetToolStripItemImage( DetailsLayoutMenuItem, Resources.menu_update );
-            SetToolStripItemImage( FilterDoneMenuItem, Resources.ic_settings_backup_restore_white_24dp );
-            SetToolStripItemImage( SortByNameMenuItem, Resources.mnu_theme );
+            SetToolStripItemImage( CheckForUpdatesMenuItem, Resources.menu_update );
+            SetToolStripItemImage( TroubleshooterMenuItem, Resources.ic_settings_backup_restore_white_24dp );
+            SetToolStripItemImage( Link14MenuItem, Resources.mnu_theme );
 
-            SetToolStripItemImage( SortBySizeMenuItem, Resources.menu_feedback );
-            SetToolStripItemImage( SortByDateMenuItem, Resources.menu_recommend );
-            SetToolStripItemImage( SortOrderMenuItem, ResolveObject( "Resources.menu_free_software_efficiency" ) );
+            SetToolStripItemImage( ForumMenuItem, Resources.menu_feedback );
+            SetToolStripItemImage( Link15MenuItem, Resources.menu_recommend );
+            SetToolStripItemImage( CompanyWebsiteMenuItem, ResolveObject( "Resources.menu_free_software_efficiency" ) );
 
-            SetToolStripItemImage( FilterVideoMenuItem, Resources.menu_vpn_from_tracking);
-            SetToolStripItemImage( FilterAudioMenuItem, Resources.menu_vpn_for_torrent);
-            SetToolStripItemImage( FilterAllMenuItem, ResolveObject( "Resources.menu_yt_is premium" ) );
-            SetToolStripItemImage( AscendingMenuItem, Resources.menu_check_branding);
+            SetToolStripItemImage( Link01MenuItem, Resources.menu_vpn_from_tracking);
+            SetToolStripItemImage( Link02MenuItem, Resources.menu_vpn_for_torrent);
+            SetToolStripItemImage( Link03MenuItem, ResolveObject( "Resources.menu_yt_is premium" ) );
+            SetToolStripItemImage( Link04MenuItem, Resources.menu_check_branding);
 
-            SetToolStripItemImage( FilterPendingMenuItem, Resources.menu_software_subscriptions );
+            SetToolStripItemImage( Link05MenuItem, Resources.menu_software_subscriptions );
 
-            SetToolStripItemImage( FindMenuItem, Resources.menu_made_for_windows);
-            SetToolStripItemImage( ReplaceMenuItem, Resources.menu_client_area);
-            SetToolStripItemImage( DescendingMenuItem, Resources.menu_google_play);
-            SetToolStripItemImage( ZoomMenuItem, Resources.menu_app_store);
-            SetToolStripItemImage( DeselectMenuItem, ResolveObject( "Resources.menu_facebook" ) );
-            SetToolStripItemImage( DeleteFinishedMenuItem, Resources.menu_instagram);
-            SetToolStripItemImage( CleanupMenuItem, Resources.menu_twitter);
-            SetToolStripItemImage( DeleteFailedMenuItem, Resources.menu_vkontakte);
+            SetToolStripItemImage( Link06MenuItem, Resources.menu_made_for_windows);
+            SetToolStripItemImage( Link07MenuItem, Resources.menu_client_area);
+            SetToolStripItemImage( Link08MenuItem, Resources.menu_google_play);
+            SetToolStripItemImage( Link09MenuItem, Resources.menu_app_store);
+            SetToolStripItemImage( FacebookMenuItem, ResolveObject( "Resources.menu_facebook" ) );
+            SetToolStripItemImage( Link10MenuItem, Resources.menu_instagram);
+            SetToolStripItemImage( TwitterMenuItem, Resources.menu_twitter);
+            SetToolStripItemImage( Link11MenuItem, Resources.menu_vkontakte);
 
-            SetToolStripItemImage( CleanupOptionsMenuItem, Resources.menu_youtube_failure );
+            SetToolStripItemImage( Link12MenuItem, Resources.menu_youtube_failure );
 
-            SetToolStripItemImage( CacheMenuItem, Resources.menu_video2brain);
+            SetToolStripItemImage( Link13MenuItem, Resources.menu_video2brain);
          }
 
         void PopulateProgramsMenu()
@@ -162,7 +162,7 @@ namespace FreeAllDownload
                // The separator goes in only when the first listed name passes both checks. IndexOf
                // returns the first match, so a repeated first name gets no second separator.
                if ( programs.IndexOf( w ) == 0 )
-                  ConvertPresetMenuItem.DropDownItems.Add( new ToolStripSeparator() );
+                  ToolsMenuItem.DropDownItems.Add( new ToolStripSeparator() );
 
                var ji = new ToolStripMenuItem( AlnoZa.Utils.Programs.GetHumanName( w ) );
 
@@ -170,7 +170,7 @@ namespace FreeAllDownload
                ji.Tag = AlnoZa.Utils.Programs.GetAppPath( w );
                ji.Click += OnProgramMenuItemClick;
 
-               ConvertPresetMenuItem.DropDownItems.Add( ji );
+               ToolsMenuItem.DropDownItems.Add( ji );
             }
         }
 

@@ -39,7 +39,7 @@ namespace FreeAllDownload
 		#region = Common =
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void ResumeItemDownload(DliItem item)
+		private void PauseDownloadingItems(DliItem item)
 		{
 			if (Log.IsDebugEnabled)
 			{

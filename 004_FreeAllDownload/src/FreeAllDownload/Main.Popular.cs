@@ -200,7 +200,7 @@ namespace FreeAllDownload
             // A null or empty list leaves only the donate item, with no separator before it.
             if (items == null || items.Count == 0)
             {
-                popularMenuItem.DropDownItems.Add(DonateMenuItem);
+                popularMenuItem.DropDownItems.Add(ConfigurePopularMenuItem);
                 return;
             }
             // A separator goes in only when the group id rises above the last one seen. With every
@@ -237,7 +237,7 @@ namespace FreeAllDownload
             }
 
             popularMenuItem.DropDownItems.Add(DonateMenuSeparator);
-            popularMenuItem.DropDownItems.Add(DonateMenuItem);
+            popularMenuItem.DropDownItems.Add(ConfigurePopularMenuItem);
         }
 
         private void OnPopularItemClick(object sender, EventArgs e)

@@ -65,7 +65,7 @@ namespace FreeAllDownload
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void RebuildPresetMenu()
 		{
-			SelectAllMenuItem.DropDownItems.Clear();
+			FormatMenuItem.DropDownItems.Clear();
 
 			List<Preset> formatPreset = new List<Preset>();
 
@@ -94,14 +94,14 @@ namespace FreeAllDownload
 				mi.Tag = mPreset;
 				mi.Click += OnPresetMenuItemClick;
 
-				SelectAllMenuItem.DropDownItems.Add(mi);
+				FormatMenuItem.DropDownItems.Add(mi);
 			}
 
 			// The menu is disabled when no preset applies, but nothing here enables it again once
 			// presets do apply.
-			if (SelectAllMenuItem.DropDownItems.Count == 0)
+			if (FormatMenuItem.DropDownItems.Count == 0)
 			{
-				SelectAllMenuItem.Enabled = false;
+				FormatMenuItem.Enabled = false;
 			}
 		}
 
@@ -168,7 +168,7 @@ namespace FreeAllDownload
 			menuItem = new ToolStripMenuItem();
 			// Names are numbered from one by the count of existing entries, so each new entry gets
 			// the next number while the menu is being rebuilt.
-			menuItem.Name = String.Format(UPDATE_URL_STUB, SelectAllMenuItem.DropDownItems.Count + 1);
+			menuItem.Name = String.Format(UPDATE_URL_STUB, FormatMenuItem.DropDownItems.Count + 1);
 			menuItem.Size = new Size(164, 22);
 			menuItem.Text = text;
 		}
@@ -294,7 +294,7 @@ namespace FreeAllDownload
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void OnCopyUrlsClicked(object sender, EventArgs e)
+		private void OnAddSelectedAgainClick(object sender, EventArgs e)
 		{
 			if (itemView.SelectedItems.Count == 0)
 			{

@@ -41,21 +41,21 @@ namespace FreeAllDownload
 			// throws.
 			int currentIndexInUI = -1;
 			int cultureIndexInUI = -1;
-			for (int index = 0; index < UndoMenuItem.DropDownItems.Count; ++index)
+			for (int index = 0; index < LanguageMenuItem.DropDownItems.Count; ++index)
 			{
-				if (UndoMenuItem.DropDownItems[index].Tag as string == currentCultureId)
+				if (LanguageMenuItem.DropDownItems[index].Tag as string == currentCultureId)
 				{
 					currentIndexInUI = index;
 				}
 
-				if (UndoMenuItem.DropDownItems[index].Tag as string == cultureId)
+				if (LanguageMenuItem.DropDownItems[index].Tag as string == cultureId)
 				{
 					cultureIndexInUI = index;
 				}
 			}
 
-			(UndoMenuItem.DropDownItems[currentIndexInUI] as ToolStripMenuItem).Checked = false;
-			(UndoMenuItem.DropDownItems[cultureIndexInUI] as ToolStripMenuItem).Checked = true;
+			(LanguageMenuItem.DropDownItems[currentIndexInUI] as ToolStripMenuItem).Checked = false;
+			(LanguageMenuItem.DropDownItems[cultureIndexInUI] as ToolStripMenuItem).Checked = true;
 
 			// Relabelling runs before the culture is written, so the popular entries take their
 			// captions from the newly applied culture.
