@@ -262,12 +262,12 @@ namespace FreeAllDownload
 
             // The toolbar: paste, the action list, start and stop, the icon buttons, the product
             // link.
-            BrowseButton = new Button();
-            BrowseButton.Text = "Paste";
-            BrowseButton.Location = new Point(12, 32);
-            BrowseButton.Size = new Size(90, 28);
-            BrowseButton.UseVisualStyleBackColor = true;
-            BrowseButton.Click += OnPasteLinksClick;
+            PasteButton = new Button();
+            PasteButton.Text = "Paste";
+            PasteButton.Location = new Point(12, 32);
+            PasteButton.Size = new Size(90, 28);
+            PasteButton.UseVisualStyleBackColor = true;
+            PasteButton.Click += OnPasteLinksClick;
 
             presetComboBox = new ComboBox();
             presetComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
@@ -318,7 +318,7 @@ namespace FreeAllDownload
 
             HintToolTip = new ToolTip(Components);
             HintToolTip.IsBalloon = true;
-            HintToolTip.SetToolTip(BrowseButton, "Paste the links from the clipboard");
+            HintToolTip.SetToolTip(PasteButton, "Paste the links from the clipboard");
 
             // The banner above the list: update notice, its link and the update's progress.
             BannerPanel = new Panel();
@@ -442,7 +442,7 @@ namespace FreeAllDownload
             StartPosition = FormStartPosition.CenterScreen;
             AllowDrop = true;
             // Controls added first are drawn on top: the overlay and the banner stand over the list.
-            Controls.AddRange(new Control[] { overlayPanel, BannerPanel, BannerSubtitleLabel, StatusLabel, itemView, BrowseButton,
+            Controls.AddRange(new Control[] { overlayPanel, BannerPanel, BannerSubtitleLabel, StatusLabel, itemView, PasteButton,
                 presetComboBox, ActionButton, cancelButton, PauseIconButton, PlayIconButton, StopIconButton, ProductLinkLabel,
                 footerLabel, MainMenuStrip });
             Load += InitializeApplication;

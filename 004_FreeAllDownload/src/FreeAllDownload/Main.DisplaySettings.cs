@@ -19,7 +19,7 @@ namespace FreeAllDownload
                 base.Init(e);
                 baseFont = GetControlFont(((Main)owner).overlayPanel);
                 linkLabelOrigin = GetControlLocation(((Main)owner).presetComboBox);
-                pictureOrigin = GetControlLocation(((Main)owner).BrowseButton);
+                pictureOrigin = GetControlLocation(((Main)owner).PasteButton);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public override void Adjust(bool e, bool m)
@@ -71,7 +71,7 @@ namespace FreeAllDownload
                         // The combo box goes 1 pixel up and the browse button 1 pixel down, both
                         // from the positions captured in Init.
                         SetControlLocation(((Main)owner).presetComboBox, new Point(linkLabelOrigin.X, linkLabelOrigin.Y - 1));
-                        SetControlLocation(((Main)owner).BrowseButton, new Point(pictureOrigin.X, pictureOrigin.Y + 1));
+                        SetControlLocation(((Main)owner).PasteButton, new Point(pictureOrigin.X, pictureOrigin.Y + 1));
                     }
                 }
             }

@@ -243,7 +243,7 @@ namespace FreeAllDownload {
             ProcessSelectedItems(null);
         }
         [MethodImpl(MethodImplOptions.NoInlining)] private void OnPasteLinksClick(object sender, System.EventArgs e) {
-            if (IsButtonEnabled(BrowseButton)) {
+            if (IsButtonEnabled(PasteButton)) {
                 // Adds any URLs found in clipboard text, but only while the browse button is
                 // enabled.
                 if (ClipboardHasText()) {

@@ -215,7 +215,7 @@ namespace FreeAllDownload
         {
 			int selectedItemsCount = itemView.SelectedItems.Count;
 
-			CopyLinksMenuItem.Enabled = BrowseButton.Enabled;
+			CopyLinksMenuItem.Enabled = PasteButton.Enabled;
 			RemoveUnfinishedMenuItem.Enabled = HasActiveItems();
 			OpenFolderMenuItem.Enabled = selectedItemsCount > 0;
 			ItemOutputFolderMenuItem.Enabled = selectedItemsCount > 0;

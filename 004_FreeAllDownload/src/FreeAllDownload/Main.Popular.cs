@@ -39,7 +39,7 @@ namespace FreeAllDownload
         {
             // Browse and download stay disabled until the startup steps finish. Browse is
             // re-enabled near the end.
-            BrowseButton.Enabled = false;
+            PasteButton.Enabled = false;
             ActionButton.Enabled = false;
             SysUtils.DisableClickSounds();
             UpdateProxySettings();
@@ -108,8 +108,8 @@ namespace FreeAllDownload
             if (saveHistory)
                 RefreshItemList(String.IsNullOrEmpty(CommandLineHelper.Urls) && String.IsNullOrEmpty(CommandLineHelper.UrlsFilePath));
 
-            BrowseButton.Enabled = true;
-            BrowseButton.Focus();
+            PasteButton.Enabled = true;
+            PasteButton.Focus();
             UpdateButtonStates();
             UpdateEmptyState();
 

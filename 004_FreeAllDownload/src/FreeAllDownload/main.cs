@@ -271,7 +271,7 @@ namespace FreeAllDownload
         Label StatusLabel;
         Label footerLabel;
         ToolStripMenuItem EditTagsMenuItem;
-        Button BrowseButton;
+        Button PasteButton;
         Panel overlayPanel;
         LinkLabel supportLink;
         Label TitleLabel;
