@@ -48,8 +48,8 @@ namespace DvdExtenderExample
                 Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "discburner.sh"));
             PropsProvider props = new PropsProvider(null);
             props.set(Defs.PN.TEMP_FOLDER.ToString(), workFolder);
-            // The extender deletes the clips after the DVD is made when this is false.
-            props.set(Defs.PN.REMOVE_DOWNLOAD_BACKUPS.ToString(), true);
+            // The extender deletes the clips after the DVD is made when this is true.
+            props.set(Defs.PN.REMOVE_DOWNLOAD_BACKUPS.ToString(), false);
 
             string presetsFile = Path.Combine(workFolder, "presets.xml");
             File.WriteAllText(presetsFile, PresetsXml);

@@ -42,6 +42,8 @@ namespace FreeAllDownload.Tests
                 Assert.True(File.Exists(Path.Combine(folder, "VIDEO_TS", "VIDEO_TS.IFO")));
                 Assert.True(File.Exists(Path.Combine(folder, "VIDEO_TS", "VTS_01_1.VOB")));
                 Assert.Equal(new[] { folder.Trim('\\'), "/dvd" }, File.ReadAllLines(burnerLog));
+                // The host keeps the downloads (REMOVE_DOWNLOAD_BACKUPS false).
+                Assert.True(File.Exists(host.Clips[0]));
 
                 // A clip gone: the creator fails (its box is closed); the error shows and the burner is not started.
                 File.Delete(host.Clips[1]);

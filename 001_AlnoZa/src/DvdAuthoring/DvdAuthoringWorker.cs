@@ -167,10 +167,11 @@ namespace DvdAuthoring
             }
             finally
             {
-                // try to remove temporary dir and ignore error if any
+                // try to remove temporary dir (not the output dir it fell back to) and ignore error if any
                 try
                 {
-                    Directory.Delete(targetFolder, true);
+                    if (targetFolder != OutputDirectory)
+                        Directory.Delete(targetFolder, true);
                 }
                 catch (Exception)
                 {

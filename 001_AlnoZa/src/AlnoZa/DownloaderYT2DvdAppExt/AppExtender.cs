@@ -311,12 +311,12 @@ namespace AlnoZa.DownloaderYT2DvdAppExt
         }
 
         /// <summary>
-        /// Deletes the source files when REMOVE_DOWNLOAD_BACKUPS is false. Files that are missing
+        /// Deletes the source files when REMOVE_DOWNLOAD_BACKUPS is true. Files that are missing
         /// or fail to delete are skipped without notice.
         /// </summary>
         void OnWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!provider.getBool(PN.REMOVE_DOWNLOAD_BACKUPS.ToString()))
+            if (provider.getBool(PN.REMOVE_DOWNLOAD_BACKUPS.ToString()))
             {
                 foreach (string file in files)
                     if (File.Exists(file))
