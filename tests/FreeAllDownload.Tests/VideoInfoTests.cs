@@ -42,6 +42,7 @@ namespace FreeAllDownload.Tests
 
         [Theory]
         [InlineData(1002u, 1002u)]
+        [InlineData(3000u, VssErrCodes.AgeRestrictedContent)]
         [InlineData(404u, 404u)]
         [InlineData(12002u, 12002u)]
         [InlineData(1005u, VssErrCodes.UnknownError)]

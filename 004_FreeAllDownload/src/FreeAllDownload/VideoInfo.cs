@@ -82,9 +82,9 @@ namespace FreeAllDownload
 				case 1009:
 					return VssErrCodes.VideoNoLongerAvailable;
 				case 3000:
-					return VssErrCodes.EnterVerificationCode;
-				case 3001:
 					return VssErrCodes.AgeRestrictedContent;
+				case 3001:
+					return VssErrCodes.EnterVerificationCode;
 				case 4000:
 					return VssErrCodes.ProtocolNotSupported;
 				case 4001:
