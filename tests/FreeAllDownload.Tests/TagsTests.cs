@@ -44,10 +44,16 @@ namespace FreeAllDownload.Tests
             {
                 ComboBox presets = session.Field<ComboBox>("presetComboBox");
                 session.Do(m => presets.SelectedIndex = Enumerable.Range(0, presets.Items.Count).First(i => ((ComboBoxItem<Preset>)presets.Items[i]).Value?.Name == "MP3 128 kbit/s"));
+                // The item menu opened on the empty list, and again once the item is finished: its Tags of all finished is on.
+                ContextMenuStrip menu = session.Field<ContextMenuStrip>("ItemContextMenu");
+                Action openMenu = () => session.Do(m => { menu.Show(m, Point.Empty); menu.Close(); });
+                openMenu();
                 DliItem item = AddClip(session, server);
                 // The thumbnail the engine's detection would load for the item.
                 session.Do(m => item.Thumbnail = new Bitmap(64, 48));
                 Assert.True(session.WaitFor(m => item.State == DliItem.ItemState.Completed, 120));
+                openMenu();
+                Assert.True(session.Field<ToolStripMenuItem>("AllFinishedTagsMenuItem").Enabled);
                 string mp3 = ((DliItemInfo)item.UserData).OutputFileNameAfterConversion;
 
                 session.Do(m => session.Field<Dl2View>("itemView").SelectItem(item));

@@ -148,10 +148,10 @@ namespace FreeAllDownload
 
 		private void UpdateMenuState(object sender, EventArgs e)
 		{
-			// These flags can only be turned off here, never on: each keeps its current Enabled
-			// value and additionally requires a selection or a non-empty, valid queue.
-			EditTagsMenuItem.Enabled = EditTagsMenuItem.Enabled && itemView.SelectedItems.Count > 0;
-			AllFinishedTagsMenuItem.Enabled = AllFinishedTagsMenuItem.Enabled && downloadQueue.Items.Count > 0 && downloadQueue.AllItemsCompleted;
+			// Each item is on while it is shown and there is a selection or a non-empty, valid
+			// queue.
+			EditTagsMenuItem.Enabled = EditTagsMenuItem.Available && itemView.SelectedItems.Count > 0;
+			AllFinishedTagsMenuItem.Enabled = AllFinishedTagsMenuItem.Available && downloadQueue.Items.Count > 0 && downloadQueue.AllItemsCompleted;
 		}
 
 		private void ApplyPresetFromMenu(object sender, EventArgs e)
