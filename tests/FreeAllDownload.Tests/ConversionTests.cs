@@ -61,9 +61,13 @@ namespace FreeAllDownload.Tests
         [Fact]
         public void WithTheMp3PresetAPastedLinkEndsAsAnMp3AndTheDownloadIsDeleted()
         {
+            // The user's copy of the presets is unreadable: it is put aside and the presets come again from the program's.
+            string presets = Directory.CreateDirectory(Path.Combine(configHome, "Brarenia", "FreeAllDownload", "Presets")).FullName;
+            File.WriteAllText(Path.Combine(presets, "Presets.xml"), "not xml");
             using (var server = new LocalServer())
             using (MainSession session = Start("MP3 128 kbit/s"))
             {
+                Assert.Equal("not xml", File.ReadAllText(Path.Combine(presets, "Presets (1).xml")));
                 DliItemInfo info = (DliItemInfo)Add(session, Clip(server, "clip.mp4", 3), DliItem.ItemState.Completed).UserData;
                 Assert.Equal(Output, Path.GetDirectoryName(info.OutputFileNameAfterConversion));
                 Assert.Equal(".mp3", Path.GetExtension(info.OutputFileNameAfterConversion));

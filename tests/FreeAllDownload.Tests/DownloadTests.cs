@@ -208,5 +208,63 @@ namespace FreeAllDownload.Tests
                 }
             }
         }
+
+        /// <summary>A downloading row selected and removed stops downloading: its file grows no more.</summary>
+        [Fact]
+        public void ADownloadingRowRemovedStopsDownloading()
+        {
+            using (var server = new LocalServer())
+            using (MainSession session = Start(true, 100))
+            {
+                string link = server.Add("slow.mp4", LocalServer.Media(500000));
+                DliItem item = Add(session, link, link, DliItem.ItemState.Downloading);
+                Assert.True(session.WaitFor(m => item.Progress > 0));
+                string file = ((DliItemInfo)item.UserData).OutputFileNameAfterDownloading;
+                session.Do(m => session.Field<Dl2View>("itemView").SelectItem(item));
+                session.Call("OnRemoveClick", null, EventArgs.Empty);
+                Thread.Sleep(1000);
+                long removed = File.Exists(file) ? new FileInfo(file).Length : 0;
+                Thread.Sleep(1500);
+                Assert.Equal(removed, File.Exists(file) ? new FileInfo(file).Length : 0);
+            }
+        }
+
+        /// <summary>A link bigger than the free space is refused with a message; the download running meanwhile goes on to its end.</summary>
+        [Fact]
+        public void ALinkTooBigForTheDiskIsRefusedAndTheRunningDownloadGoesOn()
+        {
+            using (var server = new LocalServer())
+            using (MainSession session = Start(true, 100))
+            {
+                byte[] bytes = LocalServer.Media(300000);
+                string slow = server.Add("slow.mp4", bytes), huge = server.Add("huge.mp4", LocalServer.Media(1000));
+                server.ClaimedLengths["huge.mp4"] = 1L << 60;
+                DliItem item = Add(session, slow, slow, DliItem.ItemState.Downloading);
+                session.Call("AddUrls", huge, true, false, true, false, false);
+                Assert.True(session.WaitFor(m => System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>()
+                    .Where(f => f.GetType().Name == "MessageBoxForm").Select(f => { f.Close(); return f; }).Any()));
+                Assert.True(session.WaitFor(m => item.State == DliItem.ItemState.Completed));
+                Assert.Equal(bytes, File.ReadAllBytes(((DliItemInfo)item.UserData).OutputFileNameAfterDownloading));
+            }
+        }
+
+        /// <summary>With the tray option on, closing the window hides it; the program goes on and the running download ends whole.</summary>
+        [Fact]
+        public void ClosedToTheTrayTheProgramGoesOnDownloading()
+        {
+            using (var server = new LocalServer())
+            using (MainSession session = Start(true, 100, "MinimizeToSystemTray = True"))
+            {
+                byte[] bytes = LocalServer.Media(300000);
+                string link = server.Add("slow.mp4", bytes);
+                DliItem item = Add(session, link, link, DliItem.ItemState.Downloading);
+                session.Do(m => m.Close());
+                Assert.False((bool)session.Main.Invoke(new Func<bool>(() => session.Main.Visible)));
+                Assert.True(session.WaitFor(m => item.State == DliItem.ItemState.Completed));
+                Assert.Equal(bytes, File.ReadAllBytes(((DliItemInfo)item.UserData).OutputFileNameAfterDownloading));
+                // As the tray's Exit does before it ends the program: the close then ends it.
+                session.Do(m => typeof(Main).GetField("minimizeToTray", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(m, false));
+            }
+        }
     }
 }

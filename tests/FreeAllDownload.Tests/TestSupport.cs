@@ -21,6 +21,8 @@ namespace FreeAllDownload.Tests
         public readonly string Url;
         /// <summary>Called with the name asked for once each request is answered.</summary>
         public Action<string> Answered;
+        /// <summary>Lengths a HEAD answers for these names in place of the file's.</summary>
+        public readonly System.Collections.Concurrent.ConcurrentDictionary<string, long> ClaimedLengths = new System.Collections.Concurrent.ConcurrentDictionary<string, long>();
         readonly HttpListener listener = new HttpListener();
 
         public LocalServer()
@@ -86,6 +88,8 @@ namespace FreeAllDownload.Tests
                 response.ContentLength64 = body.Length - from;
                 if (context.Request.HttpMethod != "HEAD")
                     response.OutputStream.Write(body, (int)from, (int)(body.Length - from));
+                else if (ClaimedLengths.ContainsKey(name))
+                    response.ContentLength64 = ClaimedLengths[name];
             }
             catch (Exception) { }
             finally

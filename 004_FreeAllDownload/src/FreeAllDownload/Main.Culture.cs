@@ -53,12 +53,13 @@ namespace FreeAllDownload
                 e.Cancel = true;
                 return;
             }
-            // In tray mode the form is only hidden, but the cleanup below still runs while the
-            // close stays cancelled.
+            // In tray mode the form is only hidden and the close stays cancelled; the cleanup
+            // below runs only when the program really closes.
             if (minimizeToTray)
             {
                 e.Cancel = true;
                 this.Hide();
+                return;
             }
 
             MessageTimer.Stop();
@@ -328,10 +329,11 @@ namespace FreeAllDownload
             {
                 // IsUpdating allows only one retry. The unreadable user copy is moved aside under
                 // an indexed name, so the reload copies the common defaults again.
+                result = false;
                 if (!IsUpdating)
                 {
                     IsUpdating = true;
-                    string s = Path.GetDirectoryName(xmlAppFileName) + "\n" + Path.GetFileName(xmlAppFileName) + "\n" + Path.GetExtension(xmlAppFileName);
+                    string s = xmlAppFileName;
                     s = FileUtils.AppendIndexToFileName(s);
                     try
                     {
@@ -340,7 +342,6 @@ namespace FreeAllDownload
                     catch { }
                     result = LoadPresets();
                 }
-                result = false;
             }
 
             // The short preset list is read from the application path, never from the roaming

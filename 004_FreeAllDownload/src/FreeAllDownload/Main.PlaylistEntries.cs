@@ -79,6 +79,7 @@ namespace FreeAllDownload
 	private void RemoveItems(IList<DliItem> itemsToRemove)
 		{
 			Log.Debug(StringTable.StringResources2.GetString(12612));
+			bool allTasksRemoved = itemsToRemove == null;
 			if (itemsToRemove == null)
 			{
 				LogItems(StringTable.StringResources2.GetString(12646), null);
@@ -124,7 +125,7 @@ namespace FreeAllDownload
 			itemView.ShowItems(false);
 			foreach (DliItem item in itemsToRemove)
 			{
-				RemoveItem(item, true);
+				RemoveItem(item, allTasksRemoved);
 			}
 			itemView.ShowItems(true);
 			itemView.Refresh(true);
@@ -182,8 +183,8 @@ namespace FreeAllDownload
 			}
 			ClearThumbnailInFormatsFormIfNeed(item);
 
-			// In bulk removal the helpers' tasks were already dropped with RemoveAllTasks, so
-			// per-item task removal is skipped when started is true.
+			// When RemoveItems had every task dropped with RemoveAllTasks, started is true and
+			// per-item task removal is skipped.
 			if (!started)
 			{
 				if (!CreateDownloadHelper().IsFinished)

@@ -101,8 +101,8 @@ namespace FreeAllDownload
                 Log.Debug(StringLookup.GetString(17074));
 
             ulong selectedVideosSize;
-            // On a shortage the user is warned and the whole download list is cleared; the item is
-            // neither queued nor added to PendingItems.
+            // On a shortage the user is warned and the item is cleared; it is neither queued nor
+            // added to PendingItems.
             if (!HasEnoughDiskSpace(item, out selectedVideosSize))
             {
                 MessageBox.Show(
@@ -114,7 +114,7 @@ namespace FreeAllDownload
                     MessageBoxButtons.OK,
                     MessageBoxIcon.Asterisk);
 
-                ClearDownloads(null);
+                ClearDownloads(item);
                 return;
             }
 

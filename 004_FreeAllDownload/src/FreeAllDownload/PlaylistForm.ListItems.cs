@@ -356,8 +356,9 @@ namespace FreeAllDownload
 
                 foreach (DliItem item in itemInfo.SubItems)
                 {
-                    // The match keeps titles that contain the search text, compared in lower case.
-                    if (item.Title.ToLower().IndexOf(searchBox.Text.ToLower()) >= 0)
+                    // The match keeps titles that contain the search text, compared in lower case;
+                    // a title not yet known is empty.
+                    if ((item.Title ?? String.Empty).ToLower().IndexOf(searchBox.Text.ToLower()) >= 0)
                     {
                         arrVideoItems.Add(item);
                         DisplayItemInView(item);
